@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Blends listed bones toward source bones while the still animation fades out, and in edit mode
+/// can fill the source lists by bone name.
+/// </summary>
+[Serializable]
+[ExecuteInEditMode]
+public class PoseLerp : MonoBehaviour
+{
+	public FloatLerp lerpValue;
+
+	[Space(20f)]
+	public Transform[] lerpLocalRotation;
+
+	public Transform[] lerpLocalRotationSource;
+
+	[Space(20f)]
+	public Transform[] forceLocalRotation;
+
+	public Transform[] forceLocalRotationSource;
+
+	[Space(20f)]
+	public Transform sourceBonesRoot;
+
+	public bool getSourceBones;
+
+	[Space(40f)]
+	public Transform[] addDeltaPos;
+
+	public Transform deltaPosSource;
+
+	public Vector3 deltaPosDefault;
+
+	[Space(40f)]
+	public PlayStillAnimation anim;
+
+	public bool playNow;
+
+	public virtual void Start()
+	{
+		// Resting offset of deltaPosSource; only motion away from it is added to the addDeltaPos
+		// transforms.
+		deltaPosDefault = deltaPosSource.localPosition;
+	}
+
+	public virtual void LateUpdate()
+	{
+		if (Application.isPlaying)
+		{
+			Vector3 vector = deltaPosSource.localPosition - deltaPosDefault;
+			// Offset is scaled by this object's scale, e.g. offset (0,1,0) with scale 2 moves
+			// targets by 2.
+			vector = Vector3.Scale(vector, transform.localScale);
+			// Blend weight is the inverse of the still animation weight, so a fully weighted still
+			// pose gives no blending.
+			lerpValue.target = 1 - anim.stillAnimationWeightControl.current;
+			lerpValue.Lerp();
+			for (int i = 0; i < lerpLocalRotation.Length; i++)
+			{
+				// Source arrays are indexed in step with the target arrays and must be at least as
+				// long.
+				lerpLocalRotation[i].localRotation = Quaternion.Lerp(lerpLocalRotation[i].localRotation, lerpLocalRotationSource[i].localRotation, lerpValue.current);
+			}
+			for (int j = 0; j < forceLocalRotation.Length; j++)
+			{
+				forceLocalRotation[j].localRotation = forceLocalRotationSource[j].localRotation;
+			}
+			for (int k = 0; k < addDeltaPos.Length; k++)
+			{
+				// This offset adds to each target's current position every frame.
+				addDeltaPos[k].position = addDeltaPos[k].position + vector;
+			}
+			if (playNow)
+			{
+				playNow = false;
+				anim.animationPlay.current = true;
+			}
+		}
+		else if (getSourceBones)
+		{
+			getSourceBones = false;
+			GetSourceBones();
+		}
+	}
+
+	public virtual void GetSourceBones()
+	{
+		// Sources are collected in hierarchy order, not in target order, and duplicate names add
+		// extra entries, so indices can mismatch the target arrays.
+		Transform[] componentsInChildren = sourceBonesRoot.GetComponentsInChildren<Transform>();
+		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array array2 = new UnityScript.Lang.Array();
+		for (int i = 0; i < componentsInChildren.Length; i++)
+		{
+			for (int j = 0; j < lerpLocalRotation.Length; j++)
+			{
+				if (componentsInChildren[i].name == lerpLocalRotation[j].name)
+				{
+					array.Push(componentsInChildren[i]);
+				}
+			}
+			for (int k = 0; k < forceLocalRotation.Length; k++)
+			{
+				if (componentsInChildren[i].name == forceLocalRotation[k].name)
+				{
+					array2.Push(componentsInChildren[i]);
+				}
+			}
+		}
+		lerpLocalRotationSource = (array.ToBuiltin(typeof(Transform)) as Transform[]);
+		forceLocalRotationSource = (array2.ToBuiltin(typeof(Transform)) as Transform[]);
+	}
+}
