@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 public class BouncePrefab : MonoBehaviour
 {
     [Header("-------Autoget Components-------")]
-    public IsGrounded isGrounded;
+    public p isGrounded;
 
     [Header("-------Input-------")]
     public GameObject[] prefabs;
@@ -16,8 +16,8 @@ public class BouncePrefab : MonoBehaviour
 
     public virtual void Start()
     {
-        // Expects a parent; IsGrounded is searched among the parent's children, siblings included.
-        isGrounded = transform.parent.GetComponentInChildren<IsGrounded>();
+        // Expects a parent; p is searched among the parent's children, siblings included.
+        isGrounded = transform.parent.GetComponentInChildren<p>();
     }
 
     public virtual void Update()

@@ -14,7 +14,7 @@ public class CharacterScriptMng : MonoBehaviour
 	public JumpSwimAnimation jumpSwimAnimation;
 	public LookUp lookUp;
 	public Crouch crouch;
-	public IsGrounded isGrounded;
+	public p isGrounded;
 	public SideDetection sideDetection;
 	public StopFrictionDrag frictionDrag;
 	public ForceFriction forceFriction;
@@ -49,7 +49,7 @@ public class CharacterScriptMng : MonoBehaviour
 		jumpSwimAnimation = (JumpSwimAnimation) GetComponentInChildren(typeof(JumpSwimAnimation));
 		lookUp = (LookUp) GetComponentInChildren(typeof(LookUp));
 		crouch = (Crouch) GetComponentInChildren(typeof(Crouch));
-		isGrounded = (IsGrounded) GetComponentInChildren(typeof(IsGrounded));
+		isGrounded = (p) GetComponentInChildren(typeof(p));
 		sideDetection = (SideDetection) GetComponentInChildren(typeof(SideDetection));
 		frictionDrag = (StopFrictionDrag) GetComponentInChildren(typeof(StopFrictionDrag));
 		forceFriction = (ForceFriction) GetComponentInChildren(typeof(ForceFriction));

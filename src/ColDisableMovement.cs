@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class ColDisableMovement : MonoBehaviour
 {
-	public IsGrounded isGrounded;
+	public p isGrounded;
 	public SideMovement sideMovement;
 	public bool debug;
 	
@@ -15,7 +15,7 @@ public class ColDisableMovement : MonoBehaviour
 
 	public virtual void Start()
 	{
-		isGrounded = (IsGrounded) GetComponentInChildren(typeof(IsGrounded));
+		isGrounded = (p) GetComponentInChildren(typeof(p));
 		sideMovement = (SideMovement) GetComponentInChildren(typeof(SideMovement));
 	}
 

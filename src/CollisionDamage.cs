@@ -10,7 +10,7 @@ public class CollisionDamage : MonoBehaviour
 	public float minSpeed = 0.5f;
 	public SpeedType sType;
 	public PlayRandomSound sound;
-	public IsGrounded isGrounded;
+	public p isGrounded;
 	public bool onlyAirDamage;
 	public float maxDamage = 9999;
 	public float minDamage;

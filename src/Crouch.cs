@@ -13,7 +13,7 @@ public class Crouch : MonoBehaviour
 	public SideMovementAnimation sideMovementAnimation;
 	public JumpSwim jumpSwim;
 	public ControllerInput controller;
-	public IsGrounded isGrounded;
+	public p isGrounded;
 	public Animation animationComponent;
 	public CapsuleCollider charCollider;
 	public Vector3 standColliderCenter;
@@ -30,7 +30,7 @@ public class Crouch : MonoBehaviour
 		sideMovementAnimation = (SideMovementAnimation) transform.parent.GetComponentInChildren(typeof(SideMovementAnimation));
 		jumpSwim = (JumpSwim) transform.parent.GetComponentInChildren(typeof(JumpSwim));
 		controller = (ControllerInput) transform.parent.GetComponentInChildren(typeof(ControllerInput));
-		isGrounded = (IsGrounded) transform.parent.GetComponentInChildren(typeof(IsGrounded));
+		isGrounded = (p) transform.parent.GetComponentInChildren(typeof(p));
 		animationComponent = (Animation) transform.parent.GetComponent(typeof(Animation));
 		charCollider = (CapsuleCollider) transform.parent.GetComponent(typeof(Collider));
 		frameGroups = (UVFrameGroups) transform.parent.GetComponentInChildren(typeof(UVFrameGroups));

@@ -87,9 +87,9 @@ public class FindUtility : MonoBehaviour
         return uvGroup;
     }
 
-	public static IsGrounded ReverseFindIsGrounded(Transform startSearchFrom)
+	public static p ReverseFindIsGrounded(Transform startSearchFrom)
 	{
-		IsGrounded isGrounded = startSearchFrom.GetComponentInChildren(typeof(IsGrounded)) as IsGrounded;
+		p isGrounded = startSearchFrom.GetComponentInChildren(typeof(p)) as p;
 
 		if (isGrounded == null && startSearchFrom.parent != null)
 			isGrounded = ReverseFindIsGrounded(startSearchFrom.parent);

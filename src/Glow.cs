@@ -48,7 +48,7 @@ public class Glow : MonoBehaviour
 		{
 			// Any mismatch between particles and glow items triggers a rebuild, which may run once
 			// per mismatching index.
-			if(i >= particleArray.Length || i >= glowItems.Length ||  glowItems[i] == null || ScriptsForUnityRuntimeUtility.EqualityOperator(particleArray[i], null))
+			if(i >= particleArray.Length || i >= glowItems.Length ||  glowItems[i] == null || Boo.Lang.Runtime.RuntimeServices.EqualityOperator(particleArray[i], null))
 			{
 				SetGlowItems();
 			}
@@ -59,7 +59,7 @@ public class Glow : MonoBehaviour
 			(
 				i < glowItems.Length && 
 				i < particleArray.Length &&
-				ScriptsForUnityRuntimeUtility.EqualityOperator(particleArray[i], null) == false &&
+				Boo.Lang.Runtime.RuntimeServices.EqualityOperator(particleArray[i], null) == false &&
 				glowItems[i] != null
 			)
 			{
@@ -117,7 +117,7 @@ public class Glow : MonoBehaviour
 				particleArray[i].energy = Mathf.Infinity;
 
 				var isInFadeArea = false;
-				if(ScriptsForUnityRuntimeUtility.EqualityOperator(glowFadeOutAreas, null) == false)
+				if(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(glowFadeOutAreas, null) == false)
 				{
 					for(var j = 0; j < glowFadeOutAreas.Length; j++)
 					{

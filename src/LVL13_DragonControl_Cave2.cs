@@ -134,7 +134,7 @@ public class LVL13_DragonControl_Cave2 : MonoBehaviour
 		
 		// Any non-leg collision wakes the dragon; leg colliders were left out of dragonCols in
 		// GetDragon.
-		if(ScriptsForUnityRuntimeUtility.EqualityOperator(dragonCols, null) == false)
+		if(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(dragonCols, null) == false)
 		{
 			for(var i = 0; i < dragonCols.Length; i++)
 			{

@@ -352,7 +352,7 @@ public class OpenDoor : MonoBehaviour
 				else // Player does have key in hand, and key is set, open door.
 				{
 					pickRB.Drop ();
-					key.GetComponentInChildren<CollectItemEffect>().fadeNow = true;
+					key.GetComponentInChildren<FadeAndDestroy>().beginDestroy = true;
 					
 					if (keyUsed_CreatePrefab != null)
 					{

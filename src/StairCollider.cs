@@ -45,7 +45,7 @@ public class StairCollider : MonoBehaviour
 		character.characterHealth = obj.GetComponentInChildren<Health>();
 		character.maxDeltaPos = obj.GetComponentInChildren<MaxRigidbodyDeltaPos>();
 		character.sideMovementAnimation = obj.GetComponentInChildren<SideMovementAnimation>();
-		character.isGrounded = obj.GetComponentInChildren<IsGrounded>();
+		character.isGrounded = obj.GetComponentInChildren<p>();
 		character.rb = obj.GetComponentInChildren<Rigidbody>();
 		character.sideMovement = obj.GetComponentInChildren<SideMovement>();
 		character.groundAndle = obj.GetComponentInChildren<GroundAngle>();

@@ -49,7 +49,7 @@ public class TuneOnPick : MonoBehaviour
                     obj.transform.position = pickable.transform.position;
                 }
 			}
-			else if(!pickable.isEnabled.current) GetPickable();
+			else if(!pickable.enabled) GetPickable();
 		}
 	}
 
