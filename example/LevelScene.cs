@@ -6,5 +6,8 @@ public static class LevelScene
 {
     public static void Build()
     {
+        LevelProps.Build();
+        LevelEnemies.Build();
+        LevelWorld.Build();
     }
 }
