@@ -16,13 +16,14 @@ public class Unparent : MonoBehaviour
 	{
 		if(!waitForEndOfFrame)
 		transform.parent = null;
+		else
+		StartCoroutine(UnparentEOF());
 	}
 	
 	
 	
 	/// <summary>
-	/// Coroutine version that detaches at end of frame; nothing here starts it, so
-	/// waitForEndOfFrame relies on someone else calling it.
+	/// Coroutine version that detaches at end of frame; Start runs it when waitForEndOfFrame is set.
 	/// </summary>
 	public virtual IEnumerator  UnparentEOF ()
 	{
