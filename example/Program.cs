@@ -42,7 +42,7 @@ public static class Program
         Engine.Touching = false;
     }
 
-    // scene, the current game and level, and the player's position and health when there is one
+    // scene, the current game and level, a question on screen, and the player's position and health when there is one
     public static string Status()
     {
         string s = "[" + Engine.ActiveScene + "]";
@@ -50,6 +50,8 @@ public static class Program
         HoldGlobalValues global = UnityEngine.Object.FindObjectOfType<HoldGlobalValues>();
         if (start != null) s += " game " + start.currentGame + " level " + start.currentLevel;
         else if (global != null) s += " game " + global.currentGame + " level " + global.currentLevel;
+        foreach (InputQuestion q in UnityEngine.Object.FindObjectsOfType<InputQuestion>())
+            if (q.showingSign.current && q.setText != null) s += " question \"" + string.Join(" ", q.setText) + "\"";
         GameObject player = GameObject.FindWithTag("Player");
         if (player != null)
         {

@@ -69,6 +69,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            FillSerialized(c, 0);
             c.gameObject = this;
             components.Add(c);
             Engine.Register(c);
@@ -76,6 +77,30 @@ namespace UnityEngine
             return c;
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        // As Unity's serializer does for a new script: its null serialized arrays and lists become
+        // empty, null curves blank, and null fields of the game's [Serializable] classes get an
+        // instance (nested too).
+        static void FillSerialized(object o, int depth)
+        {
+            if (depth > 6) return;
+            for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, System.Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (ft == typeof(AnimationCurve)) f.SetValue(o, new AnimationCurve());
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false)
+                        && ft.Assembly != typeof(Object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null && (ft.Namespace == null || !ft.Namespace.StartsWith("System")))
+                    {
+                        object v = Activator.CreateInstance(ft);
+                        f.SetValue(o, v);
+                        FillSerialized(v, depth + 1);
+                    }
+                }
+        }
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -59,7 +59,10 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
             }
-            return found.ToArray();
+            // As in Unity, the array's element type is the type asked for, so callers may cast it.
+            var typed = (Object[])System.Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }

@@ -30,6 +30,7 @@ namespace UnityEngine
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            if (p != null && p.IsChildOf(this)) return;   // as Unity: no parent that would make a loop (itself too)
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
             SetParentRaw(p);
