@@ -1,9 +1,110 @@
-// Adds to the example's level the rat enemy that a new user meets.
+// Adds to the example's level the rat enemy that a new user meets: a rat a few steps to the
+// player's right that waits at its spot, goes for the player once it is within reach, bites, and
+// dies to the player's punches.
+using System;
+using System.Reflection;
 using UnityEngine;
 
 public static class LevelEnemies
 {
     public static void Build()
     {
+        Rat(new Vector3(6f, 0f, 0f));
+    }
+
+    /// <summary>
+    /// A rat, feet at position. The root (tag "Rat", as RatEnemy looks for a rat holding the
+    /// key) holds the body (Rigidbody, CapsuleCollider, Animation), friction and the script manager;
+    /// each script that finds its parts through transform.parent sits on a child, as on the
+    /// player. Its ControllerInput is driven by MovementAI (ControllerType.Ai); RatEnemy waits
+    /// at "Rat Wait", flees toward "Rat Escape", and keeps its "Hold Position" child.
+    /// </summary>
+    public static GameObject Rat(Vector3 position)
+    {
+        var root = new GameObject("Rat");
+        root.tag = "Rat";
+        root.transform.position = position;
+
+        var rb = root.AddComponent<Rigidbody>();
+        rb.mass = 1f;
+        rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+        var col = root.AddComponent<CapsuleCollider>();
+        col.center = new Vector3(0f, 0.4f, 0f);
+        col.height = 0.8f;
+        col.radius = 0.3f;
+        var anim = root.AddComponent<Animation>();
+        root.AddComponent<CharacterScriptMng>();
+        root.AddComponent<StopFrictionDrag>();
+        root.AddComponent<ForceFriction>();
+
+        GameObject Part(string name, params Type[] types)
+        {
+            var go = new GameObject(name, types);
+            go.transform.SetParent(root.transform, false);
+            return go;
+        }
+
+        // The body mesh, which Squash scales. The punches look for the tag "Enemy" on a child and
+        // hit its parent, the character.
+        var body = Part("Body");
+        body.tag = "Enemy";
+        body.AddComponent<Squash>().characterIsParent = false;
+        Part("Head").transform.localPosition = new Vector3(0f, 0.6f, 0f);
+        Part("Controller Input", typeof(ControllerInput)).GetComponent<ControllerInput>().controllerType = ControllerType.Ai;
+        Part("Side Movement", typeof(SideMovement));
+        Part("Jump Swim", typeof(JumpSwim));
+        Part("Ground Sensor", typeof(p)).GetComponent<p>().rayOriginOffset = 0.3f;
+        var side = Part("Side Detection", typeof(SideDetection)).GetComponent<SideDetection>();
+        side.rayOrigin = new Vector3(0f, 0.4f, 0f);
+        side.IgnoreOwn();
+        var health = Part("Health", typeof(Health), typeof(Hurt)).GetComponent<Health>();
+        health.health = 100f;
+        health.destroyOnDeath = true;
+        Part("Pick Up", typeof(PickUpRigidbody));
+        Part("Under Water", typeof(UnderWater));
+        Part("Movement AI", typeof(MovementAI));
+
+        // The bite: MeleeAttackSimple with its still animation on the same object, hitting the
+        // player (tag "Player") through its Health.
+        var bite = Part("Bite", typeof(MeleeAttackSimple), typeof(PlayStillAnimation));
+        var attack = bite.GetComponent<MeleeAttackSimple>();
+        attack.enemyTag = "Player";
+        attack.attackRange = 1.5f;
+        attack.attackPower = 20f;
+        attack.applyForceTime = 0.1f;
+        attack.smokePrefab = Blank("Bite Smoke");
+        attack.punchHitEffectPrefab = Blank("Bite Hit");
+        bite.GetComponent<PlayStillAnimation>().stillAnimation = new AnimationClip { name = "bite", length = 0.4f };
+
+        var ai = Part("Rat AI", typeof(RatEnemy)).GetComponent<RatEnemy>();
+        ai.delayAttack = 0.3f;
+        var hold = new GameObject("Hold Position");
+        hold.transform.SetParent(ai.transform, false);
+        var wait = new GameObject("Rat Wait");
+        wait.transform.position = position;
+        ai.waitingPlayerPosition = wait.transform;
+        var escape = new GameObject("Rat Escape");
+        escape.transform.position = position + new Vector3(8f, 0f, 0f);
+        ai.escapeLocation = new[] { escape.transform };
+
+        // Blank clips for every clip the scripts play by name, added to the body's Animation.
+        foreach (Component c in root.GetComponentsInChildren<MonoBehaviour>()) Clips(c, anim);
+        return root;
+    }
+
+    // A prefab with no art (an effect the scripts instantiate).
+    static Transform Blank(string name) { return Engine.Asset(() => new GameObject(name)).transform; }
+
+    // Gives each unset AnimationClip field of a script a blank clip, and adds every clip the
+    // script holds to the character's Animation (the art a scene would hold).
+    static void Clips(Component c, Animation anim)
+    {
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            if (f.FieldType != typeof(AnimationClip)) continue;
+            var clip = (AnimationClip)f.GetValue(c);
+            if (clip == null) { clip = new AnimationClip { name = c.GetType().Name + " " + f.Name, length = 1f }; f.SetValue(c, clip); }
+            if (anim[clip.name] == null) anim.AddClip(clip, clip.name);
+        }
     }
 }

@@ -271,7 +271,8 @@ public class Fireball : MonoBehaviour
 					continue;
 				}
 				float distance = Vector3.Distance(base.transform.position, targets[i].position + distCheckOffset);
-				if (distance < targetDestroyDist)
+				// A fireball already bursting (destroyed at the end of the next frame) hits no more.
+				if (distance < targetDestroyDist && !destroy.current)
 				{
 					destroy.current = true;
 					Health targetHealth = targets[i].GetComponentInChildren<Health>();

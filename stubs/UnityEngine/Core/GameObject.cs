@@ -176,7 +176,7 @@ namespace UnityEngine
                 foreach (GameObject go in Engine.LiveObjects())
                 {
                     if (go.name != parts[0] || !go.activeInHierarchy || (rooted && go.transform.parent != null)) continue;
-                    Transform t = go.transform.Find(string.Join("/", parts.Skip(1)));
+                    Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 return null;
