@@ -395,6 +395,15 @@ public class Pause : MonoBehaviour
         // listed here or have its object named in noPauseNames.
         for (idNum = 0; idNum < allScripts.Length; idNum++)
 		{
+			// Disabled scripts are recorded by their index in allScripts, not by reference, so
+			// UnStopGame can leave them off, the ones kept running below too; this only holds
+			// while allScripts is the same array StopGame filled, which is why UnStopGame never
+			// re-queries it.
+			if(allScripts[idNum].enabled == false)
+			{
+				alreadyDisabled.Push(idNum);
+				continue;
+			}
 			if(allScripts[idNum] == this
 			   || allScripts[idNum] == controller
 			   || allScripts[idNum] == globalValues
@@ -454,13 +463,7 @@ public class Pause : MonoBehaviour
 			if(allIdIgnoreThis)
 				continue;
 			
-			// Disabled scripts are recorded by their index in allScripts, not by reference, so
-			// UnStopGame can leave them off; this only holds while allScripts is the same array
-			// StopGame filled, which is why UnStopGame never re-queries it.
-			if(allScripts[idNum].enabled == false)
-				alreadyDisabled.Push(idNum);
-			else
-                allScripts[idNum].enabled = false;
+            allScripts[idNum].enabled = false;
         }
 
         alreadyDisabledKinematicRB.Clear();

@@ -259,6 +259,19 @@ public class PlayerJobTests : PlayerWorld
     }
 
     [Fact]
+    public void J16_AScriptOffBeforeThePauseStaysOff_EvenOneThePauseKeepsRunning()
+    {
+        Level();
+        Death death = player.GetComponent<Death>();
+        death.enabled = false;
+        Hold(3, "return");
+        Run(5);
+        Hold(3, "return");
+        Assert.False(death.enabled);
+        Assert.True(player.GetComponentInChildren<SideMovement>().enabled);
+    }
+
+    [Fact]
     public void J27_CameraFollowsThePlayer_ShakeSettles()
     {
         Level();
