@@ -44,13 +44,13 @@ public class ColorByBounds : MonoBehaviour {
 					
 				}
 				
-				// With fadeSpeed 0.4, a full change from 0 to 1 takes 2.5 s.
-				inDoorFogs[i].lerpValue = Mathf.MoveTowards(inDoorFogs[i].lerpValue, lerp, Time.deltaTime * fadeSpeed);
-				
 				// Once the value has settled at its target, the material is left alone, which
 				// avoids redundant SetColor calls.
 				if ( inDoorFogs[i].lerpValue == 1 && lerp == 1 ) continue;
 				if ( inDoorFogs[i].lerpValue == 0 && lerp == 0 ) continue;
+				
+				// With fadeSpeed 0.4, a full change from 0 to 1 takes 2.5 s.
+				inDoorFogs[i].lerpValue = Mathf.MoveTowards(inDoorFogs[i].lerpValue, lerp, Time.deltaTime * fadeSpeed);
 				
 				// These lines set lerp to the value it already holds and change nothing.
 				if ( inDoorFogs[i].lerpValue <= 0.99f && lerp == 1 ) lerp = 1;
@@ -58,7 +58,7 @@ public class ColorByBounds : MonoBehaviour {
 				
 				for (int e = 0 ; e < inDoorFogs[i].elements.Length ; e++ )
 				{
-					Color finalColor = Color.Lerp( inDoorFogs[i].elements[e].noCharacterColor, inDoorFogs[i].elements[e].hasCharacterColor, inDoorFogs[i].lerpValue );
+					Color finalColor = Color.Lerp( inDoorFogs[i].elements[e].hasCharacterColor, inDoorFogs[i].elements[e].noCharacterColor, inDoorFogs[i].lerpValue );
 					if ( inDoorFogs[i].elements[e].colorRenderer != null )
 						inDoorFogs[i].elements[e].colorRenderer.material.SetColor( inDoorFogs[i].elements[e].propertyName, finalColor );
 					

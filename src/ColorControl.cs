@@ -145,10 +145,10 @@ public class ColorControl : MonoBehaviour
 			
 			if(vCSHade != null){
 				if(useVCShade){
-					// Water and sickness tints take priority over shading; the shade is sampled
-					// every third frame to save work.
+					// Water and sickness tints take priority over shading; the shade of the start
+					// colour is sampled every third frame to save work.
 					if(!underWaterColor && !sickColor && Time.frameCount % 3 == 0){
-						Color retCol = vCSHade.GetColorOnPos(character.position, useRenderer.material.color, objTag);
+						Color retCol = vCSHade.GetColorOnPos(character.position, startColor, objTag);
 						if(vcShadeForceFullAplha) retCol.a = 1;
 						useRenderer.material.color = retCol;
 					}

@@ -142,6 +142,7 @@ public class SetActiveManager : MonoBehaviour {
 					} else { //OTHERWISE, GIVE BACK TO THE GROUP DEFAULT
 						
 						managedObj.disableOnDist = disableOnDist;
+						activationDist = disableOnDist;
 						
 					}
 					
