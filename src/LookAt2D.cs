@@ -115,7 +115,7 @@ public class LookAt2D : MonoBehaviour
 			}
 			float dist1 = Vector3.Distance(transform.position, target.transform.position);
 			float num = Vector3.Distance(transform.position, array[i].transform.position);
-			if (dist1 >= num)
+			if (dist1 <= num)
 			{
 				continue;
 			}

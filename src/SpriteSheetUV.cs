@@ -20,9 +20,9 @@ public class SpriteSheetUV : MonoBehaviour {
           Vector2 offset = rend.material.mainTextureOffset;
           offset.x = offsetX;
           rend.material.mainTextureOffset = offset;
-          // Rows are counted from the bottom of the texture. For a 4x4 grid, frame 6 gives
+          // Rows of gridSize.x cells are counted from the bottom of the texture. For a 4x4 grid, frame 6 gives
           // floor((15 − 6) / 4) / 4 = 0.5.
-          float offsetY = ( Mathf.Floor((frameCount-1-currentFrame)/gridSize.y)  ) / gridSize.y;
+          float offsetY = ( Mathf.Floor((frameCount-1-currentFrame)/gridSize.x)  ) / gridSize.y;
           offset = rend.material.mainTextureOffset;
           offset.y = offsetY;
           rend.material.mainTextureOffset = offset;
@@ -45,7 +45,7 @@ public class SpriteSheetUV : MonoBehaviour {
           Vector2 offset = rend.material.mainTextureOffset;
           offset.x = offsetX;
           rend.material.mainTextureOffset = offset;
-          float offsetY = ( Mathf.Floor((frameCount-1-currentFrame)/gridSize.y)  ) / gridSize.y;
+          float offsetY = ( Mathf.Floor((frameCount-1-currentFrame)/gridSize.x)  ) / gridSize.y;
           offset = rend.material.mainTextureOffset;
           offset.y = offsetY;
           rend.material.mainTextureOffset = offset;
