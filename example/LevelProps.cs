@@ -211,6 +211,8 @@ public static class LevelProps
         cc.debug = false;
         Add<p>(Obj("Ground Sensor", position, cage.transform));
         Add<PickUpRigidbody>(Obj("Hold Cat", position + new Vector3(0f, 1f, 0f), cage.transform));
+        // The bars: the punches look for the tag "Enemy" on a child and hit its parent, the cage.
+        Common.Art("Cage Mesh", cage.transform).tag = "Enemy";
         Health health = Add<Health>(Obj("Health", position, cage.transform));
         health.health = 30f;
         health.destroyOnDeath = true;
