@@ -24,7 +24,7 @@ public static class IslandScene
         start.enterLevelAudio = Common.Sound("Enter Level", start.transform, 1f);
         start.levels = new IslandLevel[Scenes.LevelNames.Length];
         for (int i = 0; i < start.levels.Length; i++)
-            start.levels[i] = new IslandLevel { levelNameString = Scenes.LevelNames[i], cameraPosition = new Vector3(i * 2f, 0, 0) };
+            start.levels[i] = new IslandLevel { levelNameString = Scenes.LevelNames[i], cameraPosition = Spot(i) };
         start.titleScript = Title(start.transform);
 
         GameObject menu = Common.MenuSounds();
@@ -46,6 +46,11 @@ public static class IslandScene
         Prospero();
         LevelBaloons(start.transform);
         MapSigns();
+        MapTouchPoints();
+        Trails();
+        CatFlags();
+        IslandName(start);
+        LoadingText();
 
         GameObject settings = Common.Obj("Settings");
         settings.AddComponent<MobileSettings>();
@@ -115,7 +120,10 @@ public static class IslandScene
     // "Game Select": three slots on bones, their texts under "Game A/B/C", and the cursor.
     static void GameSelect(Transform parent)
     {
-        GameObject go = Common.Art("Game Select", Camera.main.transform, new Vector3(0, 0, 4));
+        // The menu lies on its local x/z plane, turned to face the camera (local z is up on the
+        // screen: the game row above the trash bin row), in the upper part of the screen.
+        GameObject go = Common.Art("Game Select", Camera.main.transform, new Vector3(0, 0.9f, 4));
+        go.transform.localRotation = Quaternion.Euler(-90, 0, 0);
         GameSelect select = go.AddComponent<GameSelect>();
         select.menuRenderer = go.GetComponent<Renderer>();
         Transform[] bones = new Transform[3];
@@ -147,6 +155,168 @@ public static class IslandScene
         cursor.cursorSound = Common.Sound("Cursor Sound", cursorObj.transform);
         cursor.cursorSoundPitch.speed = 2;
         cursor.cursorSoundPan.speed = 2;
+
+        // A touch point on each slot's game row and trash bin row.
+        for (int i = 0; i < 3; i++)
+            for (int row = 0; row < 2; row++)
+            {
+                TouchPoint tp = TouchPoint("Touch Game " + "ABC"[i] + (row == 0 ? "" : " Trash"), go.transform, new Vector3(x[i], 0, row == 0 ? 0.557f : 0.108f), "GameSelect");
+                tp.useArea = true;
+                tp.areaSize = new Vector2(0.05f, 0.04f);
+                TouchPointSelectGame pick = Common.Obj("Select Game", tp.transform).AddComponent<TouchPointSelectGame>();
+                pick.game = i;
+                pick.row = row;
+                pick.linkToRenderer = texts[i].GetComponent<Renderer>();
+            }
+    }
+
+    // A touch point (its blank art shrinks away while it is off) that broadcasts a message.
+    static TouchPoint TouchPoint(string name, Transform parent, Vector3 localPos, string message)
+    {
+        GameObject go = Common.Art(name, parent, localPos);
+        TouchPoint tp = go.AddComponent<TouchPoint>();
+        tp.pointRenderer = go.GetComponent<Renderer>();
+        tp.broadcastMessage = message;
+        return tp;
+    }
+
+    // Where each level sits on the map (index = level), one step apart along the links: the
+    // Tower right of the Prologue, the Lost Temple up from the Dark Forest, and so on.
+    static readonly Vector2[] Spots =
+    {
+        new Vector2(0, 0), new Vector2(0, 0), new Vector2(1, 0), new Vector2(2, 0), new Vector2(2, 1), new Vector2(1, 1), new Vector2(0, 1),
+        new Vector2(1, 2), new Vector2(-1, 1), new Vector2(-1, 2), new Vector2(0, 2.6f), new Vector2(-1, 0), new Vector2(-2, 1), new Vector2(0.2f, 3f)
+    };
+    public static Vector3 Spot(int level) { return new Vector3(Spots[level].x * 5f, Spots[level].y * 5f, 0); }
+
+    // The map's links (both ways), as StartScreen walks them.
+    public static readonly int[][] Links =
+    {
+        new[] { 1, 2 }, new[] { 2, 3 }, new[] { 3, 4 }, new[] { 4, 5 }, new[] { 5, 6 }, new[] { 5, 7 }, new[] { 6, 8 },
+        new[] { 8, 9 }, new[] { 9, 10 }, new[] { 8, 11 }, new[] { 8, 12 }, new[] { 7, 13 }
+    };
+
+    static int[] Neighbours(int level)
+    {
+        var list = new System.Collections.Generic.List<int>();
+        foreach (int[] l in Links) { if (l[0] == level) list.Add(l[1]); if (l[1] == level) list.Add(l[0]); }
+        return list.ToArray();
+    }
+
+    // A touch point on each level of the map: touching a neighbour of the current level walks
+    // there, touching the current level asks to enter it.
+    static void MapTouchPoints()
+    {
+        for (int i = 1; i < Scenes.LevelNames.Length; i++)
+        {
+            TouchPoint tp = TouchPoint("Touch " + Scenes.LevelNames[i], null, Spot(i) + new Vector3(0, 0, -0.5f), "EnterLevel");
+            TouchPointLevels levels = Common.Obj("Touch Level", tp.transform).AddComponent<TouchPointLevels>();
+            levels.goToLevel = i;
+            levels.onLevels = Neighbours(i);
+        }
+    }
+
+    // A particle trail along each link, lit from the current level toward the open levels next
+    // to it (Trails), its particles carried along the link's curve (ParticleFollowTrail,
+    // TrailPosition).
+    static void Trails()
+    {
+        GameObject trailsObj = Common.Obj("Trails");
+        Trails trails = trailsObj.AddComponent<Trails>();
+        trails.animationPathComp = GameObject.Find("Island Animation Path").GetComponent<Animation>();
+        var trailOf = new ParticleFollowTrail[Links.Length];
+        for (int k = 0; k < Links.Length; k++)
+        {
+            Vector3 a = Spot(Links[k][0]), b = Spot(Links[k][1]);
+            GameObject go = Common.Obj("Trail " + Scenes.LevelNames[Links[k][0]] + "-" + Scenes.LevelNames[Links[k][1]], trailsObj.transform);
+            for (int j = 0; j < 4; j++)
+                Common.Obj("Point " + j, go.transform, Vector3.Lerp(a, b, j / 3f) + new Vector3(0, j == 1 || j == 2 ? 0.6f : 0f, 0.2f));
+            go.AddComponent<TrailPosition>();
+            ParticleEmitter emitter = go.AddComponent<ParticleEmitter>();
+            emitter.minSize = emitter.maxSize = 0.2f;
+            go.AddComponent<ParticleRenderer>();
+            trailOf[k] = go.AddComponent<ParticleFollowTrail>();
+            trailOf[k].speed = 2f;
+            trailOf[k].rate = 4f;
+        }
+        trails.levelBranches = new LevelBranches[Scenes.LevelNames.Length - 1];
+        for (int i = 1; i < Scenes.LevelNames.Length; i++)
+        {
+            var branches = new System.Collections.Generic.List<levelBranchTrail>();
+            for (int k = 0; k < Links.Length; k++)
+            {
+                if (Links[k][0] == i) branches.Add(new levelBranchTrail { trail = trailOf[k], reverse = false, targetLevel = Links[k][1] });
+                if (Links[k][1] == i) branches.Add(new levelBranchTrail { trail = trailOf[k], reverse = true, targetLevel = Links[k][0] });
+            }
+            trails.levelBranches[i - 1] = new LevelBranches { level = i, branches = branches.ToArray() };
+        }
+    }
+
+    // A flag pole by each level; CatFlags raises a flag on each open level, its cloth solid once
+    // the level is completed, with one face per cat saved there.
+    static void CatFlags()
+    {
+        GameObject Flag(int cats) => Engine.Asset(() =>
+        {
+            GameObject root = Common.Obj("Flag " + cats + " Cats");
+            Animation anim = root.AddComponent<Animation>();
+            Common.Clip(anim, "Flag Drop", 1f);
+            Common.Clip(anim, "Flag Idle", 2f);
+            GameObject cloth = Common.Art("Flag Cloth", root.transform);
+            Renderer rend = cloth.GetComponent<Renderer>();
+            // pole, cloth, then the slots for the saved cats' faces
+            string[] slots = { "Flag Pole", "Flag Cloth", "Cat Face 1", "Cat Face 2", "Cat Face 3" };
+            rend.sharedMaterials = System.Array.ConvertAll(slots, n => new Material(Shader.Find("Standard")) { name = n });
+            return root;
+        });
+
+        GameObject flagsObj = Common.Obj("Cat Flags");
+        CatFlags flags = flagsObj.AddComponent<CatFlags>();
+        flags.flagSound = Common.Sound("Flag Sound", flagsObj.transform);
+        GameObject none = Flag(0), one = Flag(1), two = Flag(2), full = Flag(3);
+        Texture[] faces = { new Texture { name = "Cat 1" }, new Texture { name = "Cat 2" }, new Texture { name = "Cat 3" } };
+        flags.catFlags = new CatFlag[Scenes.LevelNames.Length - 1];
+        for (int i = 1; i < Scenes.LevelNames.Length; i++)
+        {
+            GameObject pole = Common.Obj("Flag Pole " + Scenes.LevelNames[i], flagsObj.transform, Spot(i) + new Vector3(0.8f, 0, 0));
+            Animation anim = pole.AddComponent<Animation>();
+            flags.catFlags[i - 1] = new CatFlag
+            {
+                levelID = i,
+                show = new ToggleBoolean(),
+                animComp = anim,
+                animClip = Common.Clip(anim, "Flag Raise", 1f),
+                animTimeControl = new FloatMoveTowards(),
+                flagIdleWeightControl = new FloatLerp(),
+                flagPrefabNoCats = none, flagPrefabOneCat = one, flagPrefabTwoCats = two, flagPrefabFull = full,
+                cat1_Texture = faces[0], cat2_Texture = faces[1], cat3_Texture = faces[2],
+            };
+        }
+    }
+
+    // The island's name on a scroll that unrolls once a game is loaded.
+    static void IslandName(StartScreen start)
+    {
+        GameObject go = Common.Obj("Island Name", Camera.main.transform, new Vector3(0, -2.2f, 6));
+        Animation anim = go.AddComponent<Animation>();
+        PlayAnimation play = go.AddComponent<PlayAnimation>();
+        play.animationClip = Common.Clip(anim, "Scroll Open", 1f);
+        play.speed = 1;
+        Common.Art("Scroll", go.transform);
+        Common.Art("Island Name Text", go.transform, new Vector3(0, 0, -0.05f));
+        go.AddComponent<ScrollIslandName>().startScreen = start;
+    }
+
+    // "Loading Text": kept across scene loads (PreserveAfterSceneChange), it follows the main
+    // camera (Parent) and shows while the spiral is not fully open (LoadingText).
+    static void LoadingText()
+    {
+        Transform cam = Camera.main.transform;
+        GameObject go = Common.Obj("Loading Text", null, cam.position + new Vector3(2.5f, -1.5f, 4));
+        go.AddComponent<Parent>().target = cam;
+        go.AddComponent<PreserveAfterSceneChange>();
+        go.AddComponent<LoadingText>();
+        Common.Art("Loading", go.transform);
     }
 
     // "Prospero (Island)" walks on "Island Animation Path", whose clips are the paths between
@@ -157,12 +327,27 @@ public static class IslandScene
         Animation pathAnim = path.AddComponent<Animation>();
 
         GameObject go = Common.Obj("Prospero (Island)");
+        go.tag = "Player";
         ProsperoIsland p = go.AddComponent<ProsperoIsland>();
         Animation anim = go.AddComponent<Animation>();
         p.idleAnimationClip = Common.Clip(anim, "Island Idle", 1f);
         p.runAnimationClip = Common.Clip(anim, "Island Run", 0.6f);
         p.griffinRideAnim = Common.Clip(anim, "Island Griffin Ride", 1f);
         Common.Art("Prospero Art", go.transform);
+
+        // Dust puffs behind him while he runs along a path.
+        GameObject smoke = Common.Obj("Run Smoke", go.transform, new Vector3(0, 0.1f, 0));
+        PrefabGenerator puffs = smoke.AddComponent<PrefabGenerator>();
+        puffs.prefab = Engine.Asset(() =>
+        {
+            GameObject puff = Common.Art("Run Smoke Puff");
+            puff.AddComponent<TimedDestroy>().destroyTriggerTime = 0.5f;
+            return puff;
+        });
+        puffs.everySeconds = 0.1f;
+        puffs.changeScale = true;
+        puffs.enabled = false;
+        smoke.AddComponent<ProsperoIslandSmoke>().scaleMultiplier = 0.5f;
 
         p.path_House_Tower = Common.Clip(pathAnim, "Path House-Tower", 2f);
         p.path_Tower_DarkForest = Common.Clip(pathAnim, "Path Tower-DarkForest", 2f);

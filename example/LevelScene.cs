@@ -28,8 +28,9 @@ public static class LevelScene
 
     /// <summary>
     /// The player, "Prospero" (tag "Player"), feet at position. The root holds the body
-    /// (Rigidbody, CapsuleCollider, Animation), the script manager, friction, frame groups and
-    /// Death; each script that looks its parts up through transform.parent sits on a child.
+    /// (Rigidbody, CapsuleCollider, Animation, a renderer), the script manager, friction, frame
+    /// groups and Death, and a "Shadow" child; each script that looks its parts up through
+    /// transform.parent sits on a child.
     /// </summary>
     public static GameObject Player(Vector3 position)
     {
@@ -45,6 +46,9 @@ public static class LevelScene
         col.height = 1.8f;
         col.radius = 0.4f;
         var anim = root.AddComponent<Animation>();
+        // The root's renderer and the blob shadow: Health hides both on a fake destroy.
+        root.AddComponent<MeshRenderer>();
+        Common.Art("Shadow", root.transform).AddComponent<Shadow>();
         root.AddComponent<CharacterScriptMng>();
         root.AddComponent<StopFrictionDrag>();
         root.AddComponent<ForceFriction>();
@@ -58,8 +62,15 @@ public static class LevelScene
             return go;
         }
 
-        // The body mesh: Squash scales it, while SideMovement flips the root.
-        Part("Body").AddComponent<Squash>().characterIsParent = false;
+        // The body mesh: Squash scales it, while SideMovement flips the root. Its vertex colour
+        // groups are the face and leg frames (by index: eyes 0, mouth 1 as FaceAnim and Stamina
+        // use them; by name for the rest).
+        GameObject body = Part("Body", typeof(MeshFilter), typeof(MeshRenderer));
+        body.AddComponent<Squash>().characterIsParent = false;
+        Face(body, frames,
+            ("Eyes", new[] { "Open", "Closed", "Sleep", "Worried", "Happy" }),
+            ("Mouth", new[] { "Open", "Closed", "Angry", "Worried", "Hold Breath" }),
+            ("Right Leg", new[] { "Front", "Side" }));
         Part("Spine").transform.localPosition = new Vector3(0f, 1.1f, 0f);
         var head = Part("Head");
         head.transform.localPosition = new Vector3(0f, 1.6f, 0f);
@@ -77,7 +88,8 @@ public static class LevelScene
         side.rayOrigin = new Vector3(0f, 1f, 0f);
         side.feetBlockRayOrigin = new Vector3(0f, 0.2f, 0f);
         side.IgnoreOwn();
-        Part("Under Water", typeof(UnderWater));
+        // The water test point is the chest, so the player standing on a pool floor is under.
+        Part("Under Water", typeof(UnderWater)).transform.localPosition = new Vector3(0f, 1.2f, 0f);
         var feet = Part("Feet Particle", typeof(FeetParticle)).GetComponent<FeetParticle>();
         feet.smokePrefab = LevelCommon.FeetSmoke();
         feet.stepSound = new[] { Common.Sound("Step", feet.transform, 0.2f) };
@@ -123,6 +135,27 @@ public static class LevelScene
         // Blank clips for every clip the scripts play by name, added to the body's Animation.
         foreach (Component c in root.GetComponentsInChildren<MonoBehaviour>()) Clips(c, anim);
         return root;
+    }
+
+    // A blank mesh with one vertex per frame group (its own vertex colour) and the named UV
+    // frames of each group, as the character's art would hold them.
+    static void Face(GameObject art, UVFrameGroups frames, params (string group, string[] names)[] groups)
+    {
+        var mesh = new Mesh { name = art.name };
+        mesh.vertices = new Vector3[groups.Length];
+        mesh.uv = new Vector2[groups.Length];
+        var colors = new Color[groups.Length];
+        for (int g = 0; g < groups.Length; g++) colors[g] = new Color(0.2f * (g + 1), 0.5f, 0.1f);
+        mesh.colors = colors;
+        art.GetComponent<MeshFilter>().sharedMesh = mesh;
+        art.AddComponent<VertexColorGroups>().autoDetectColorGroups = true;
+        frames.uvOffsetGroups = new UVFrameGroup[groups.Length];
+        for (int g = 0; g < groups.Length; g++)
+        {
+            var offsets = new UVFrameOffset[groups[g].names.Length];
+            for (int f = 0; f < offsets.Length; f++) offsets[f] = new UVFrameOffset { name = groups[g].names[f], offset = new Vector2(0.2f * f, 0.25f * g) };
+            frames.uvOffsetGroups[g] = new UVFrameGroup { name = groups[g].group, uvOffset = offsets };
+        }
     }
 
     // A PlayStillAnimation child with its own blank clip.

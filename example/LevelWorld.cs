@@ -19,9 +19,7 @@ public static class LevelWorld
     public static void Equip(GameObject character)
     {
         // The water test point is the chest, so a character standing on the pool floor is under.
-        UnderWater underWater = character.GetComponentInChildren<UnderWater>();
-        if (underWater == null) underWater = Part(character, "Under Water", typeof(UnderWater)).GetComponent<UnderWater>();
-        underWater.transform.localPosition = new Vector3(0f, 1.2f, 0f);
+        if (character.GetComponentInChildren<UnderWater>() == null) Part(character, "Under Water", typeof(UnderWater)).transform.localPosition = new Vector3(0f, 1.2f, 0f);
         if (character.GetComponentInChildren<Stamina>() == null) Part(character, "Stamina", typeof(Stamina));
         if (character.GetComponentInChildren<Ride>() == null)
         {

@@ -98,11 +98,10 @@ public class ApplyForceBounds : MonoBehaviour {
 				// 3, multiplier 2 gives 4.
 				force.target = (desiredVelocity - targetRB.velocity) * forceMultiplier;
 				
-				// Disabled axes zero the current value, not the target, so they are cleared each
-				// frame only while the player is inside.
-				if (!useX) force.current.x = 0;
-				if (!useY) force.current.y = 0;
-				if (!useZ) force.current.z = 0;
+				// Disabled axes get no force: their target is zeroed before the lerp.
+				if (!useX) force.target.x = 0;
+				if (!useY) force.target.y = 0;
+				if (!useZ) force.target.z = 0;
 				
 			}else  force.target = Vector3.zero;
 		}

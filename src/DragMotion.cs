@@ -91,10 +91,11 @@ public class DragMotion : MonoBehaviour {
                 if (dist < dragDist) {
                     Matrix4x4 mymat = new Matrix4x4 ();
                     Matrix4x4 newMat = mymat;
-                    // The frame is placed at the other body and faces along its velocity. A
-                    // negative z for this object means it lies behind that body.
+                    // The frame is placed at the other body and faces along its velocity; its
+                    // inverse takes this object into that frame, where a negative z means it lies
+                    // behind that body.
                     newMat.SetTRS (rbs [i].transform.position, Quaternion.LookRotation(rbs[i].velocity, Vector3.forward), Vector3.one);
-                    Vector3 relPos = newMat.MultiplyPoint3x4(this.transform.position);
+                    Vector3 relPos = newMat.inverse.MultiplyPoint3x4(this.transform.position);
                     if (relPos.z < 0) {
 
                         // This body is pushed along the other body's velocity, scaled by force, so

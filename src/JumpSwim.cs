@@ -478,10 +478,7 @@ public class JumpSwim : MonoBehaviour
 
                             useSpringVector = true;
                             springVector = spring.transform.up;
-                            // verticalUntil is set from the spring's duration value as given, not
-                            // added to Time.time. FixedUpdate compares it directly against
-                            // Time.time.
-                            verticalUntil = spring.verticalDuration;
+                            verticalUntil = Time.time + spring.verticalDuration;
 
                             break;
                         }

@@ -15,12 +15,13 @@ public class TouchPointLevels : MonoBehaviour
 		startScreen = FindObjectOfType<StartScreen>();
 		controller = FindObjectOfType<ControllerInput>();
         tp = transform.parent.GetComponent<TouchPoint>();
-
-		inputQ = FindObjectsOfType<InputQuestion>();
     }
 
     public virtual void Update()
     {
+		// Looked up each frame: the popup questions are made (and destroyed) only when asked.
+		inputQ = FindObjectsOfType<InputQuestion>();
+
         // Disabled by default, enabled only on a listed level or the target level, then forced off
         // by an open question, an unavailable level or an active disableUntil.
         tp.disable = true;

@@ -78,8 +78,8 @@ namespace UnityEngine
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        // As Unity's serializer does for a new script: its null serialized arrays and lists become
-        // empty, null curves blank, and null fields of the game's [Serializable] classes get an
+        // As Unity's serializer does for a new script: its null serialized strings, arrays and lists
+        // become empty, null curves blank, and null fields of the game's [Serializable] classes get an
         // instance (nested too).
         static void FillSerialized(object o, int depth)
         {
@@ -89,7 +89,8 @@ namespace UnityEngine
                 {
                     if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
                     Type ft = f.FieldType;
-                    if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, System.Array.CreateInstance(ft.GetElementType(), 0));
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, System.Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
                     else if (ft == typeof(AnimationCurve)) f.SetValue(o, new AnimationCurve());
                     else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false)
