@@ -51,7 +51,6 @@ public class Zombie:MonoBehaviour {
   if(player==null)GetPlayer();
   underGround.Update();
   comeFromGround.Update();
-  triggerZombie.Update();
   if(underGround.toggledTrue){
    animationComponent[playAnimation.stillAnimation.name].enabled=true;
    animationComponent[playAnimation.stillAnimation.name].weight=1f;
@@ -78,7 +77,9 @@ public class Zombie:MonoBehaviour {
    characterRB.velocity=Vector3.zero;
    if(player!=null&&triggerZombieBounds.Contains(player.position))triggerZombie.current=true;
   }
-  // The rise starts only after the delay has passed since the trigger turned true.
+  // The rise starts only after the delay has passed since the trigger turned true; the trigger is
+  // updated here, after the bounds check sets it, so its toggle time is this frame's.
+  triggerZombie.Update();
   if( !comeFromGround.current&&triggerZombie.current&&!(Time.time <=triggerZombie.toggledTrueTime+triggerZombieDelay)){
    comeFromGround.current=true;
    triggerZombie.current=false;
