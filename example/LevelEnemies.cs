@@ -56,12 +56,18 @@ public static class LevelEnemies
         Part("Ground Sensor", typeof(p)).GetComponent<p>().rayOriginOffset = 0.3f;
         var side = Part("Side Detection", typeof(SideDetection)).GetComponent<SideDetection>();
         side.rayOrigin = new Vector3(0f, 0.4f, 0f);
+        // The cliff rays start above the feet, so level ground is not taken for a drop.
+        side.cliffEdgeRayOrigin = new Vector3(0f, 0.4f, 0f);
         side.IgnoreOwn();
         var health = Part("Health", typeof(Health), typeof(Hurt)).GetComponent<Health>();
         health.health = 100f;
         health.destroyOnDeath = true;
         Part("Pick Up", typeof(PickUpRigidbody));
         Part("Under Water", typeof(UnderWater));
+        // Its steps and landings, which JumpSwim also quiets while it hangs from a ledge.
+        var feet = Part("Feet Particle", typeof(FeetParticle)).GetComponent<FeetParticle>();
+        feet.smokePrefab = LevelCommon.FeetSmoke();
+        feet.stepSound = new[] { Common.Sound("Step", feet.transform, 0.2f) };
         Part("Movement AI", typeof(MovementAI));
 
         // The bite: MeleeAttackSimple with its still animation on the same object, hitting the

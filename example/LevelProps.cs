@@ -12,14 +12,16 @@ public static class LevelProps
     public static void Build()
     {
         Engine.RegisterResource("Audio/Jingles/Cage Success Tune", AudioClip.Create("Cage Success Tune", 3f));
-        Cage(new Vector3(8f, 0f, 0f));
-        Cat(new Vector3(8f, 0f, 0f), 0);
-        KeyProp(new Vector3(14f, 0.5f, 0f));
-        Door(new Vector3(20f, 0f, 0f), "Door Prologue");
-        EndMachine(new Vector3(40f, 0f, 0f));
+        // Left of the start (+x), after the rat at x 6: the key, its door, a potion, and the end
+        // machine with the caged cat just past its button, inside the rays' area.
+        KeyProp(new Vector3(12f, 0.5f, 0f));
+        Door(new Vector3(16f, 0f, 0f), "Door Prologue");
+        EndMachine(new Vector3(30f, 0f, 0f));
+        Cage(new Vector3(32.5f, 0f, 0f));
+        Cat(new Vector3(32.5f, 0f, 0f), 0);
         InventoryParts();
         CatsHud();
-        PotionProp(new Vector3(26f, 0.5f, 0f), PotionType.Fireball);
+        PotionProp(new Vector3(20f, 0.5f, 0f), PotionType.Fireball);
     }
 
     // ---- the end machine: button to head-bump, zerky rays over the cats, confetti, rockets ----
@@ -88,6 +90,9 @@ public static class LevelProps
             mesh.start = ray.transform;
             mesh.pointsAmountBase = 4;
             mesh.pointsPerUnitDistance = 2f;
+            // The ray ends in a small circle round the cat; its points follow the line's.
+            mesh.circlePoints = 8;
+            mesh.circleRadius = 0.3f;
             mesh.rayWidth = 0.2f;
             rays.rays[i] = Fill(new ZerkyRayControl());
             rays.rays[i].rayMesh = mesh;

@@ -7,7 +7,8 @@ using Xunit;
 
 public abstract class StartChainMoreWorld : World
 {
-    // The example's scenes, each level swapped for one with only the shared pieces and a player.
+    // The example's scenes, each level swapped for one with only the shared pieces and a player
+    // carrying the ControllerInput that Pause reads.
     protected static StartScreen Island()
     {
         Scenes.Register();
@@ -29,6 +30,8 @@ public abstract class StartChainMoreWorld : World
         Common.Obj("Controller Input", player.transform).AddComponent<ControllerInput>();
     }
 
+    // Waits out the intro lock and the fall, lifts the title and waits for the slots to take input;
+    // picks the slot under the cursor and waits out the lock that follows.
     protected static void ToGameSelect() { Run(120); Hold(5, "x"); Run(65); }
     protected static void ChooseSlot() { Hold(5, "x"); Run(160); }
 

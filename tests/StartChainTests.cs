@@ -3,37 +3,8 @@
 using UnityEngine;
 using Xunit;
 
-public class StartChainTests : World
+public class StartChainTests : StartChainMoreWorld
 {
-    // The example's scenes, with each level swapped for one that holds only the shared pieces
-    // and a player carrying the ControllerInput that Pause reads.
-    static StartScreen Island()
-    {
-        Scenes.Register();
-        for (int i = 1; i < Scenes.LevelNames.Length; i++) Engine.RegisterScene(Scenes.LevelNames[i], BareLevel);
-        Engine.LoadScene("Island");
-        return Object.FindObjectOfType<StartScreen>();
-    }
-
-    static void BareLevel()
-    {
-        Common.Prefabs();
-        Common.CameraRig();
-        Common.Spiral();
-        Common.InputPad(false);
-        Common.Pause();
-        Common.MenuSounds();
-        GameObject player = Common.Obj("Prospero");
-        player.tag = "Player";
-        Common.Obj("Controller Input", player.transform).AddComponent<ControllerInput>();
-    }
-
-    // Waits out the intro lock and the fall, lifts the title and waits for the slots to take input.
-    static void ToGameSelect() { Run(120); Hold(5, "x"); Run(65); }
-
-    // Picks the slot under the cursor and waits out the lock that follows.
-    static void ChooseSlot() { Hold(5, "x"); Run(160); }
-
     static void SaveLevel(int game, int level, bool catOne)
     {
         PlayerPrefs.SetInt("Game " + game + " - Level " + level + " - Completed", 1);
