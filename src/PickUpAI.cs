@@ -42,11 +42,11 @@ public class PickUpAI : MonoBehaviour {
 				if(!pickUpRigidbody.isPickingUp)  movementAI.targetPosition = target.position + new Vector3(targetSide * pickupDistance, 0,0);
 				// Facing away from the target once arrived, so step onto the target itself to turn
 				// around.
-				if(movementAI.onTarget != null && playerSide != targetSide ) movementAI.targetPosition = target.position;
+				if(movementAI.onTarget.current && playerSide != targetSide ) movementAI.targetPosition = target.position;
 				
 				// Pick up only when arrived and the side values match; enablePicking is cleared so
 				// the request fires once.
-				if(movementAI.onTarget != null && playerSide == targetSide && !pickUpRigidbody.isPickingUp){
+				if(movementAI.onTarget.current && playerSide == targetSide && !pickUpRigidbody.isPickingUp){
 					pickUpRigidbody.pickUp = true;
 					enablePicking = false;
 				}
