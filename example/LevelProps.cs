@@ -256,17 +256,18 @@ public static class LevelProps
 
     public static Key KeyProp(Vector3 position)
     {
+        // The body (Rigidbody, collider) is the key itself; its PickableRigidbody sits on a child,
+        // as on a character, so the held key and its body move as one.
         GameObject go = Obj("Key", position, null);
         Add<InventoryItem>(go).itemType = Inv_ItemType.Key;
         Key key = Add<Key>(go);
-        GameObject body = Obj("Key Body", position, go.transform);
-        Rigidbody rb = body.AddComponent<Rigidbody>();
+        Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.constraints = RigidbodyConstraints.FreezePositionZ;
-        body.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.3f, 0.3f);
-        PickableRigidbody pickable = Add<PickableRigidbody>(body);
+        go.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.3f, 0.3f);
+        PickableRigidbody pickable = Add<PickableRigidbody>(Obj("Pickable", position, go.transform));
         pickable.pickable = true;
         pickable.character = go.transform;
-        GameObject art = Obj("Key Mesh", position, body.transform);
+        GameObject art = Obj("Key Mesh", position, go.transform);
         art.AddComponent<MeshFilter>();
         FadeAndDestroy fade = Add<FadeAndDestroy>(go);
         fade.useRenderer = art.AddComponent<MeshRenderer>();
@@ -324,20 +325,22 @@ public static class LevelProps
         GameObject player = GameObject.FindWithTag("Player");
         if (player != null && player.GetComponentInChildren<GlowItem>() == null)
             Add<GlowItem>(Obj("Glow", player.transform.position + Vector3.up, player.transform));
+        // The bottle's body is the potion itself (Potion reads its own Rigidbody); the
+        // PickableRigidbody sits on a child, as on a character.
         GameObject go = Obj("Potion", position, null);
         Add<InventoryItem>(go);
-        GameObject body = Obj("Potion Body", position, go.transform);
-        body.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
-        BoxCollider box = body.AddComponent<BoxCollider>();
+        go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
+        BoxCollider box = go.AddComponent<BoxCollider>();
         box.center = new Vector3(0f, 0.3f, 0f);
         box.size = new Vector3(0.4f, 0.6f, 0.4f);
+        GameObject body = Obj("Pickable", position, go.transform);
         PickableRigidbody pickable = Add<PickableRigidbody>(body);
         pickable.pickable = true;
         pickable.character = go.transform;
         GameObject face = Obj("Potion Face", position, go.transform);
         Add<TimedDestroy>(face).destroyTriggerTime = 1f;
         face.SetActive(false);
-        Potion potion = Bottle(go, body.transform, type);
+        Potion potion = Bottle(go, go.transform, type);
         potion.face = face;
         potion.puffSound = Common.Sound("Puff", go.transform);
         potion.magicSound = Common.Sound("Magic", go.transform);
