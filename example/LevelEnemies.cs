@@ -2,7 +2,6 @@
 // player's right that waits at its spot, goes for the player once it is within reach, bites, and
 // dies to the player's punches.
 using System;
-using System.Reflection;
 using UnityEngine;
 
 public static class LevelEnemies
@@ -21,28 +20,8 @@ public static class LevelEnemies
     /// </summary>
     public static GameObject Rat(Vector3 position)
     {
-        var root = new GameObject("Rat");
-        root.tag = "Rat";
-        root.transform.position = position;
-
-        var rb = root.AddComponent<Rigidbody>();
-        rb.mass = 1f;
-        rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-        var col = root.AddComponent<CapsuleCollider>();
-        col.center = new Vector3(0f, 0.4f, 0f);
-        col.height = 0.8f;
-        col.radius = 0.3f;
-        var anim = root.AddComponent<Animation>();
-        root.AddComponent<CharacterScriptMng>();
-        root.AddComponent<StopFrictionDrag>();
-        root.AddComponent<ForceFriction>();
-
-        GameObject Part(string name, params Type[] types)
-        {
-            var go = new GameObject(name, types);
-            go.transform.SetParent(root.transform, false);
-            return go;
-        }
+        GameObject root = LevelScene.Character("Rat", "Rat", position, 0.8f, 0.3f);
+        GameObject Part(string name, params Type[] types) { return LevelScene.Part(root, name, types); }
 
         // The body mesh, which Squash scales. The punches look for the tag "Enemy" on a child and
         // hit its parent, the character.
@@ -94,23 +73,10 @@ public static class LevelEnemies
         ai.escapeLocation = new[] { escape.transform };
 
         // Blank clips for every clip the scripts play by name, added to the body's Animation.
-        foreach (Component c in root.GetComponentsInChildren<MonoBehaviour>()) Clips(c, anim);
+        LevelScene.Clips(root);
         return root;
     }
 
     // A prefab with no art (an effect the scripts instantiate).
     static Transform Blank(string name) { return Engine.Asset(() => new GameObject(name)).transform; }
-
-    // Gives each unset AnimationClip field of a script a blank clip, and adds every clip the
-    // script holds to the character's Animation (the art a scene would hold).
-    static void Clips(Component c, Animation anim)
-    {
-        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            if (f.FieldType != typeof(AnimationClip)) continue;
-            var clip = (AnimationClip)f.GetValue(c);
-            if (clip == null) { clip = new AnimationClip { name = c.GetType().Name + " " + f.Name, length = 1f }; f.SetValue(c, clip); }
-            if (anim[clip.name] == null) anim.AddClip(clip, clip.name);
-        }
-    }
 }

@@ -34,33 +34,14 @@ public static class LevelScene
     /// </summary>
     public static GameObject Player(Vector3 position)
     {
-        var root = new GameObject("Prospero");
-        root.tag = "Player";
-        root.transform.position = position;
-
-        var rb = root.AddComponent<Rigidbody>();
-        rb.mass = 1f;
-        rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-        var col = root.AddComponent<CapsuleCollider>();
-        col.center = new Vector3(0f, 0.9f, 0f);
-        col.height = 1.8f;
-        col.radius = 0.4f;
-        var anim = root.AddComponent<Animation>();
+        GameObject root = Character("Prospero", "Player", position, 1.8f, 0.4f);
         // The root's renderer and the blob shadow: Health hides both on a fake destroy.
         root.AddComponent<MeshRenderer>();
         Common.Art("Shadow", root.transform).AddComponent<Shadow>();
-        root.AddComponent<CharacterScriptMng>();
-        root.AddComponent<StopFrictionDrag>();
-        root.AddComponent<ForceFriction>();
         var frames = root.AddComponent<UVFrameGroups>();
         root.AddComponent<Death>();
 
-        GameObject Part(string name, params Type[] types)
-        {
-            var go = new GameObject(name, types);
-            go.transform.SetParent(root.transform, false);
-            return go;
-        }
+        GameObject Part(string name, params Type[] types) { return LevelScene.Part(root, name, types); }
 
         // The body mesh: Squash scales it, while SideMovement flips the root. Its vertex colour
         // groups are the face and leg frames (by index: eyes 0, mouth 1 as FaceAnim and Stamina
@@ -133,7 +114,7 @@ public static class LevelScene
         health.hurtAnim = Still(root, "Hurt Anim", "hurt still");
 
         // Blank clips for every clip the scripts play by name, added to the body's Animation.
-        foreach (Component c in root.GetComponentsInChildren<MonoBehaviour>()) Clips(c, anim);
+        Clips(root);
         return root;
     }
 
@@ -168,18 +149,51 @@ public static class LevelScene
         return still;
     }
 
-    // Gives each unset AnimationClip field of a script a blank clip named after the field, and
-    // adds every clip the script holds to the character's Animation (the art a scene would hold).
-    static void Clips(Component c, Animation anim)
+    /// <summary>
+    /// A character's root, feet at position: the body (a Rigidbody held to the plane, a
+    /// CapsuleCollider of the given height and radius, an Animation), the script manager and
+    /// friction. The scripts that find their parts through transform.parent go on Part children.
+    /// </summary>
+    public static GameObject Character(string name, string tag, Vector3 position, float height, float radius)
     {
-        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            if (f.FieldType == typeof(AnimationClip))
+        var root = new GameObject(name);
+        root.tag = tag;
+        root.transform.position = position;
+        var rb = root.AddComponent<Rigidbody>();
+        rb.mass = 1f;
+        rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+        var col = root.AddComponent<CapsuleCollider>();
+        col.center = new Vector3(0f, height / 2f, 0f);
+        col.height = height;
+        col.radius = radius;
+        root.AddComponent<Animation>();
+        root.AddComponent<CharacterScriptMng>();
+        root.AddComponent<StopFrictionDrag>();
+        root.AddComponent<ForceFriction>();
+        return root;
+    }
+
+    public static GameObject Part(GameObject root, string name, params Type[] types)
+    {
+        var go = new GameObject(name, types);
+        go.transform.SetParent(root.transform, false);
+        return go;
+    }
+
+    /// <summary>
+    /// Gives each unset AnimationClip field of the character's scripts a blank clip named after
+    /// the field, and adds every clip they hold to its Animation (the art a scene would hold).
+    /// </summary>
+    public static void Clips(GameObject root)
+    {
+        var anim = root.GetComponent<Animation>();
+        foreach (Component c in root.GetComponentsInChildren<MonoBehaviour>())
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
+                if (f.FieldType != typeof(AnimationClip)) continue;
                 var clip = (AnimationClip)f.GetValue(c);
                 if (clip == null) { clip = new AnimationClip { name = c.GetType().Name + " " + f.Name, length = 1f }; f.SetValue(c, clip); }
                 if (anim[clip.name] == null) anim.AddClip(clip, clip.name);
             }
-        }
     }
 }

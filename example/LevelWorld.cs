@@ -19,16 +19,16 @@ public static class LevelWorld
     public static void Equip(GameObject character)
     {
         // The water test point is the chest, so a character standing on the pool floor is under.
-        if (character.GetComponentInChildren<UnderWater>() == null) Part(character, "Under Water", typeof(UnderWater)).transform.localPosition = new Vector3(0f, 1.2f, 0f);
-        if (character.GetComponentInChildren<Stamina>() == null) Part(character, "Stamina", typeof(Stamina));
+        if (character.GetComponentInChildren<UnderWater>() == null) LevelScene.Part(character, "Under Water", typeof(UnderWater)).transform.localPosition = new Vector3(0f, 1.2f, 0f);
+        if (character.GetComponentInChildren<Stamina>() == null) LevelScene.Part(character, "Stamina", typeof(Stamina));
         if (character.GetComponentInChildren<Ride>() == null)
         {
             // Ride turns these off with the other ground scripts while riding, and resets the
             // ground angle's offset on the way down.
-            if (character.GetComponentInChildren<GroundAngle>() == null) Part(character, "Ground Angle", typeof(GroundAngle));
-            if (character.GetComponentInChildren<FeetParticle>() == null) Part(character, "Feet Particle", typeof(FeetParticle));
-            if (character.GetComponentInChildren<BounceSound>() == null) Part(character, "Bounce Sound", typeof(BounceSound));
-            GameObject ride = Part(character, "Ride", typeof(Ride), typeof(PlayLoopAnimation));
+            if (character.GetComponentInChildren<GroundAngle>() == null) LevelScene.Part(character, "Ground Angle", typeof(GroundAngle));
+            if (character.GetComponentInChildren<FeetParticle>() == null) LevelScene.Part(character, "Feet Particle", typeof(FeetParticle));
+            if (character.GetComponentInChildren<BounceSound>() == null) LevelScene.Part(character, "Bounce Sound", typeof(BounceSound));
+            GameObject ride = LevelScene.Part(character, "Ride", typeof(Ride), typeof(PlayLoopAnimation));
             var loop = ride.GetComponent<PlayLoopAnimation>();
             loop.loopAnimation = new AnimationClip { name = "ride", length = 1f };
             Animation anim = character.GetComponent<Animation>();
@@ -100,12 +100,5 @@ public static class LevelWorld
         Child("Angle Handle", new Vector3(1f, 0f, 0f), seat.transform);
         Child("Rein", new Vector3(0.6f, 0.3f, 0f), seat.transform);
         return root;
-    }
-
-    static GameObject Part(GameObject character, string name, params System.Type[] types)
-    {
-        var go = new GameObject(name, types);
-        go.transform.SetParent(character.transform, false);
-        return go;
     }
 }

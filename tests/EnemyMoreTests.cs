@@ -11,12 +11,7 @@ using Object = UnityEngine.Object;
 public abstract class EnemyMoreWorld : EnemyWorld
 {
     /// <summary>A child of parent holding the given components.</summary>
-    protected static GameObject Part(GameObject parent, string name, params Type[] types)
-    {
-        var go = new GameObject(name, types);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
+    protected static GameObject Part(GameObject parent, string name, params Type[] types) { return LevelScene.Part(parent, name, types); }
 
     /// <summary>A blank clip named name, added to anim.</summary>
     protected static AnimationClip Clip(Animation anim, string name, float length = 0.5f)

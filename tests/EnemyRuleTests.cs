@@ -64,7 +64,7 @@ public class EnemyRuleCreatureTests : EnemyWorld
     {
         var root = new GameObject("Flying Eye");
         root.transform.position = at;
-        GameObject Part(string name, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(root.transform, false); return go; }
+        GameObject Part(string name, params System.Type[] types) { return LevelScene.Part(root, name, types); }
         Part("Flight", typeof(WingedFlightAI)).GetComponent<WingedFlightAI>().enabled = false;
         var patrol = Part("Patrol", typeof(PatrolAI)).GetComponent<PatrolAI>();
         patrol.points = new[] { at };
