@@ -15,32 +15,20 @@ namespace UnityEngine
         public Transform transform { get { return gameObjectValue.transform; } }
         public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
         public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
-        public bool CompareTag(string t) { return gameObjectValue.tag == t; }
 
         // Called on each copy that Instantiate makes, after its fields are copied.
         internal virtual void OnCloned() { }
 
         public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
-        public Component GetComponent(string type) { return gameObjectValue.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return gameObjectValue.GetComponents(type); }
-        public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
         public Component GetComponentInChildren(Type type) { return gameObjectValue.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type) { return gameObjectValue.GetComponentsInChildren(type); }
-        public Component GetComponentInParent(Type type) { return gameObjectValue.GetComponentInParent(type); }
-        public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { gameObjectValue.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObjectValue.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectValue.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObjectValue.SendMessage(methodName, options); }
-        public void BroadcastMessage(string methodName) { gameObjectValue.BroadcastMessage(methodName); }
         public void BroadcastMessage(string methodName, object parameter) { gameObjectValue.BroadcastMessage(methodName, parameter); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObjectValue.BroadcastMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObjectValue.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
@@ -58,7 +46,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
@@ -86,18 +73,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; coroutines.Clear(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
 
         public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

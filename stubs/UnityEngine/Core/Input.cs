@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public class Gyroscope
@@ -80,11 +79,7 @@ namespace UnityEngine
             }
         }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(Key(key)); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(Key(key)) && !previous.Contains(Key(key)); }
-        public static bool GetKeyUp(KeyCode key) { return !held.Contains(Key(key)) && previous.Contains(Key(key)); }
-        public static bool GetKey(string key) { return held.Contains(key.ToLowerInvariant()); }
-        public static bool GetKeyDown(string key) { return held.Contains(key.ToLowerInvariant()) && !previous.Contains(key.ToLowerInvariant()); }
         public static bool anyKey { get { return held.Count > 0 || mouse; } }
         public static bool anyKeyDown { get { return held.Any(k => !previous.Contains(k)) || (mouse && !mouseBefore); } }
 
@@ -99,10 +94,8 @@ namespace UnityEngine
             if (keys.Length < 2) return 0f;
             return (held.Contains(keys[1]) ? 1f : 0f) - (held.Contains(keys[0]) ? 1f : 0f);
         }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static bool GetButton(string buttonName) { return Binding(buttonName).Any(held.Contains); }
         public static bool GetButtonDown(string buttonName) { return Binding(buttonName).Any(k => held.Contains(k) && !previous.Contains(k)); }
-        public static bool GetButtonUp(string buttonName) { return Binding(buttonName).Any(k => !held.Contains(k) && previous.Contains(k)); }
 
         public static bool GetMouseButton(int button) { return button == 0 && mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouse && !mouseBefore; }
@@ -117,7 +110,6 @@ namespace UnityEngine
                 return new[] { new Touch { position = Engine.MousePosition, phase = mouseBefore ? TouchPhase.Stationary : TouchPhase.Began } };
             }
         }
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static Gyroscope gyro { get { return gyroscope; } }
     }
 }

@@ -70,13 +70,6 @@ namespace UnityEngine
         {
             return (T)Clone(original, position, rotation);
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            if (go != null) go.transform.SetParent(parent, false);
-            return copy;
-        }
 
         // Copies the whole tree of the original's GameObject, then wakes the copy as a scene object.
         static Object Clone(Object original, Vector3? position, Quaternion? rotation)

@@ -96,18 +96,15 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
     }
 
     public static class Resources
     {
-        public static Object Load(string path) { return Engine.Resource(path); }
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object o = Engine.Resource(path);
             return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
@@ -141,7 +138,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get { return Engine.SceneIndex(name); } }
     }
 
     public static class SceneManager

@@ -51,8 +51,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Count;
 
-        public Keyframe this[int index] => m_Keys[index];
-
         private static int UpperBound(List<Keyframe> list, float time)
         {
             int i = list.Count;

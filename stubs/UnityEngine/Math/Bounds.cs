@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine type UnityEngine.Bounds: an axis-aligned box kept as center and
-// extents (half size), with min/max/size, SetMinMax, Contains (faces included), ClosestPoint,
-// Encapsulate, Expand, Intersects and a slab IntersectRay. It does not provide SqrDistance
+// extents (half size), with min/max/size, SetMinMax, Contains (faces included), ClosestPoint
+// and Encapsulate. It does not provide Expand, Intersects, IntersectRay, SqrDistance
 // or approximate-equality beyond == on center and extents.
 using System;
 using System.Globalization;
@@ -50,40 +50,6 @@ namespace UnityEngine
         {
             Encapsulate(b.center - b.extents);
             Encapsulate(b.center + b.extents);
-        }
-
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-
-        public bool Intersects(Bounds b)
-        {
-            Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-        }
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-
-        // Slab test along the ray's (unit) direction. distance is where the ray enters the box;
-        // it is negative when the ray starts inside.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
-            float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Math.Abs(d[i]) < 1e-12f)
-                {
-                    if (o[i] < lo[i] || o[i] > hi[i]) { distance = 0f; return false; }
-                    continue;
-                }
-                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > tNear) tNear = t1;
-                if (t2 < tFar) tFar = t2;
-            }
-            if (tNear > tFar || tFar < 0f) { distance = 0f; return false; }
-            distance = tNear;
-            return true;
         }
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;

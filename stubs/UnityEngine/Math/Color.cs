@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine type UnityEngine.Color: an RGBA colour of floats (public r, g,
-// b, a fields) with Unity's named constants, clamped Lerp, component-wise operators and
-// approximate ==. It does not do colour-space conversion (gamma/linear, HSV) or Color32.
+// b, a fields) with Unity's named constants (not clear/grey), clamped Lerp, component-wise +
+// and *, conversions to/from Vector4 and approximate ==. It does not do colour-space conversion
+// (gamma/linear, HSV) or Color32.
 using System;
 using System.Globalization;
 
@@ -26,8 +27,6 @@ namespace UnityEngine
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -36,11 +35,8 @@ namespace UnityEngine
         }
 
         public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
         public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
         public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        public static Color operator *(float f, Color a) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
         public static bool operator ==(Color x, Color y) => (Vector4)x == (Vector4)y;
         public static bool operator !=(Color x, Color y) => !(x == y);
 

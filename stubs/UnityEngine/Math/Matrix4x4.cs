@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine type UnityEngine.Matrix4x4: a 4x4 float matrix with Unity's
 // public fields mRC (row R, column C), column vectors convention (M * point), TRS/SetTRS,
 // MultiplyPoint (with projective divide), MultiplyPoint3x4, MultiplyVector and a general
-// inverse (zero matrix when singular, as in Unity). It does not provide projection builders
+// inverse (zero matrix when singular, as in Unity). It does not provide identity, transpose,
+// Matrix4x4 * Vector4, == / != (Equals compares exactly), projection builders
 // (Perspective, Ortho, LookAt), decomposition or determinant/rotation/lossyScale properties.
 using System;
 using System.Globalization;
@@ -17,7 +18,6 @@ namespace UnityEngine
         public float m30, m31, m32, m33;
 
         public static Matrix4x4 zero => new Matrix4x4();
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
         public float this[int row, int column]
         {
@@ -85,18 +85,6 @@ namespace UnityEngine
             m10 * v.x + m11 * v.y + m12 * v.z,
             m20 * v.x + m21 * v.y + m22 * v.z);
 
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                var t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        t[r, c] = this[c, r];
-                return t;
-            }
-        }
-
         // Gauss-Jordan elimination with partial pivoting, in double precision.
         public Matrix4x4 inverse
         {
@@ -133,8 +121,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             var m = new Matrix4x4();
@@ -143,15 +129,6 @@ namespace UnityEngine
                     m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
             return m;
         }
-
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-            m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-            m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-            m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-            m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
 
         public bool Equals(Matrix4x4 o)
         {

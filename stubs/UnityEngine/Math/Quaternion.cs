@@ -2,7 +2,8 @@
 // Unity's conventions: left-handed axes, Euler angles in degrees applied Z, then X, then Y
 // (so Euler(x, y, z) == AngleAxis(y, up) * AngleAxis(x, right) * AngleAxis(z, forward)),
 // eulerAngles reported in [0, 360), approximate == by dot product.
-// It does not provide SlerpUnclamped, ToAngleAxis, SetFromToRotation or SetLookRotation.
+// It does not provide Slerp/SlerpUnclamped, RotateTowards, Normalize(), ToAngleAxis,
+// SetFromToRotation or SetLookRotation.
 using System;
 using System.Globalization;
 
@@ -30,8 +31,6 @@ namespace UnityEngine
                 return m < float.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m);
             }
         }
-
-        public void Normalize() => this = normalized;
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -167,31 +166,11 @@ namespace UnityEngine
             return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
         }
 
-        // Constant-speed interpolation along the shorter arc; t clamped to [0, 1].
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float d = Dot(a, b);
-            if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-            if (d > 0.9995f) return Lerp(a, b, t);
-            float theta = MathF.Acos(Math.Min(d, 1f));
-            float s = MathF.Sin(theta);
-            float wa = MathF.Sin((1f - t) * theta) / s, wb = MathF.Sin(t * theta) / s;
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
-        }
-
         // Angle in degrees of the rotation taking a to b.
         public static float Angle(Quaternion a, Quaternion b)
         {
             float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
             return d > 1f - 1e-6f ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return Slerp(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine type UnityEngine.Rect: a 2D rectangle (x, y, width, height)
 // with min/max/center and Contains (min edges included, max edges excluded, as in Unity).
-// It does not handle negative width/height specially or provide Overlaps/MinMaxRect.
+// It does not handle negative width/height specially or provide position/size, == / !=
+// (Equals compares exactly), Overlaps or MinMaxRect.
 using System;
 using System.Globalization;
 
@@ -20,8 +21,6 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public Vector2 position => new Vector2(x, y);
-        public Vector2 size => new Vector2(width, height);
         public Vector2 center
         {
             get { return new Vector2(x + width * 0.5f, y + height * 0.5f); }
@@ -30,9 +29,6 @@ namespace UnityEngine
 
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
         public bool Equals(Rect o) => x.Equals(o.x) && y.Equals(o.y) && width.Equals(o.width) && height.Equals(o.height);
         public override bool Equals(object other) => other is Rect r && Equals(r);

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine type UnityEngine.Vector3: a 3D vector with public x, y, z
 // fields, Unity's left-handed axis constants (forward = +z, right = +x, up = +y), its
 // approximate == (squared distance < 1e-10) and the static helpers the game uses.
-// It does not provide Slerp/OrthoNormalize/SmoothDamp variants beyond the common ones.
+// It does not provide Set, Angle, Project/ProjectOnPlane, Reflect, Slerp, OrthoNormalize or
+// SmoothDamp variants beyond the common ones.
 using System;
 using System.Globalization;
 
@@ -40,7 +41,6 @@ namespace UnityEngine
         }
 
         public void Normalize() => this = normalized;
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
@@ -62,31 +62,11 @@ namespace UnityEngine
             return current + d / m * maxDistanceDelta;
         }
 
-        // Unsigned angle in degrees between the two directions.
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float denom = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denom < 1e-15f) return 0f;
-            return MathF.Acos(Mathf.Clamp(Dot(from, to) / denom, -1f, 1f)) * Mathf.Rad2Deg;
-        }
-
         public static Vector3 ClampMagnitude(Vector3 v, float maxLength) =>
             v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
 
-        public static Vector3 Project(Vector3 v, Vector3 onNormal)
-        {
-            float n = Dot(onNormal, onNormal);
-            return n < float.Epsilon ? zero : onNormal * (Dot(v, onNormal) / n);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
             => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 
         // Vector form of Mathf.SmoothDamp: the offset is limited by length, and the result is
         // put on the target when it would pass it.
@@ -140,8 +120,5 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-        public string ToString(string format) =>
-            "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) +
-            ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
     }
 }

@@ -70,7 +70,6 @@ namespace UnityEngine
             contactsValue = contacts;
         }
 
-        public Collider collider { get { return colliderValue; } }
         public Rigidbody rigidbody { get { return rigidbodyValue; } }
         // The other side's velocity less the receiver's, taken before contacts were resolved.
         public Vector3 relativeVelocity { get { return relativeVelocityValue; } }
@@ -86,7 +85,6 @@ namespace UnityEngine
                 return ReferenceEquals(colliderValue, null) ? null : colliderValue.gameObject;
             }
         }
-        public Transform transform { get { GameObject go = gameObject; return ReferenceEquals(go, null) ? null : go.transform; } }
     }
 
     public static class Physics

@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine's Material, Shader and Texture. Nothing is drawn or compiled:
-// a Material is a named bag of shader properties that the code reads back (colours, floats,
-// vectors, textures with their offsets and scales, the render queue), a Shader is only a name,
-// a Texture only a size and a mip bias.
+// a Material is a named bag of shader properties that the code reads back (colours, vectors,
+// textures with their offsets and scales, the render queue; floats are set, not read), a Shader
+// is only a name, a Texture only a size and a mip bias.
 //
 // Plain rules kept here:
 // - Colours and vectors share one table (as in Unity: SetVector then GetColor reads the same value).
-// - A property never set reads as: colour white, float 0, texture null, offset (0,0), scale (1,1).
+// - A property never set reads as: colour white, texture null, offset (0,0), scale (1,1).
 // - HasProperty(name) is true for "_Color" and "_MainTex" (the common ones every material has),
 //   and for any property set on this material or on the material it was copied from.
 // - renderQueue starts at 2000 (the geometry queue) and is plain state.
@@ -90,7 +90,6 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color value) { Own(); colors[propertyName] = value; declared.Add(propertyName); }
         public void SetVector(string propertyName, Vector4 value) { SetColor(propertyName, value); }
 
-        public float GetFloat(string propertyName) { Own(); return floats.TryGetValue(propertyName, out float f) ? f : 0f; }
         public void SetFloat(string propertyName, float value) { Own(); floats[propertyName] = value; declared.Add(propertyName); }
 
         public Texture GetTexture(string propertyName) { Own(); return textures.TryGetValue(propertyName, out Texture t) ? t : null; }

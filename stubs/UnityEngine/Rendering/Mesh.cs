@@ -130,8 +130,6 @@ namespace UnityEngine
             RecalculateBounds();
         }
 
-        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles == null ? null : triangles.ToArray(), submesh); }
-
         public void Clear()
         {
             vertexArray = new Vector3[0];
