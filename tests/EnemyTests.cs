@@ -11,16 +11,7 @@ public abstract class EnemyWorld : World
     /// built by more inside the same Engine.Build.</summary>
     protected static GameObject Level(Vector3 playerAt, Action more = null)
     {
-        GameObject player = null;
-        Engine.Build(() =>
-        {
-            LevelScene.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 4f));
-            LevelCommon.Build();
-            player = LevelScene.Player(playerAt);
-            LevelWorld.Equip(player);
-            more?.Invoke();
-        });
-        return player;
+        return Level(playerAt, true, p => more?.Invoke());
     }
 
     protected static void Clean()

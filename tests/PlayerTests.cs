@@ -13,13 +13,7 @@ public abstract class PlayerWorld : World
     protected void Level(System.Action more = null)
     {
         Scenes.Register();
-        Engine.Build(() =>
-        {
-            LevelScene.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 4f));
-            player = LevelScene.Player(Vector3.zero);
-            LevelCommon.Build();
-            more?.Invoke();
-        });
+        player = Level(Vector3.zero, false, p => more?.Invoke(), 100f);
         input = player.GetComponentInChildren<ControllerInput>();
         Run(30);
     }

@@ -12,16 +12,7 @@ static class WorldGadgetScene
     public static GameObject Level(Action more = null)
     {
         Scenes.Register();
-        GameObject player = null;
-        Engine.Build(() =>
-        {
-            LevelScene.Ground(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 4));
-            player = LevelScene.Player(Vector3.zero);
-            LevelCommon.Build();
-            LevelWorld.Equip(player);
-            more?.Invoke();
-        });
-        return player;
+        return World.Level(Vector3.zero, true, p => more?.Invoke());
     }
 
     /// <summary>The example's griffin with the flight AI a level's griffin carries, its health bound or not.</summary>

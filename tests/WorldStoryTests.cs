@@ -8,18 +8,7 @@ using Xunit;
 static class StoryScene
 {
     // The level's ground, camera, pad and pause, and the player; more adds to the scene.
-    public static GameObject Level(Action<GameObject> more = null)
-    {
-        GameObject player = null;
-        Engine.Build(() =>
-        {
-            LevelScene.Ground(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 4));
-            player = LevelScene.Player(Vector3.zero);
-            LevelCommon.Build();
-            more?.Invoke(player);
-        });
-        return player;
-    }
+    public static GameObject Level(Action<GameObject> more = null) { return World.Level(Vector3.zero, false, more); }
 }
 
 public class WorldStoryPlayerFace : World

@@ -143,19 +143,7 @@ public class WorldJob15Water : World
 public class WorldJob25Gadgets : World
 {
     // The level's ground, camera and pad, and the player with its swim and ride parts.
-    static GameObject Level(Action more = null)
-    {
-        GameObject player = null;
-        Engine.Build(() =>
-        {
-            LevelScene.Ground(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 4));
-            player = LevelScene.Player(Vector3.zero);
-            LevelCommon.Build();
-            LevelWorld.Equip(player);
-            more?.Invoke();
-        });
-        return player;
-    }
+    static GameObject Level(Action more = null) { return Level(Vector3.zero, true, p => more?.Invoke()); }
 
     [Fact]
     public void JumpOntoTheGriffinRidesItAndBDismounts()
