@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -44,10 +43,10 @@ public static class LevelProps
 
         GameObject cont = Obj("Press Button To Continue", Vector3.zero, null);
         cont.AddComponent<MeshRenderer>();
-        Add<ColorAnimation>(cont);
+        cont.AddComponent<ColorAnimation>();
 
         GameObject root = Obj("End Level Machine", position, null);
-        EndLevelMachine machine = Add<EndLevelMachine>(root);
+        EndLevelMachine machine = root.AddComponent<EndLevelMachine>();
         Animation anim = root.AddComponent<Animation>();
         machine.pressButtonAnimation = Clip(anim, "Press Button", 1f);
         machine.pressDistance = 1.5f;
@@ -62,7 +61,7 @@ public static class LevelProps
         machine.victoryJingle.clip = AudioClip.Create("Victory Jingle", 3f);
 
         GameObject confetti = Obj("Confetti", position + new Vector3(0f, 5f, 0f), root.transform);
-        Add<Confetti>(confetti);
+        confetti.AddComponent<Confetti>();
         confetti.AddComponent<ParticleEmitter>();
 
         machine.zerkyRays = ZerkyRays(position, root.transform);
@@ -75,7 +74,7 @@ public static class LevelProps
     static ZerkyRays ZerkyRays(Vector3 position, Transform parent)
     {
         GameObject go = Obj("Zerky Rays", position, parent);
-        ZerkyRays rays = Add<ZerkyRays>(go);
+        ZerkyRays rays = go.AddComponent<ZerkyRays>();
         rays.zerkyEnterArea = new Bounds(position, new Vector3(8f, 6f, 4f));
         rays.rays = new ZerkyRayControl[3];
         rays.numbers = new GameObject[3];
@@ -84,7 +83,7 @@ public static class LevelProps
             GameObject ray = Obj("Electric Ray " + (i + 1), position + new Vector3(0f, 3f, 0f), go.transform);
             ray.AddComponent<MeshFilter>();
             ray.AddComponent<MeshRenderer>();
-            ElectricRayMesh mesh = Add<ElectricRayMesh>(ray);
+            ElectricRayMesh mesh = ray.AddComponent<ElectricRayMesh>();
             mesh.meshFilter = ray.GetComponent<MeshFilter>();
             mesh.meshRenderer = ray.GetComponent<MeshRenderer>();
             mesh.start = ray.transform;
@@ -94,7 +93,7 @@ public static class LevelProps
             mesh.circlePoints = 8;
             mesh.circleRadius = 0.3f;
             mesh.rayWidth = 0.2f;
-            rays.rays[i] = Fill(new ZerkyRayControl());
+            rays.rays[i] = Engine.Serialized(new ZerkyRayControl());
             rays.rays[i].rayMesh = mesh;
             GameObject number = Obj("Number " + (i + 1), position, go.transform);
             number.AddComponent<MeshRenderer>();
@@ -107,15 +106,15 @@ public static class LevelProps
     static Rocket Rocket(Vector3 position, Transform parent, Transform avoid)
     {
         GameObject go = Obj("Rocket", position, parent);
-        Rocket rocket = Add<Rocket>(go);
-        rocket.rocketProjectile = Add<Projectile>(go);
+        Rocket rocket = go.AddComponent<Rocket>();
+        rocket.rocketProjectile = go.AddComponent<Projectile>();
         rocket.rocketProjectile.shootSpeed = new Vector3(0f, 12f, 0f);
         rocket.rocketProjectile.gravity = new Vector3(0f, -3f, 0f);
         rocket.rocketProjectile.aimForwardVector = Vector3.up;
         rocket.rocketProjectile.upVector = Vector3.forward;
         rocket.rocketProjectile.disableGravityUntilShooting = true;
         GameObject fire = Obj("Rocket Fire", position - new Vector3(0f, 0.5f, 0f), go.transform);
-        rocket.fireShakiness = Add<Shakiness>(fire);
+        rocket.fireShakiness = fire.AddComponent<Shakiness>();
         rocket.scaleFireOverTime = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f));
         rocket.shootTriggerTimeRange = new Vector2(0.2f, 1f);
         rocket.explodeAfterShootTriggerTimeRange = new Vector2(1f, 1.5f);
@@ -130,7 +129,7 @@ public static class LevelProps
         rocket.pieces = Engine.Asset(() =>
         {
             GameObject p = Obj("Rocket Pieces", Vector3.zero, null);
-            PiecesExplosion pieces = Add<PiecesExplosion>(p);
+            PiecesExplosion pieces = p.AddComponent<PiecesExplosion>();
             pieces.useAllChildren = true;
             pieces.explode = true;
             pieces.explosionForce = new Vector2(2f, 4f);
@@ -146,12 +145,12 @@ public static class LevelProps
         rocket.sparksExplosion = Engine.Asset(() =>
         {
             GameObject s = Timed("Sparks Explosion", 2f);
-            FWSparks sparks = Add<FWSparks>(s);
+            FWSparks sparks = s.AddComponent<FWSparks>();
             sparks.explode = true;
             sparks.sparkAmount = 3;
             sparks.sparkRate = 0.05f;
             sparks.sparksPrefab = Timed("Spark", 0.5f);
-            Add<ColorAnimation>(sparks.sparksPrefab);
+            sparks.sparksPrefab.AddComponent<ColorAnimation>();
             return s;
         });
         return rocket;
@@ -173,13 +172,13 @@ public static class LevelProps
         health.destroyOnDeath = true;
 
         GameObject pick = Obj("Pickable", position, cat.transform);
-        PickableRigidbody pickable = Add<PickableRigidbody>(pick);
+        PickableRigidbody pickable = pick.AddComponent<PickableRigidbody>();
         pickable.pickable = true;
         pickable.character = cat.transform;
         pickable.pickedClip = Clip(cat.GetComponent<Animation>(), "Cat Picked", 1f);
-        Add<Caged>(cat);
+        cat.AddComponent<Caged>();
         Common.Art("Cat Mesh", cat.transform);
-        Add<RegisterCatGUI>(Obj("Register Cat GUI", position, cat.transform)).SetRegVal(iconId);
+        (Obj("Register Cat GUI", position, cat.transform)).AddComponent<RegisterCatGUI>().SetRegVal(iconId);
         return cat;
     }
 
@@ -187,10 +186,10 @@ public static class LevelProps
     /// CatFollowOrder picks (the player, or a cat near the player).</summary>
     public static CatFollowOrder Companion(GameObject cat)
     {
-        MovementAI ai = Add<MovementAI>(Obj("Movement AI", cat.transform.position, cat.transform));
+        MovementAI ai = (Obj("Movement AI", cat.transform.position, cat.transform)).AddComponent<MovementAI>();
         ai.enableMovement = true;
         ai.targetPosition = cat.transform.position;
-        CatFollowOrder follow = Add<CatFollowOrder>(Obj("Follow Order", cat.transform.position, cat.transform));
+        CatFollowOrder follow = (Obj("Follow Order", cat.transform.position, cat.transform)).AddComponent<CatFollowOrder>();
         follow.enemyTags = new[] { "Enemy" };
         return follow;
     }
@@ -205,20 +204,20 @@ public static class LevelProps
         box.center = new Vector3(0f, 1f, 0f);
         box.size = new Vector3(1.6f, 2f, 1.6f);
         cage.AddComponent<Animation>();
-        PickableRigidbody pickable = Add<PickableRigidbody>(cage);
+        PickableRigidbody pickable = cage.AddComponent<PickableRigidbody>();
         pickable.character = cage.transform;
         pickable.pickable = false;
-        CageCharacter cc = Add<CageCharacter>(cage);
+        CageCharacter cc = cage.AddComponent<CageCharacter>();
         cc.forceCage = true;
         cc.cageRelativeDetectPosition = new Vector3(0f, 1f, 0f);
         cc.cageDetectRange = 1.5f;
         cc.cageDestroyDelay = 1e6f;
         cc.debug = false;
-        Add<p>(Obj("Ground Sensor", position, cage.transform));
-        Add<PickUpRigidbody>(Obj("Hold Cat", position + new Vector3(0f, 1f, 0f), cage.transform));
+        (Obj("Ground Sensor", position, cage.transform)).AddComponent<p>();
+        (Obj("Hold Cat", position + new Vector3(0f, 1f, 0f), cage.transform)).AddComponent<PickUpRigidbody>();
         // The bars: the punches look for the tag "Enemy" on a child and hit its parent, the cage.
         Common.Art("Cage Mesh", cage.transform).tag = "Enemy";
-        Health health = Add<Health>(Obj("Health", position, cage.transform));
+        Health health = (Obj("Health", position, cage.transform)).AddComponent<Health>();
         health.health = 30f;
         health.destroyOnDeath = true;
         return cc;
@@ -233,17 +232,17 @@ public static class LevelProps
         if (player != null && player.GetComponentsInChildren<PlayStillAnimation>().All(a => !a.name.ToLower().Contains("open door")))
         {
             GameObject still = Obj("Open Door Anim", player.transform.position, player.transform);
-            Add<PlayStillAnimation>(still).stillAnimation = Clip(player.GetComponent<Animation>(), "open door", 1f);
+            still.AddComponent<PlayStillAnimation>().stillAnimation = Clip(player.GetComponent<Animation>(), "open door", 1f);
         }
         GameObject go = Obj("Door", position, null);
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.center = new Vector3(0f, 1.5f, 0f);
         box.size = new Vector3(0.5f, 3f, 2f);
         Animation anim = go.AddComponent<Animation>();
-        TriggerAnimation trigger = Add<TriggerAnimation>(go);
+        TriggerAnimation trigger = go.AddComponent<TriggerAnimation>();
         trigger.animComp = anim;
         trigger.animationClip = Clip(anim, "Door Open", 1f);
-        OpenDoor door = Add<OpenDoor>(go);
+        OpenDoor door = go.AddComponent<OpenDoor>();
         door.requiresKey = true;
         door.keyNumber = 0;
         door.rememberDoorState = true;
@@ -259,17 +258,17 @@ public static class LevelProps
         // The body (Rigidbody, collider) is the key itself; its PickableRigidbody sits on a child,
         // as on a character, so the held key and its body move as one.
         GameObject go = Obj("Key", position, null);
-        Add<InventoryItem>(go).itemType = Inv_ItemType.Key;
-        Key key = Add<Key>(go);
+        go.AddComponent<InventoryItem>().itemType = Inv_ItemType.Key;
+        Key key = go.AddComponent<Key>();
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.constraints = RigidbodyConstraints.FreezePositionZ;
         go.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.3f, 0.3f);
-        PickableRigidbody pickable = Add<PickableRigidbody>(Obj("Pickable", position, go.transform));
+        PickableRigidbody pickable = (Obj("Pickable", position, go.transform)).AddComponent<PickableRigidbody>();
         pickable.pickable = true;
         pickable.character = go.transform;
         GameObject art = Obj("Key Mesh", position, go.transform);
         art.AddComponent<MeshFilter>();
-        FadeAndDestroy fade = Add<FadeAndDestroy>(go);
+        FadeAndDestroy fade = go.AddComponent<FadeAndDestroy>();
         fade.useRenderer = art.AddComponent<MeshRenderer>();
         fade.totalTime = 1f;
         fade.propertyName = "_Color";
@@ -286,18 +285,18 @@ public static class LevelProps
         if (inv == null || inv.showAnim != null) return inv;
         GameObject root = inv.transform.parent.gameObject;
         Animation anim = root.AddComponent<Animation>();
-        inv.showAnim = Add<TriggerAnimation>(Obj("Show", root.transform.position, root.transform));
+        inv.showAnim = (Obj("Show", root.transform.position, root.transform)).AddComponent<TriggerAnimation>();
         inv.showAnim.animComp = anim;
         inv.showAnim.animationClip = Clip(anim, "Inventory Show", 0.5f);
-        inv.hideAnim = Add<TriggerAnimation>(Obj("Hide", root.transform.position, root.transform));
+        inv.hideAnim = (Obj("Hide", root.transform.position, root.transform)).AddComponent<TriggerAnimation>();
         inv.hideAnim.animComp = anim;
         inv.hideAnim.animationClip = Clip(anim, "Inventory Hide", 0.5f);
         inv.inventoryFrame = Framed("Inventory Frame", inv.transform, ("Blur", new[] { "Sharp", "Blurred" }));
         inv.blurSpeed = 5f;
-        inv.handSounds = Add<PlayRandomSound>(Obj("Hand Sounds", root.transform.position, inv.transform));
+        inv.handSounds = (Obj("Hand Sounds", root.transform.position, inv.transform)).AddComponent<PlayRandomSound>();
         inv.handSounds.playOnStart = false;
         inv.handSounds.soundList = new[] { Common.Sound("Hand", inv.handSounds.transform) };
-        inv.handSquash = Add<Squash>(inv.hand.gameObject);
+        inv.handSquash = inv.hand.gameObject.AddComponent<Squash>();
         inv.handSquash.characterIsParent = false;
         inv.invPrefab_HealthPotion = Engine.Asset(() => Common.Art("Health Potion Item"));
         inv.invPrefab_Fireball_Potion = Engine.Asset(() => Common.Art("Fireball Potion Item"));
@@ -324,21 +323,21 @@ public static class LevelProps
         // The player's glow, which the wizard hat recolours.
         GameObject player = GameObject.FindWithTag("Player");
         if (player != null && player.GetComponentInChildren<GlowItem>() == null)
-            Add<GlowItem>(Obj("Glow", player.transform.position + Vector3.up, player.transform));
+            (Obj("Glow", player.transform.position + Vector3.up, player.transform)).AddComponent<GlowItem>();
         // The bottle's body is the potion itself (Potion reads its own Rigidbody); the
         // PickableRigidbody sits on a child, as on a character.
         GameObject go = Obj("Potion", position, null);
-        Add<InventoryItem>(go);
+        go.AddComponent<InventoryItem>();
         go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.center = new Vector3(0f, 0.3f, 0f);
         box.size = new Vector3(0.4f, 0.6f, 0.4f);
         GameObject body = Obj("Pickable", position, go.transform);
-        PickableRigidbody pickable = Add<PickableRigidbody>(body);
+        PickableRigidbody pickable = body.AddComponent<PickableRigidbody>();
         pickable.pickable = true;
         pickable.character = go.transform;
         GameObject face = Obj("Potion Face", position, go.transform);
-        Add<TimedDestroy>(face).destroyTriggerTime = 1f;
+        face.AddComponent<TimedDestroy>().destroyTriggerTime = 1f;
         face.SetActive(false);
         Potion potion = Bottle(go, go.transform, type);
         potion.face = face;
@@ -353,12 +352,12 @@ public static class LevelProps
         potion.potionInfoPrefab = Engine.Asset(() =>
         {
             GameObject info = Obj("Potion Info", Vector3.zero, null);
-            FontMeshArrange text = Add<FontMeshArrange>(Obj("Potion Name", Vector3.zero, info.transform));
+            FontMeshArrange text = (Obj("Potion Name", Vector3.zero, info.transform)).AddComponent<FontMeshArrange>();
             text.charsPrefab = (GameObject)Resources.Load("Prefabs/GUI/Chars", typeof(GameObject));
             text.text = new[] { "" };
             GameObject bottle = Obj("Bottle", Vector3.zero, info.transform);
             Bottle(bottle, bottle.transform, type);
-            Add<TimedDestroy>(info).destroyTriggerTime = 2f;
+            info.AddComponent<TimedDestroy>().destroyTriggerTime = 2f;
             return info;
         });
         return potion;
@@ -368,7 +367,7 @@ public static class LevelProps
     static Potion Bottle(GameObject go, Transform meshParent, PotionType type)
     {
         Framed("Potion Mesh", meshParent, ("Liquid", new[] { "0", "1", "2", "3" }), ("Potion Type", new[] { "Fireball", "Wings", "Simple" }));
-        Potion potion = Add<Potion>(go);
+        Potion potion = go.AddComponent<Potion>();
         potion.potionType = type;
         potion.fireballPotionLiquid = new Color(1f, 0.4f, 0f);
         potion.wingsPotionLiquid = new Color(0.5f, 0.3f, 1f);
@@ -386,10 +385,10 @@ public static class LevelProps
         mesh.vertices = groups.Select((g, i) => new Vector3(i, 0f, 0f)).ToArray();
         mesh.uv = new Vector2[groups.Length];
         mesh.colors = groups.Select((g, i) => new Color(0.1f * (i + 1), 0.5f, 0.2f)).ToArray();
-        VertexColorGroups colours = Add<VertexColorGroups>(art);
+        VertexColorGroups colours = art.AddComponent<VertexColorGroups>();
         colours.meshFilter = art.GetComponent<MeshFilter>();
         colours.scrollGroups = mesh.colors.Select((c, i) => new ScrollGroup { color = c, vertices = new[] { i } }).ToArray();
-        UVFrameGroups frames = Add<UVFrameGroups>(art);
+        UVFrameGroups frames = art.AddComponent<UVFrameGroups>();
         frames.uvOffsetGroups = groups.Select(g => new UVFrameGroup
         {
             name = g.group,
@@ -403,7 +402,7 @@ public static class LevelProps
     static GameObject PowerUp(string name, Vector3 localPos)
     {
         GameObject go = Obj(name, Vector3.zero, null);
-        Parent attach = Add<Parent>(go);
+        Parent attach = go.AddComponent<Parent>();
         attach.searchParent = true;
         attach.searchTagString = "Player";
         attach.justParent = true;
@@ -418,9 +417,9 @@ public static class LevelProps
     {
         GameObject go = PowerUp("Wizard Hat", new Vector3(0f, 1.9f, 0f));
         Common.Art("Hat Mesh", go.transform).GetComponent<Renderer>().enabled = false;
-        Add<SecondaryAnimation>(Obj("Hat Base", Vector3.zero, go.transform));
-        Add<SecondaryAnimation>(Obj("Hat Top", new Vector3(0f, 0.5f, 0f), go.transform));
-        WizardHat hat = Add<WizardHat>(go);
+        (Obj("Hat Base", Vector3.zero, go.transform)).AddComponent<SecondaryAnimation>();
+        (Obj("Hat Top", new Vector3(0f, 0.5f, 0f), go.transform)).AddComponent<SecondaryAnimation>();
+        WizardHat hat = go.AddComponent<WizardHat>();
         hat.glowColor = new Color(1f, 0.5f, 0f, 0.7f);
         hat.putOnPuffPrefab = Timed("Hat Puff", 1f);
         hat.puffSound = Common.Sound("Hat Puff Sound", go.transform);
@@ -432,13 +431,13 @@ public static class LevelProps
     {
         GameObject go = PowerUp("Moth Wings", new Vector3(0f, 1.2f, 0f));
         Framed("Wings Mesh", go.transform, ("Antennas", new[] { "Plain", "Under Hat" }));
-        MothWings wings = Add<MothWings>(go);
+        MothWings wings = go.AddComponent<MothWings>();
         wings.frontWing = Obj("Front Wing", Vector3.zero, go.transform).transform;
         wings.backWing = Obj("Back Wing", Vector3.zero, go.transform).transform;
         wings.antennas = Obj("Antennas", Vector3.zero, go.transform).transform;
         foreach (Transform part in new[] { wings.frontWing, wings.backWing, wings.antennas })
-            Add<SecondaryAnimation>(part.gameObject);
-        Add<SecondaryAnimation>(Obj("Wing Tip", Vector3.zero, wings.frontWing));
+            part.gameObject.AddComponent<SecondaryAnimation>();
+        (Obj("Wing Tip", Vector3.zero, wings.frontWing)).AddComponent<SecondaryAnimation>();
         // The flap: up in 0.1 s, back down by 0.35 s; the way down lifts.
         wings.wingFlapAnim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.1f, 1f), new Keyframe(0.35f, 0f));
         wings.flapForce = 400f;
@@ -458,11 +457,11 @@ public static class LevelProps
         Transform cam = Camera.main.transform;
         Transform gui = cam.Find("Gameplay GUI") ?? Obj("Gameplay GUI", cam.position, cam).transform;
         GameObject go = Obj("GUI Cats", gui.position, gui);
-        Cats cats = Add<Cats>(go);
+        Cats cats = go.AddComponent<Cats>();
         cats.catIcons = new CatIcon[3];
         for (int i = 0; i < 3; i++)
         {
-            cats.catIcons[i] = Fill(new CatIcon());
+            cats.catIcons[i] = Engine.Serialized(new CatIcon());
             cats.catIcons[i].bone = Common.Art("Cat Icon " + (i + 1), go.transform, new Vector3(0.4f * i, 0f, 0f)).transform;
             Common.Art("Cat Skull " + (i + 1), go.transform, new Vector3(0.4f * i, 0f, 0f)).transform.localScale = Vector3.zero;
         }
@@ -476,7 +475,7 @@ public static class LevelProps
     {
         GameObject go = Obj(name, parent.position, parent);
         Animation anim = go.AddComponent<Animation>();
-        TriggerAnimation trigger = Add<TriggerAnimation>(go);
+        TriggerAnimation trigger = go.AddComponent<TriggerAnimation>();
         trigger.animComp = anim;
         trigger.animationClip = Clip(anim, name + " Show", 2f);
         head = Common.Art(name + " Head", go.transform).GetComponent<Renderer>();
@@ -497,7 +496,7 @@ public static class LevelProps
     static GameObject Timed(string name, float seconds)
     {
         GameObject go = Obj(name, Vector3.zero, null);
-        Add<TimedDestroy>(go).destroyTriggerTime = seconds;
+        go.AddComponent<TimedDestroy>().destroyTriggerTime = seconds;
         return go;
     }
 
@@ -506,36 +505,5 @@ public static class LevelProps
         var clip = new AnimationClip { name = name, length = length };
         anim.AddClip(clip, name);
         return clip;
-    }
-
-    /// <summary>Adds a component with the values Unity's serializer gives a scene object: its
-    /// serializable class fields made, arrays and lists empty, strings "".</summary>
-    public static T Add<T>(GameObject go) where T : Component { return Fill(go.AddComponent<T>()); }
-
-    public static T Fill<T>(T obj) { FillFields(obj, 0); return obj; }
-
-    static void FillFields(object obj, int depth)
-    {
-        if (depth > 7) return;
-        for (Type t = obj.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)
-        {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                Type ft = f.FieldType;
-                if (typeof(Object).IsAssignableFrom(ft) || f.GetValue(obj) != null) continue;
-                if (ft == typeof(string)) f.SetValue(obj, "");
-                else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
-                else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null
-                         && (ft.Namespace == null || ft == typeof(AnimationCurve)))
-                {
-                    object v = Activator.CreateInstance(ft);
-                    f.SetValue(obj, v);
-                    FillFields(v, depth + 1);
-                }
-                else if (ft == typeof(AnimationCurve)) f.SetValue(obj, new AnimationCurve());
-            }
-        }
     }
 }

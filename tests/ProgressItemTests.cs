@@ -133,7 +133,7 @@ public class ProgressItemPowerUps : ProgressWorld
             global.hasFireball = fireball ? 1 : 0;
             global.hasWings = wings ? 1 : 0;
             LevelProps.PotionProp(new Vector3(30f, 0.3f, 0f), PotionType.HealthPotion);
-            StartingPowerup start = LevelProps.Add<StartingPowerup>(new GameObject("Starting Powerup"));
+            StartingPowerup start = (new GameObject("Starting Powerup")).AddComponent<StartingPowerup>();
             start.fireballPrefab = Engine.Asset(LevelProps.WizardHat);
             start.wingsPrefab = Engine.Asset(LevelProps.MothWings);
         });
@@ -182,8 +182,8 @@ public class ProgressItemPowerUps : ProgressWorld
     {
         LevelWithSavedPowerUp(false, false);
         GameObject foe = LevelProps.Obj("Foe", new Vector3(-0.8f, 0f, 0f), null);
-        LevelProps.Add<DropCollectibles>(foe);
-        Health foeHealth = LevelProps.Add<Health>(LevelProps.Obj("Health", foe.transform.position, foe.transform));
+        foe.AddComponent<DropCollectibles>();
+        Health foeHealth = (LevelProps.Obj("Health", foe.transform.position, foe.transform)).AddComponent<Health>();
         foeHealth.health = 10f;
         foeHealth.destroyOnDeath = true;
         LevelProps.PotionPrefab();

@@ -11,14 +11,14 @@ public abstract class ProgressRuleWorld : ProgressWorld
     /// <summary>A speech balloon: SpeakBaloonAnimate on go, its "Speak" clip and colour fade on a child.</summary>
     protected static SpeakBaloonAnimate Balloon(GameObject go)
     {
-        SpeakBaloonAnimate bal = LevelProps.Add<SpeakBaloonAnimate>(go);
+        SpeakBaloonAnimate bal = go.AddComponent<SpeakBaloonAnimate>();
         bal.playEvery.every = 0.5f;
         GameObject art = Common.Art("Balloon Mesh", go.transform);
         Animation anim = art.AddComponent<Animation>();
-        PlayAnimation play = LevelProps.Add<PlayAnimation>(art);
+        PlayAnimation play = art.AddComponent<PlayAnimation>();
         play.animationClip = LevelProps.Clip(anim, "Speak", 1f);
         play.speed = 1f;
-        LevelProps.Add<ColorAnimation>(art);
+        art.AddComponent<ColorAnimation>();
         return bal;
     }
 
@@ -51,7 +51,7 @@ public class ProgressRuleLosingCat : ProgressRuleWorld
     {
         Transform cam = Camera.main.transform;
         GameObject go = LevelProps.Obj(name, cam.position + cam.forward * 3f, cam);
-        LosingCat lc = LevelProps.Add<LosingCat>(go);
+        LosingCat lc = go.AddComponent<LosingCat>();
         lc.directionBone = LevelProps.Obj("Direction", go.transform.position, go.transform).transform;
         lc.directionBoneDanger = LevelProps.Obj("Danger", go.transform.position, go.transform).transform;
         lc.exclamationBone = LevelProps.Obj("Exclamation", go.transform.position, go.transform).transform;
@@ -147,13 +147,13 @@ public class ProgressRuleBalloons : ProgressRuleWorld
             player = Level(0f);
             GameObject sign = LevelProps.Obj("Sign Balloon", new Vector3(0f, 2f, 0f), null);
             bal = Balloon(sign);
-            LevelProps.Add<SpeakBal_Bounds>(sign).bounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(4f, 4f, 4f));
+            sign.AddComponent<SpeakBal_Bounds>().bounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(4f, 4f, 4f));
 
             cat = LevelProps.Cat(new Vector3(-0.8f, 0f, 0f), 0);
             GameObject talk = LevelProps.Obj("Cat Balloon", new Vector3(-0.8f, 2f, 0f), cat.transform);
             catBal = Balloon(talk);
-            LevelProps.Add<SpeakBal_Disable>(talk).pickable = cat.GetComponentInChildren<PickableRigidbody>();
-            LevelProps.Add<SpeakBal_Bounds>(talk).bounds = new Bounds(Vector3.zero, new Vector3(40f, 40f, 40f));
+            talk.AddComponent<SpeakBal_Disable>().pickable = cat.GetComponentInChildren<PickableRigidbody>();
+            talk.AddComponent<SpeakBal_Bounds>().bounds = new Bounds(Vector3.zero, new Vector3(40f, 40f, 40f));
         });
         Run(60);
         Assert.True(bal.playEnabled);
@@ -193,12 +193,12 @@ public class ProgressRuleBalloons : ProgressRuleWorld
             AnimationClip ask = LevelProps.Clip(anim, "Ask", 1f);
             talk = LevelProps.Obj("Npc Balloon", new Vector3(4f, 2f, 0f), npc.transform);
             bal = Balloon(talk);
-            LevelProps.Add<SpeakBal_Control>(talk).animClip = ask;
+            talk.AddComponent<SpeakBal_Control>().animClip = ask;
 
             GameObject bare = LevelProps.Obj("Bare", new Vector3(6f, 0f, 0f), null);
             lone = LevelProps.Obj("Bare Balloon", new Vector3(6f, 2f, 0f), bare.transform);
             Balloon(lone);
-            LevelProps.Add<SpeakBal_Control>(lone).animClip = ask;
+            lone.AddComponent<SpeakBal_Control>().animClip = ask;
         });
         Run(30);
         Assert.False(bal.playEnabled);
@@ -225,7 +225,7 @@ public class ProgressRuleWaitingCat : ProgressRuleWorld
         GameObject helpPrefab = Engine.Asset(() =>
         {
             GameObject b = LevelProps.Obj("Baloon Help Create_Cat", Vector3.zero, null);
-            PrefabGenerator gen = LevelProps.Add<PrefabGenerator>(b);
+            PrefabGenerator gen = b.AddComponent<PrefabGenerator>();
             gen.prefab = LevelProps.Obj("Help Balloon", Vector3.zero, null);
             gen.prefab.AddComponent<TimedDestroy>().destroyTriggerTime = 1f;
             gen.everySeconds = 1f;
@@ -238,20 +238,20 @@ public class ProgressRuleWaitingCat : ProgressRuleWorld
             cat = LevelProps.Cat(new Vector3(-4f, 0f, 0f), 0);
             LevelProps.Companion(cat);
             cat.GetComponentInChildren<MovementAI>().disableUntil = 1.5f;   // still until the areas are fetched (1 s)
-            wait = LevelProps.Add<WaitForProspero>(LevelProps.Obj("Wait For Prospero", cat.transform.position, cat.transform));
+            wait = (LevelProps.Obj("Wait For Prospero", cat.transform.position, cat.transform)).AddComponent<WaitForProspero>();
             wait.askHelpAnim = LevelProps.Clip(cat.GetComponent<Animation>(), "Ask Help", 1f);
             wait.askHelpDistance = 1f;
 
             GameObject area = LevelProps.Obj("Wait Area", new Vector3(-3f, 0f, 0f), null);
-            WaitProsperoArea areas = LevelProps.Add<WaitProsperoArea>(area);
-            areas.waitArea = new[] { LevelProps.Fill(new WaitProspero()) };
+            WaitProsperoArea areas = area.AddComponent<WaitProsperoArea>();
+            areas.waitArea = new[] { Engine.Serialized(new WaitProspero()) };
             areas.waitArea[0].useCenter = area.transform;
             areas.waitArea[0].waitBounds = new Bounds(Vector3.zero, new Vector3(4f, 4f, 4f));
             areas.waitArea[0].helpAnimBounds = new Bounds(Vector3.zero, new Vector3(4f, 4f, 4f));
             areas.waitArea[0].followProsperoOn = new[] { new Bounds(new Vector3(-6f, 0f, 0f), new Vector3(4f, 4f, 4f)) };
             // An area with no centre is not taken.
             GameObject loose = LevelProps.Obj("Loose Area", new Vector3(-40f, 0f, 0f), null);
-            LevelProps.Add<WaitProsperoArea>(loose).waitArea = new[] { LevelProps.Fill(new WaitProspero()) };
+            loose.AddComponent<WaitProsperoArea>().waitArea = new[] { Engine.Serialized(new WaitProspero()) };
         });
         Run(120);
         Assert.Single(wait.waitArea);
@@ -285,10 +285,10 @@ public class ProgressRulePickingAi : ProgressRuleWorld
             cat = LevelProps.Cat(new Vector3(2f, 0f, 0f), 0);
             foe = Enemy(new Vector3(8f, 0f, 0f));
             GameObject brain = foe.GetComponentInChildren<SideMovement>().gameObject;
-            move = LevelProps.Add<MovementAI>(brain);
+            move = brain.AddComponent<MovementAI>();
             move.enableMovement = false;                          // idle until armed
             move.targetPosition = new Vector3(100f, 0f, 0f);
-            ai = LevelProps.Add<PickUpAI>(brain);
+            ai = brain.AddComponent<PickUpAI>();
             ai.pickUpRigidbody = foe.GetComponentInChildren<PickUpRigidbody>();
             ai.pickupDistance = 0.8f;
         });
@@ -343,7 +343,7 @@ public class ProgressRulePlates : ProgressRuleWorld
     static Trigger Plate(float x, bool unstep)
     {
         GameObject go = LevelProps.Obj("Pressure Plate", new Vector3(x, 0f, 0f), null);
-        Trigger plate = LevelProps.Add<Trigger>(go);
+        Trigger plate = go.AddComponent<Trigger>();
         plate.tagList = new[] { "Player" };
         plate.bounds = new Bounds(Vector3.zero, new Vector3(2f, 2f, 2f));
         plate.enableUnstep = unstep;
@@ -355,7 +355,7 @@ public class ProgressRulePlates : ProgressRuleWorld
     {
         GameObject go = LevelProps.Obj("Gate", new Vector3(8f, 0f, 0f), null);
         Animation anim = go.AddComponent<Animation>();
-        Gate gate = LevelProps.Add<Gate>(go);
+        Gate gate = go.AddComponent<Gate>();
         gate.openClip = LevelProps.Clip(anim, "Gate Open", 1f);
         gate.closeClip = LevelProps.Clip(anim, "Gate Close", 1f);
         gate.clipBlendWeight.speed = 5f;
@@ -378,7 +378,7 @@ public class ProgressRulePlates : ProgressRuleWorld
             GameObject box = LevelProps.Obj("Crate", new Vector3(-6f, 0.5f, 0f), null);
             crate = box.AddComponent<Rigidbody>();
             box.AddComponent<BoxCollider>();
-            SlabChangeWeight weight = LevelProps.Add<SlabChangeWeight>(box);
+            SlabChangeWeight weight = box.AddComponent<SlabChangeWeight>();
             weight.slab = plate;
             weight.rb = crate;
             weight.newWeight = 5f;
@@ -455,8 +455,8 @@ public class ProgressRulePlates : ProgressRuleWorld
             Rigidbody rb = weight.AddComponent<Rigidbody>();
             rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezeRotation;
             weight.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
-            LevelProps.Add<p>(LevelProps.Obj("Ground Sensor", weight.transform.position, weight.transform)).rayOriginOffset = 0.5f;
-            raise = LevelProps.Add<RaiseBackObject>(weight);
+            (LevelProps.Obj("Ground Sensor", weight.transform.position, weight.transform)).AddComponent<p>().rayOriginOffset = 0.5f;
+            raise = weight.AddComponent<RaiseBackObject>();
             raise.raiseOnSlabPress = true;
             raise.getSlabBounds = new Bounds(new Vector3(-3f, -3f, 0f), new Vector3(2f, 2f, 2f));
             raise.raiseSound = Common.Sound("Raise", weight.transform);
@@ -481,8 +481,8 @@ public class ProgressRulePlates : ProgressRuleWorld
         Engine.Build(() =>
         {
             player = Level(0f);
-            drop = LevelProps.Add<DropCollectibles>(LevelProps.Obj("Foe", new Vector3(10f, 0f, 0f), null));
-            send = LevelProps.Add<BoundsSendMsg>(LevelProps.Obj("Send Bounds", new Vector3(5f, 0f, 0f), null));
+            drop = (LevelProps.Obj("Foe", new Vector3(10f, 0f, 0f), null)).AddComponent<DropCollectibles>();
+            send = (LevelProps.Obj("Send Bounds", new Vector3(5f, 0f, 0f), null)).AddComponent<BoundsSendMsg>();
             send.bounds = new Bounds(Vector3.zero, new Vector3(2f, 4f, 4f));
             send.tgtObj = drop.gameObject;
             send.msg = "GiveWingsPotion";
@@ -517,9 +517,9 @@ public class ProgressRulePlates : ProgressRuleWorld
             LevelProps.Door(new Vector3(-1.2f, 0f, 0f), "Door K");
             GameObject go = LevelProps.Obj("Key Balloon", new Vector3(0f, 2f, 0f), null);
             bal = Balloon(go);
-            key = LevelProps.Add<SpeakBal_Key>(go);
+            key = go.AddComponent<SpeakBal_Key>();
             area = LevelProps.Obj("Name Area", new Vector3(30f, 0f, 0f), null);
-            SpeakBal_Key_SetName setName = LevelProps.Add<SpeakBal_Key_SetName>(area);
+            SpeakBal_Key_SetName setName = area.AddComponent<SpeakBal_Key_SetName>();
             setName.bounds = new Bounds(Vector3.zero, new Vector3(3f, 3f, 3f));
             setName.doorName = "Door";
         });

@@ -11,7 +11,6 @@ public class StartChainTests : StartChainMoreWorld
         if (catOne) PlayerPrefs.SetInt("Game " + game + " - Level " + level + " - Cat One Saved", 1);
     }
 
-    static string Question(StartScreen s) { return s.popupQuestion_InputQ.showingSign.current ? s.popupQuestion_InputQ.setText[0] : null; }
 
     [Fact]
     public void J01_TitleFallsKeyLiftsItGameSelectOpensSpiralClosesOverSceneChange()

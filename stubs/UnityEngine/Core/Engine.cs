@@ -72,6 +72,10 @@ namespace UnityEngine
             try { return make(); } finally { buildingAssets--; }
         }
 
+        /// <summary>Fills an object a scene holds (an array element of a script) as Unity's serializer
+        /// does for a new script: null strings, arrays and lists empty, serializable classes made.</summary>
+        public static T Serialized<T>(T obj) { GameObject.FillSerialized(obj, 0); return obj; }
+
         /// <summary>Builds scene objects as a scene load does: fields are set before Awake and OnEnable.</summary>
         public static void Build(Action make)
         {

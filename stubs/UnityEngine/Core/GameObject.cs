@@ -78,7 +78,7 @@ namespace UnityEngine
         // As Unity's serializer does for a new script: its null serialized strings, arrays and lists
         // become empty, null curves blank, and null fields of the game's [Serializable] classes get an
         // instance (nested too).
-        static void FillSerialized(object o, int depth)
+        internal static void FillSerialized(object o, int depth)
         {
             if (depth > 6) return;
             for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
