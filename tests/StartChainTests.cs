@@ -11,7 +11,6 @@ public class StartChainTests : StartChainMoreWorld
         if (catOne) PlayerPrefs.SetInt("Game " + game + " - Level " + level + " - Cat One Saved", 1);
     }
 
-
     [Fact]
     public void J01_TitleFallsKeyLiftsItGameSelectOpensSpiralClosesOverSceneChange()
     {
