@@ -108,8 +108,8 @@ public class BasicAttackAI : MonoBehaviour
 		// Get target behaviour
 		if (targetCharacter != null)
 		{
-			// Check if in range
-			if (Mathf.Sign(targetCharacter.position.x - transform.position.x) != sideMovement.currentSide)
+			// Check if in range: side 1 faces -x, as the push below goes
+			if (Mathf.Sign(transform.position.x - targetCharacter.position.x) != sideMovement.currentSide)
 				characterInRange = false;
 			else
 			if (Vector3.Distance (targetCharacter.position, transform.position) < attackRange)
@@ -133,8 +133,8 @@ public class BasicAttackAI : MonoBehaviour
 				appliedForce = true;
 				lastForceTime = Time.time;
 				
-				(targetCharacter.GetComponent(typeof(SideMovement)) as SideMovement).forceSkidUntil = Time.time + skidEffectDuration;
-				(targetCharacter.GetComponent(typeof(Hurt)) as Hurt).hurt.current = true;
+				(targetCharacter.GetComponentInChildren(typeof(SideMovement)) as SideMovement).forceSkidUntil = Time.time + skidEffectDuration;
+				(targetCharacter.GetComponentInChildren(typeof(Hurt)) as Hurt).hurt.current = true;
 			}
 		}
 		
