@@ -97,12 +97,11 @@ public class ScriptBound : MonoBehaviour
             {
                 checkedFirstFrame = true;
                 var inview = false;
-                // Unlike the edge test above, this first check ignores addTransformCenter.
                 if (bounds != null)
-                    if (bounds.Contains(checkTransform.position))
+                    if (bounds.Contains(checkTransform.position - sub))
                         inview = true;
                 for (var i = 0; i < boundsMultiple.Length; i++)
-                    if (boundsMultiple[i].Contains(checkTransform.position))
+                    if (boundsMultiple[i].Contains(checkTransform.position - sub))
                     {
                         inview = true;
                         break;
