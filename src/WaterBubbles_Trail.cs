@@ -93,17 +93,21 @@ public class WaterBubbles_Trail : MonoBehaviour
 			Color color3 = particles[j].color;
 			color3.a = alpha;
 			particles[j].color = color3;
+			// Hides the particle when no water area holds the point.
+			bool inWater = false;
 			for (int k = 0; k < this.waterAreas.Length; k++)
 			{
-				// Hides the particle as soon as any water area reports the point as dry, so with
-				// several areas a bubble must lie in all of them to stay visible.
-				if (!this.waterAreas[k].IsPointInWater(particles[j].position))
+				if (this.waterAreas[k].IsPointInWater(particles[j].position))
 				{
-					Color color5 = particles[j].color;
-					color5.a = 0;
-					particles[j].color = color5;
+					inWater = true;
 					break;
 				}
+			}
+			if (!inWater)
+			{
+				Color color5 = particles[j].color;
+				color5.a = 0;
+				particles[j].color = color5;
 			}
 		}
 		this.bubbleEmit.particles = particles;
