@@ -67,11 +67,11 @@ public class WaterArea : MonoBehaviour
 			{
 				if ( underWaters[i] != null )
 				{
-					// Every area writes this flag, so with several areas the last one processed
-					// wins.
-					underWaters[i].isUnderwater.current = false;
-					underWaters[i].isUnderwater.current = IsPointInWater(underWaters[i].transform.position);
-					if ( underWaters[i].isUnderwater.current )
+					// Every area writes this flag, so it asks all areas through the UnderWater; only
+					// this area's water gives its colour and drag.
+					bool inThisArea = IsPointInWater(underWaters[i].transform.position);
+					underWaters[i].isUnderwater.current = inThisArea || underWaters[i].CheckPointForWater(underWaters[i].transform.position);
+					if ( inThisArea )
 					{
 						if ( setCharWaterColor && !underWaters[i].dontChangeWaterColor )
 						{

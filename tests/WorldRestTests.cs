@@ -105,6 +105,26 @@ public class WorldRestSea : World
     }
 }
 
+public class WorldRestPools : World
+{
+    // With two pools, a swimmer in one stays under water whichever pool updates last.
+    [Fact]
+    public void ASwimmerInOnePoolIsUnderWaterWhateverTheOtherPoolSays()
+    {
+        Rigidbody diver = null;
+        Engine.Build(() =>
+        {
+            LevelWorld.Water(new Vector3(0, -5, 0), new Vector3(20, 10, 4));
+            LevelWorld.Water(new Vector3(100, -5, 0), new Vector3(20, 10, 4));
+            diver = WorldRestScene.Diver("Diver", new Vector3(-5, -5, 0));
+            diver.useGravity = false;
+        });
+        Run(40);
+        Assert.True(diver.GetComponentInChildren<UnderWater>().isUnderwater.current);
+        Assert.Empty(Engine.Errors);
+    }
+}
+
 public class WorldRestBubbles : World
 {
     // A swimmer moving under water leaves a trail of bubbles that show while in water — in a
@@ -115,7 +135,7 @@ public class WorldRestBubbles : World
         Rigidbody diver = null; ParticleEmitter emitter = null;
         Engine.Build(() =>
         {
-            LevelWorld.Water(new Vector3(100, -5, 0), new Vector3(20, 10, 4));   // updated first: WaterArea's last one decides
+            LevelWorld.Water(new Vector3(100, -5, 0), new Vector3(20, 10, 4));
             LevelWorld.Water(new Vector3(0, -5, 0), new Vector3(20, 10, 4));
             emitter = new GameObject("Bubbles", typeof(ParticleEmitter), typeof(WaterBubbles_Trail)).GetComponent<ParticleEmitter>();
             diver = WorldRestScene.Diver("Diver", new Vector3(-5, -5, 0));
