@@ -323,6 +323,7 @@ public class MeleeAttackSimple : MonoBehaviour {
 					dodgeText = (GameObject)GameObject.Instantiate(dodgedL_Prefab);
 				
 				dodgeText.transform.position = allEnemies[i].transform.position + new Vector3(dodgeText_Offset.x*sideDir, dodgeText_Offset.y, dodgeText_Offset.z);
+				lastDodgeTextTime = Time.time;
 				continue;
 			}
 			

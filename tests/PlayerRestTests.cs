@@ -181,6 +181,48 @@ public class PlayerRestTests : PlayerWorld
         Assert.Empty(Engine.Errors);
     }
 
+    // A crouching enemy dodges a simple attack, with the dodge text; the dodge holds once per
+    // dodgeText_DisableDuration, so a quick second attack makes no text and hits.
+    [Fact]
+    public void SimpleAttack_ACrouchDodgesOncePerDisableDuration_AQuickSecondAttackHits()
+    {
+        MeleeAttackSimple simple = null;
+        Health target = null;
+        Level(() =>
+        {
+            GameObject me = GameObject.FindWithTag("Player");
+            me.GetComponentInChildren<MeleeAttack>().attackRange = 0f;
+            simple = LevelScene.Part(me, "Simple Attack", typeof(PlayStillAnimation), typeof(MeleeAttackSimple)).GetComponent<MeleeAttackSimple>();
+            simple.GetComponent<PlayStillAnimation>().stillAnimation = Common.Clip(me.GetComponent<Animation>(), "jab", 0.2f);
+            simple.attackRange = 1.5f;
+            simple.attackPower = 25f;
+            simple.applyForceTime = 0.05f;
+            simple.dodgedL_Prefab = simple.dodgedR_Prefab = Engine.Asset(() => new GameObject("Dodged"));
+            GameObject enemy = Make("Enemy", typeof(Rigidbody), typeof(BoxCollider));
+            enemy.tag = "Enemy";
+            enemy.transform.SetParent(Make("Holder").transform, false);
+            enemy.transform.position = new Vector3(-1f, 0f, 0f);
+            enemy.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+            target = LevelScene.Part(enemy, "Health", typeof(Health), typeof(Hurt)).GetComponent<Health>();
+            target.health = 100f;
+            Crouch crouch = LevelScene.Part(enemy, "Crouch", typeof(Crouch)).GetComponent<Crouch>();
+            crouch.enabled = false;
+            crouch.crouching.current = true;
+            crouch.crouchDodgeDuration = 100f;
+            enemy.GetComponent<Rigidbody>().isKinematic = true;   // stays in reach
+        });
+        simple.smokePrefab = LevelCommon.Smoke;
+        simple.punchHitEffectPrefab = LevelCommon.HitEffect;
+        Hold(3, "x");
+        Run(15);
+        Assert.Equal(100f, target.health);
+        Hold(3, "x");
+        Run(10);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Dodged(Clone)");
+        Assert.Equal(75f, target.health);
+        Assert.Empty(Engine.Errors);
+    }
+
     // BasicAttackAI: an AI facing the player (side 1 faces -x) with it in range lunges, pushes it
     // away and hurts it, then waits disableTimeAfterHit.
     [Fact]
