@@ -286,6 +286,34 @@ public class WorldGadgetBounce : World
     }
 
     [Fact]
+    public void ATiltedSpringThrowsStraightUpWhileItsVerticalWindowLasts()
+    {
+        GameObject player = WorldGadgetScene.Level(() =>
+        {
+            var pad = new GameObject("Spring", typeof(BoxCollider), typeof(Spring), typeof(AudioSource));
+            pad.transform.position = new Vector3(0, 0.25f, 0);
+            pad.transform.rotation = Quaternion.Euler(0, 0, 30);
+            pad.GetComponent<BoxCollider>().size = new Vector3(2, 0.5f, 4);
+            pad.GetComponent<Spring>().jumpSound = pad.GetComponent<AudioSource>();
+            pad.GetComponent<Spring>().verticalDuration = 1;
+        });
+        player.transform.position = new Vector3(0, 5, 0);
+        var jump = player.GetComponentInChildren<JumpSwim>();
+        jump.jumpSound = jump.gameObject.AddComponent<AudioSource>();
+        Engine.Keys.Add("z");
+        float top = -1, drift = 0;
+        for (int i = 0; i < 240; i++)
+        {
+            Run(1);
+            if (i > 90) { top = Math.Max(top, player.transform.position.y); drift = Math.Max(drift, Math.Abs(player.transform.position.x)); }
+        }
+        Engine.Keys.Clear();
+        Assert.True(top > 2f, $"top {top}");
+        Assert.True(drift < 0.2f, $"drift {drift}");
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ThePillowBouncesWhenThePlayerLandsOnItOnly()
     {
         PillowHop pillow = null;
