@@ -29,12 +29,11 @@ namespace UnityEngine
         }
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (Type t in components) AddComponent(t);
         }
-        internal GameObject(string name, bool live)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
@@ -84,7 +83,7 @@ namespace UnityEngine
             for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                    if (!Serialized(f) || f.GetValue(o) != null) continue;
                     Type ft = f.FieldType;
                     if (ft == typeof(string)) f.SetValue(o, "");
                     else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, System.Array.CreateInstance(ft.GetElementType(), 0));

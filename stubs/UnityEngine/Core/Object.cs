@@ -103,7 +103,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map, List<GameObject> sources)
         {
-            var go = new GameObject(source.name, false);
+            var go = new GameObject(source.name);
             go.tag = source.tag;
             go.layer = source.layer;
             go.activeSelfValue = source.activeSelf;
@@ -143,9 +143,11 @@ namespace UnityEngine
             }
         }
 
-        static bool Serialized(FieldInfo f)
+        // The fields of a script that Unity serializes: public or [SerializeField], not
+        // [NonSerialized] or readonly, of a type that Unity serializes.
+        internal static bool Serialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) return false;
+            if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) return false;
             Type t = f.FieldType;
             return t.IsValueType || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t)
                 || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
