@@ -2,7 +2,8 @@
 // camera looks down -z, so screen right is -x; the other props are on the left): the player's
 // water and riding parts (UnderWater, Stamina, Ride), a griffin hovering at x -10 whose seat is
 // tagged "Ride" (stand under it and jump: falling onto the seat mounts; B dismounts; left, right
-// and up flap its wings), and a pool (WaterArea) at x -31..-21 (B strokes up).
+// and up flap its wings), a pool (WaterArea) at x -31..-21 (B strokes up), and teleport places
+// on the number keys (Teleport, TeleportLVLSet).
 using UnityEngine;
 
 public static class LevelWorld
@@ -13,6 +14,13 @@ public static class LevelWorld
         if (player != null) Equip(player);
         Water(new Vector3(-26f, 2f, 0f), new Vector3(10f, 4f, 4f));
         Griffin(new Vector3(-10f, 1.5f, 0f));
+        // The player's Teleport and the level's places: 1 before the end machine, 2 by the pool.
+        if (player != null) player.AddComponent<Teleport>();
+        new GameObject("Teleports", typeof(TeleportLVLSet)).GetComponent<TeleportLVLSet>().teleportPositions = new[]
+        {
+            new TeleportPosition { position = new Vector3(27f, 0f, 0f), key = KeyCode.Alpha1 },
+            new TeleportPosition { position = new Vector3(-19f, 0f, 0f), key = KeyCode.Alpha2 },
+        };
     }
 
     /// <summary>Gives a character the parts that swim and ride, each on its own child as the scripts expect.</summary>

@@ -24,6 +24,16 @@ public class Teleport : MonoBehaviour {
   }
 
   public virtual void Update () {
+    for (int i = 0; i < teleportPositions.Length; i++) {
+      if (!Input.GetKeyDown(teleportPositions[i].key)) continue;
+      Vector3 delta = teleportPositions[i].position - transform.position;
+      if (debug) Debug.DrawLine(transform.position, teleportPositions[i].position, Color.green, 1);
+      // A rider's position is driven from its mount (Ride), so the mount goes along with it.
+      if (ride != null && ride.ride.current && ride.closest != null) ride.closest.transform.root.position += delta;
+      transform.position += delta;
+      // MaxRigidbodyDeltaPos would otherwise cut the move back to its maxDelta on the next fixed step.
+      if (maxRBDelta != null) maxRBDelta.previousPosition = maxRBDelta.transform.position;
+    }
   }
 
   public virtual void OnDrawGizmosSelected() {

@@ -454,7 +454,7 @@ public class WorldGadgetSail : World
 public class WorldGadgetTeleport : World
 {
     [Fact]
-    public void TheLevelsPlacesGoToThePlayersTeleportWhenItAppears()
+    public void TheLevelsPlacesGoToThePlayersTeleportAndAPlacesKeyMovesThePlayerThere()
     {
         TeleportLVLSet set = null;
         Engine.Build(() =>
@@ -465,11 +465,47 @@ public class WorldGadgetTeleport : World
         });
         Run(5);
         Assert.True(set != null);                            // waits for a player
-        GameObject player = WorldGadgetScene.Level(() => WorldGadgetScene.Part<Teleport>(GameObject.FindWithTag("Player"), "Teleport"));
+        GameObject player = WorldGadgetScene.Level(() =>
+        {
+            GameObject p = GameObject.FindWithTag("Player");
+            p.AddComponent<Teleport>();
+            p.AddComponent<MaxRigidbodyDeltaPos>();
+        });
         Run(2);
         Assert.True(set == null);
-        var places = player.GetComponentInChildren<Teleport>().teleportPositions;
+        var places = player.GetComponent<Teleport>().teleportPositions;
         Assert.Equal(new[] { new Vector3(1, 2, 0), new Vector3(9, 0, 0) }, places.Select(t => t.position).ToArray());
+        Hold(3, "2");
+        Run(30);
+        Assert.Equal(9f, player.transform.position.x, 2);   // the body's delta cap does not take it back
+        Assert.Equal(0f, player.transform.position.y, 1);
+        Hold(3, "3");                                       // no place has this key
+        Run(10);
+        Assert.Equal(9f, player.transform.position.x, 2);
+        Assert.Empty(Engine.Errors);
+    }
+}
+
+public class WorldGadgetTeleportRider : World
+{
+    [Fact]
+    public void ARiderTeleportsWithItsMount()
+    {
+        GameObject griffin = null;
+        GameObject player = WorldGadgetScene.Level(() =>
+        {
+            griffin = WorldGadgetScene.Griffin(new Vector3(0, 3, 0), false);
+            GameObject.FindWithTag("Player").AddComponent<Teleport>().teleportPositions = new[] { new TeleportPosition { position = new Vector3(20, 8, 0), key = KeyCode.Alpha1 } };
+        });
+        var ride = player.GetComponentInChildren<Ride>();
+        Run(30);
+        ride.StartOutRiding();
+        Run(30);
+        Hold(3, "1");
+        Run(10);
+        Assert.True(ride.ride.current);
+        Assert.Equal(20f, player.transform.position.x, 0);
+        Assert.Equal(20f, griffin.transform.position.x, 0);   // else Ride pulls the rider back to the mount
         Assert.Empty(Engine.Errors);
     }
 }

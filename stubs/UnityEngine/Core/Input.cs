@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's Input: keys held and pressed per frame from the keys the host
-// holds (Engine.Keys), the named axes and buttons mapped to keys by the game's input settings
-// file (InputSettings.txt beside the program), mouse button 0 and touches from the host. It has
-// no joystick, no axis smoothing (axes are -1, 0 or 1) and no gyroscope readings.
+// holds (Engine.Keys; the number keys by their digit), the named axes and buttons mapped to keys
+// by the game's input settings file (InputSettings.txt beside the program), mouse button 0 and
+// touches from the host. It has no joystick, no axis smoothing (axes are -1, 0 or 1) and no
+// gyroscope readings.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,6 +76,7 @@ namespace UnityEngine
                 case KeyCode.DownArrow: return "down";
                 case KeyCode.LeftArrow: return "left";
                 case KeyCode.RightArrow: return "right";
+                case >= KeyCode.Alpha0 and <= KeyCode.Alpha9: return ((int)(key - KeyCode.Alpha0)).ToString();
                 default: return key.ToString().ToLowerInvariant();
             }
         }
