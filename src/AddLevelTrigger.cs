@@ -43,6 +43,7 @@ public class AddLevelTrigger : MonoBehaviour {
 					// next frame while the player stays inside.
 					SceneManager.LoadScene(levelName, LoadSceneMode.Additive);
 					levelLoaded = true;
+					break;
 				}
 			}
 		}
