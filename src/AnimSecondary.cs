@@ -79,10 +79,10 @@ public class AnimSecondary : MonoBehaviour
 				animationComponent[idleAnimationClip.name].enabled = animationWeight > 0.05f;
 				animationComponent[idleAnimationClip.name].weight = animationWeight;
 				animationComponent[idleAnimationClip.name].layer = animationComponent[idleAnimation.idleAnimation.name].layer + 1;
-				// The base weight is recomputed from the override weight just set, so with a base
-				// of 0.8 and a blend of 0.5 it becomes 0.4 * 0.5 = 0.2. The same order is used for
+				// The base weight is scaled by the remaining share of the blend, so with a base
+				// of 0.8 and a blend of 0.5 it becomes 0.8 * 0.5 = 0.4. The same order is used for
 				// the other five clips.
-				animationComponent[idleAnimation.idleAnimation.name].weight = animationComponent[idleAnimationClip.name].weight  * (1- blend.current);
+				animationComponent[idleAnimation.idleAnimation.name].weight = animationComponent[idleAnimation.idleAnimation.name].weight  * (1- blend.current);
 			}
 			//jump animation, goes off
 			if (jumpUpAnimationClip != null)
@@ -91,7 +91,7 @@ public class AnimSecondary : MonoBehaviour
 				animationComponent[jumpUpAnimationClip.name].enabled = animationWeight > 0.05f;
 				animationComponent[jumpUpAnimationClip.name].weight = animationWeight;
 				animationComponent[jumpUpAnimationClip.name].layer = animationComponent[jumpSwimAnimation.jumpUpAnimation.name].layer + 1;
-				animationComponent[jumpSwimAnimation.jumpUpAnimation.name].weight = animationComponent[jumpUpAnimationClip.name].weight * (1 - blend.current);
+				animationComponent[jumpSwimAnimation.jumpUpAnimation.name].weight = animationComponent[jumpSwimAnimation.jumpUpAnimation.name].weight * (1 - blend.current);
 			}
 			//fallDown animation, goes off
 			if (fallDownAnimationClip != null)
@@ -100,7 +100,7 @@ public class AnimSecondary : MonoBehaviour
 				animationComponent[fallDownAnimationClip.name].enabled = animationWeight > 0.05f;
 				animationComponent[fallDownAnimationClip.name].weight = animationWeight;
 				animationComponent[fallDownAnimationClip.name].layer = animationComponent[jumpSwimAnimation.fallDownAnimation.name].layer + 1;
-				animationComponent[jumpSwimAnimation.fallDownAnimation.name].weight = animationComponent[fallDownAnimationClip.name].weight  * (1 - blend.current);
+				animationComponent[jumpSwimAnimation.fallDownAnimation.name].weight = animationComponent[jumpSwimAnimation.fallDownAnimation.name].weight  * (1 - blend.current);
 			}
 			//land animation, goes off
 			if (landAnimationClip != null)
@@ -109,7 +109,7 @@ public class AnimSecondary : MonoBehaviour
 				animationComponent[landAnimationClip.name].enabled = animationWeight > 0.05f;
 				animationComponent[landAnimationClip.name].weight = animationWeight;
 				animationComponent[landAnimationClip.name].layer =  animationComponent[jumpSwimAnimation.landAnimation.name].layer + 1;
-				animationComponent[jumpSwimAnimation.landAnimation.name].weight = animationComponent[landAnimationClip.name].weight  * (1 - blend.current);
+				animationComponent[jumpSwimAnimation.landAnimation.name].weight = animationComponent[jumpSwimAnimation.landAnimation.name].weight  * (1 - blend.current);
 			}
 			//run animation, goes off
 			if (runAnimationClip != null)
@@ -118,7 +118,7 @@ public class AnimSecondary : MonoBehaviour
 				animationComponent[runAnimationClip.name].enabled = animationWeight > 0.05f;
 				animationComponent[runAnimationClip.name].weight = animationWeight;
 				animationComponent[runAnimationClip.name].layer = animationComponent[sideMovementAnimation.runAnimation.name].layer + 1;
-				animationComponent[sideMovementAnimation.runAnimation.name].weight = animationComponent[runAnimationClip.name].weight  * (1 - blend.current);
+				animationComponent[sideMovementAnimation.runAnimation.name].weight = animationComponent[sideMovementAnimation.runAnimation.name].weight  * (1 - blend.current);
 			}
 			//hurt animation
 			if (hurtAnimationClip != null)
@@ -127,7 +127,7 @@ public class AnimSecondary : MonoBehaviour
 				animationComponent[hurtAnimationClip.name].enabled = animationWeight > 0.05f;
 				animationComponent[hurtAnimationClip.name].weight = animationWeight;
 				animationComponent[hurtAnimationClip.name].layer = animationComponent[hurt.hurtClip.name].layer + 1;
-				animationComponent[hurt.hurtClip.name].weight = animationComponent[hurtAnimationClip.name].weight  * (1 - blend.current);
+				animationComponent[hurt.hurtClip.name].weight = animationComponent[hurt.hurtClip.name].weight  * (1 - blend.current);
 			}
 		}
 	}
