@@ -65,8 +65,10 @@ public class BaloonLVLs : MonoBehaviour{
 		// Opening the enter-level or go-back question switches to balloon 0, and closing it
 		// restores the level's balloon unless a level is being entered.
 		if(startScreen.PopupQuestionToggledTrue()){
-			if(startScreen.question_EnterThisLevel || startScreen.question_GoBack)
+			if(startScreen.question_EnterThisLevel || startScreen.question_GoBack){
 				ShowBaloon(0);
+				showBaloon[0].current = true;
+			}
 		}
 
 		if(!startScreen.enteringLevel){
