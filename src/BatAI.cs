@@ -175,7 +175,7 @@ public class BatAI : MonoBehaviour
 			}
 
 			if (flyTowardPlayer)
-			if (isGrounded.avgGroundDistance < minDropBombHeight)
+			if (isGrounded.avgGroundDistance >= minDropBombHeight)
 			{
 				legGrab.pickedObject.forceVerticalDrop = true;
 				// Toggles pressed on and off every 0.1 s, giving fresh presses while the condition
