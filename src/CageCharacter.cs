@@ -180,8 +180,8 @@ public class CageCharacter : MonoBehaviour {
 				break;
 			}
 			
-			// A normal grab needs the cage upright, airborne and within cageDetectRange. With no
-			// break, later matches in the same pass can override targetCaged.
+			// A normal grab needs the cage upright, airborne and within cageDetectRange. The first
+			// match ends the pass.
 			if ( detectDistance >= cageDetectRange || !isVertical || isGrounded.isGrounded ) {
 				continue;
 			}
@@ -191,6 +191,8 @@ public class CageCharacter : MonoBehaviour {
 			caged.isCaged			= true;
 			
 			targetCaged	= caged;
+
+			break;
 		}
 	}
 
