@@ -56,7 +56,9 @@ public class CatNPCLevel1 : MonoBehaviour
 	{
 		GameObject[] cats = GameObject.FindGameObjectsWithTag(catTag);
 		// This object is parented to the cat so its position tracks the cat's.
-		character = FindUtility.GetClosest(transform.position,cats).transform;
+		var closest = FindUtility.GetClosest(transform.position,cats);
+		if(closest != null)
+		character = closest.transform;
 		if(character != null)
 		{
 			transform.position = character.position;
