@@ -249,7 +249,7 @@ public class Cats : MonoBehaviour
 				if (catIcons[i].changedMesh)
 				{
 					catDeadHeadRend.gameObject.GetComponent<MeshFilter>().mesh = catIcons[i].bone.GetComponent<MeshFilter>().mesh;
-					catSavedHeadRend.gameObject.GetComponentInChildren<TriggerAnimation>().triggerUVAnim = null;
+					catDeadHeadRend.gameObject.GetComponentInChildren<TriggerAnimation>().triggerUVAnim = null;
 				}
 			}
 			
