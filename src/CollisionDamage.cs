@@ -100,7 +100,7 @@ public class CollisionDamage : MonoBehaviour
 			}
 			case SpeedType.Other:
 			{
-				speed = c.rigidbody.velocity.magnitude;
+				speed = c.rigidbody != null ? c.rigidbody.velocity.magnitude : 0f;
 				break;
 			}
 		}
