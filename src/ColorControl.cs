@@ -185,9 +185,9 @@ public class ColorControl : MonoBehaviour
 					if(flashColor) useRenderer.material.color = new Color(0.9f, 0.95f, 1, 0.5f);
 					else{
 						// When not flashing, it returns to the water colour; this branch reads
-						// underwater even when only sickness is active.
+						// underwater, when present, even when only sickness is active.
 						if(!underWaterColor && !sickColor) useRenderer.material.color = startColor;
-						else useRenderer.material.color = underwater.waterColor;
+						else if(underwater != null) useRenderer.material.color = underwater.waterColor;
 					}
 				}
 			}
