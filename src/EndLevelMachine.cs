@@ -132,7 +132,7 @@ public class EndLevelMachine : MonoBehaviour
 		if (globalValues != null) thisLevel = globalValues.currentLevel;
 		GameObject gameObject3 = GameObject.Find(pressButtonToContName);
 		if (gameObject3 != null) pressButtonGUIAnim = (ColorAnimation)gameObject3.GetComponent(typeof(ColorAnimation));
-		((Behaviour)pressButtonGUIAnim).enabled = false;
+		if (pressButtonGUIAnim != null) ((Behaviour)pressButtonGUIAnim).enabled = false;
 		if (getInputFromPlayer) GetPlayer();
 	}
 
@@ -261,8 +261,11 @@ public class EndLevelMachine : MonoBehaviour
 					}
 				}
 				if (confetti != null) confetti.emitting.current = true;
-				((Behaviour)pressButtonGUIAnim).enabled = true;
-				pressButtonGUIAnim.startTime = Time.time;
+				if (pressButtonGUIAnim != null)
+				{
+					((Behaviour)pressButtonGUIAnim).enabled = true;
+					pressButtonGUIAnim.startTime = Time.time;
+				}
 				// Marks which of cats 1 to 3 sit inside the zerky rays at the moment of the press;
 				// other numbers are ignored.
 				Cats cats = (Cats)UnityEngine.Object.FindObjectOfType(typeof(Cats));

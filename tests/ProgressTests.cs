@@ -62,6 +62,24 @@ public class ProgressJob20Finish : ProgressWorld
         Assert.Equal("Island", Engine.ActiveScene);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void WithoutAContinuePromptTheLevelIsStillRecorded()
+    {
+        HoldGlobalValues global = null;
+        Engine.Build(() =>
+        {
+            Level(0f);
+            global = Carried(2);
+            LevelProps.EndMachine(new Vector3(0.5f, 0f, 0f));
+            Object.DestroyImmediate(GameObject.Find("Press Button To Continue"));
+        });
+        Run(30);
+        Hold(10, "z");
+        Run(20);
+        Assert.True(global.completedLevels[2]);
+        Assert.Empty(Engine.Errors);
+    }
 }
 
 public class ProgressJob18FreeCats : ProgressWorld
