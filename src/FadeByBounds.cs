@@ -901,7 +901,10 @@ public class FadeByBounds : MonoBehaviour
 						_send = (_dist<onImplode_SendMsg[i].range);
 					}
 					
-					onImplode_SendMsg[i].tagObjs[i2].BroadcastMessage(onImplode_SendMsg[i].msg);
+					if (_send)
+					{
+						onImplode_SendMsg[i].tagObjs[i2].BroadcastMessage(onImplode_SendMsg[i].msg);
+					}
 				}
 			}
 		}
