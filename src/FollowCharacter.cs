@@ -64,6 +64,7 @@ public class FollowCharacter : MonoBehaviour {
 	public virtual void  SetAddZoom ( float newZoom ,   int priority  ){
 		if(priority >= addZoomPriority){
 			addZoom.target = newZoom;
+			addZoomPriority = priority;
 			changedZoom = true;
 		}
 	}
