@@ -175,7 +175,10 @@ public class Fuse : MonoBehaviour
 			{
 				currentFuse = Mathf.MoveTowards(currentFuse, 1f, burnRate * Time.deltaTime);
 			}
-			fuseSound.volume = Mathf.MoveTowards(fuseSound.volume, 1f, Time.deltaTime * 10f);
+			if (fuseSound != null)
+			{
+				fuseSound.volume = Mathf.MoveTowards(fuseSound.volume, 1f, Time.deltaTime * 10f);
+			}
 			// A burnt-out fuse switches itself off, which triggers the toggledFalse branch.
 			if (!(currentFuse < 1f))
 			{
