@@ -293,7 +293,8 @@ public virtual void FixedUpdate (){
 		var restoreVineID = new RestoreVineLayer(closestVineID, Time.time + restoreDelay);
 		restoreVineLayer.Push(restoreVineID);
 
-		meleeAttack.airKick = false;
+		if(meleeAttack != null)
+			meleeAttack.airKick = false;
 	}
 	
 	inertia.SmoothDamp();
@@ -320,7 +321,10 @@ public virtual void FixedUpdate (){
 		characterVinePos = Mathf.Max(characterVinePos, 0.0f);
 		SetVinePosLerp();
 
+		var hangVineID = closestVineID;
 		GetClosestVineRB();
+		if(closestVineID != hangVineID)
+			restoreVineLayer.Push(new RestoreVineLayer(hangVineID, Time.time + restoreDelay));
 
 		if(prevVine == null || thisVine == null) SetVinePosLerp();
 
