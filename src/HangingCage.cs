@@ -148,6 +148,7 @@ public class HangingCage : UnityEngine.MonoBehaviour
         this.doorCloseAnimWeightControl.Lerp();
         this.tilted.Update();
         this.landed = false;
+        float previousLandTime = this.landTime;
         // While grounded, landTime grows by elapsed time; in the air it shrinks back at the same
         // rate, never below zero.
         if (this.isGrounded.isGrounded)
@@ -157,7 +158,7 @@ public class HangingCage : UnityEngine.MonoBehaviour
         this.wasGrounded = this.isGrounded.isGrounded;
         // Counts as landed once grounded time passes landTimeDrop; with 0.7 that takes about 0.7
         // seconds of contact in total.
-        if (!(this.landTime <= this.landTimeDrop))
+        if (!(this.landTime <= this.landTimeDrop) && previousLandTime <= this.landTimeDrop)
             this.landed = true;
         if (this.landed)
         {
