@@ -470,6 +470,7 @@ public class Health : MonoBehaviour {
 					healthNewGUI = (GameObject) Object.Instantiate(healthLossText_R_Preafab);
 				
 				
+				if(healthNewGUI != null) {
 				healthNewGUI.transform.position = transform.position + newPosOffset;
 				
 				FontMeshArrange meshArrange = healthNewGUI.GetComponent(typeof(FontMeshArrange)) as FontMeshArrange;
@@ -488,6 +489,7 @@ public class Health : MonoBehaviour {
 				// Keeps at most three characters before any decimal point, so a loss of 12.75
 				// shows "-12" and a loss of 1234.5 shows "-123".
 				meshArrange.text[0] = "-" + stringNum.Substring(0, Mathf.Min(Mathf.Min(3,dotPoint1), stringNum.Length));
+				}
 				
 			}
 		}	
@@ -542,8 +544,11 @@ public class Health : MonoBehaviour {
 					if(!delayDestroy) {
 			
 						if(fakeDestroy) {
-							detroyObject.GetComponent<Renderer>().enabled = false;
-							shadow.GetComponent<Renderer>().enabled = false;
+							Renderer desRend = detroyObject.GetComponent<Renderer>();
+							if(desRend != null)
+								desRend.enabled = false;
+							if(shadow != null)
+								shadow.GetComponent<Renderer>().enabled = false;
 						} else {
 							if(transform.parent != null)
 								transform.parent.BroadcastMessage("CharacterDestroy", SendMessageOptions.DontRequireReceiver);
