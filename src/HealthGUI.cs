@@ -92,8 +92,8 @@ public class HealthGUI : MonoBehaviour
 				currentHealth = (float)health.health;
 		}
 		
-		// Aims 5 below the real value so the gauge settles under the full-frame threshold.
-		healthSmooth.target = currentHealth - 5;
+		// Aims at the real value so the gauge settles on the current health.
+		healthSmooth.target = currentHealth;
 		healthSmooth.speed = healthSmoothSpeed;
 		healthSmooth.Lerp();
 		

@@ -182,10 +182,10 @@ public class PlayerJobTests : PlayerWorld
         PlayerHealth.health = 60f;
         Run(60);
         Assert.True(player.GetComponentInChildren<Hurt>().hurt.current || player.GetComponentInChildren<SideMovement>().disableMovementUntil > Time.time);
-        // Health 60 of 100 (the gauge aims 5 lower) leaves heart 3 empty (frame 4), heart 2 a
-        // quarter full (frame 3) and heart 0 full.
+        // Health 60 of 100 leaves heart 3 empty (frame 4), heart 2 half full (frame 2) and heart 0
+        // full.
         Assert.Equal(4, gui.frameGroups.currentFrame[3]);
-        Assert.Equal(3, gui.frameGroups.currentFrame[2]);
+        Assert.Equal(2, gui.frameGroups.currentFrame[2]);
         Assert.Equal(0, gui.frameGroups.currentFrame[0]);
         PlayerHealth.health = 0f;
         Run(2);
