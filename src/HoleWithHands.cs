@@ -92,6 +92,9 @@ public class HoleWHands : UnityEngine.MonoBehaviour
         // closestTarget is never cleared here, so if it is destroyed it compares as null and the
         // next target is taken.
         for (targetIndex = 0; targetIndex < this.targets.Length; targetIndex++)
+        {
+            if (this.targets[targetIndex] == null)
+                continue;
             if (this.closestTarget == null)
             {
                 this.closestTarget = this.targets[targetIndex];
@@ -108,6 +111,7 @@ public class HoleWHands : UnityEngine.MonoBehaviour
                     this.closestTargetDistance = targetDistance;
                 }
             }
+        }
         int armIndex;
         UnityEngine.Vector3 offset;
         float idleTime;
