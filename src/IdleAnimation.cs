@@ -63,9 +63,12 @@ public class IdleAnimation : MonoBehaviour
 		if (secondary != null)
 			secondaryWeight = secondary.blend.current;
 		
-		characterAnimation[idleAnimation.name].enabled = true;
-		if (almostFallAnimation != null)
-			characterAnimation[almostFallAnimation.name].enabled = true;
+		if (characterAnimation != null)
+		{
+			characterAnimation[idleAnimation.name].enabled = true;
+			if (almostFallAnimation != null)
+				characterAnimation[almostFallAnimation.name].enabled = true;
+		}
 		
 		if (useFrameGroups) {
 			frameGroups.SetFrame("Eyes","Open");
