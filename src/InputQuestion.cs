@@ -83,9 +83,9 @@ public class InputQuestion : MonoBehaviour
 		GameObject newText = (GameObject)Instantiate(textPrefab);
 		FontMeshArrange newTextArrange = newText.GetComponent<FontMeshArrange>();
 		
-		// Parent is read from textObj before the null check below, so a missing textObj fails
-		// here.
-		newText.transform.parent = textObj.transform.parent;
+		// Parent is read from textObj when one still exists.
+		if(textObj != null)
+			newText.transform.parent = textObj.transform.parent;
 		
 		//Transform Settings
 		newTextArrange.setLocalScale = true;
