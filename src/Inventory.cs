@@ -183,7 +183,7 @@ public class Inventory : MonoBehaviour {
 		}
 		
 		Inv_ItemType itemType = handItem;
-		// Empty, Poison, Apple, Sword and Bow spawn nothing here, so hasInvItem stays as it was
+		// Empty and Poison spawn nothing here, so hasInvItem stays as it was
 		// set above.
 		if (itemType == Inv_ItemType.Empty) {
 			return;
@@ -214,7 +214,12 @@ public class Inventory : MonoBehaviour {
 				hasInvItem = true;
 			}
 		} else if (itemType == Inv_ItemType.Apple) {
-			return;
+			if (gamePlay_Apple != null) {
+				obj = (GameObject) Instantiate (gamePlay_Apple);
+				obj.transform.position = playerPickUp.character.position;
+				playerPickUp.Pick (obj.GetComponentInChildren <PickableRigidbody>());
+				hasInvItem = true;
+			}
 		} else if (itemType == Inv_ItemType.Key) {
 			if (gamePlay_Key != null) {
 				obj = (GameObject) Instantiate (gamePlay_Key);
@@ -243,9 +248,19 @@ public class Inventory : MonoBehaviour {
 				hasInvItem = true;
 			}
 		} else if (itemType == Inv_ItemType.Sword) {
-			return;
+			if (gamePlay_Sword != null) {
+				obj = (GameObject) Instantiate (gamePlay_Sword);
+				obj.transform.position = playerPickUp.character.position;
+				playerPickUp.Pick (obj.GetComponentInChildren <PickableRigidbody>());
+				hasInvItem = true;
+			}
 		} else if (itemType == Inv_ItemType.Bow) {
-			return;
+			if (gamePlay_Bow != null) {
+				obj = (GameObject) Instantiate (gamePlay_Bow);
+				obj.transform.position = playerPickUp.character.position;
+				playerPickUp.Pick (obj.GetComponentInChildren <PickableRigidbody>());
+				hasInvItem = true;
+			}
 		} else if (itemType == Inv_ItemType.Bomb) {
 			if (gamePlay_Bomb != null) {
 				obj = (GameObject) Instantiate (gamePlay_Bomb);
