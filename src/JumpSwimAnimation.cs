@@ -210,6 +210,7 @@ public class JumpSwimAnimation : MonoBehaviour
 				this.targetLandBlend = Mathf.Clamp01(-this.rb.velocity.y * this.landMultiplier);
 				this.currentLandBlend = -this.rb.velocity.y * this.landMultiplier;
 				this.lockLand = true;
+				this.landTime = Time.time;
 			}
 			else if (Time.time > this.landTime + this.anim[this.landAnimation.name].length - this.blendTime)
 			{
