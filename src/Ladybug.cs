@@ -339,7 +339,7 @@ public class Ladybug : UnityEngine.MonoBehaviour
 			this.readyToFly = false;
 		}
 		// Speeds within ±0.3 keep the current facing, so it does not flicker when nearly still.
-		if (!(this.velocity.x >= 0.3f))
+		if (!(this.velocity.x >= -0.3f))
 		{
 			float flippedScaleX = -UnityEngine.Mathf.Abs(this.ladybug.localScale.x);
 			UnityEngine.Vector3 flippedScale = this.ladybug.localScale;
