@@ -271,7 +271,7 @@ public class LoadPrefabByBounds : MonoBehaviour
                     delayObj.valIsNewPrefab = prefabBoundsList[ID].sendMessageTo[a].valIsNewPrefab;
                     delayObj.newPrefab = newPrefab;
                     delayedMsg.Add(delayObj);
-                    Debug.Log(prefabBoundsList[ID].prefab[0].name + " tried to send message to target obj but it is null. Waiting frame...");
+                    Debug.Log(newPrefab.name + " tried to send message to target obj but it is null. Waiting frame...");
                 }
             }
 
@@ -332,6 +332,8 @@ public class LoadPrefabByBounds : MonoBehaviour
         if (player == null)
             GetPlayer();
         var originalCenter = new Vector3();
+        var lookForNewObj = newObjThisFrame;
+        newObjThisFrame = false;
 
         // An entry that needs another object waits until that object is found, and the name lookup
         // is retried only on frames where some instance reported a new spawn, to avoid a
@@ -339,7 +341,7 @@ public class LoadPrefabByBounds : MonoBehaviour
         for (var a = 0; a < prefabBoundsList.Length; a++)
             if (prefabBoundsList[a].requireObjPresent && prefabBoundsList[a].requireObjP_obj == null)
             {
-                if (newObjThisFrame)
+                if (lookForNewObj)
                     prefabBoundsList[a].requireObjP_obj = GameObject.Find(prefabBoundsList[a].requireObjP_FindName);
             }
             else
@@ -398,6 +400,24 @@ public class LoadPrefabByBounds : MonoBehaviour
                     if (!prefabBoundsList[a].loadedOnce || prefabBoundsList[a].loadBackIfDestroyed)
                         if (prefabBoundsList[a].playerInLoadBounds || loadEverythingOnStart)
                         {
+                            if (prefabBoundsList[a].useTimedDestroy && prefabBoundsList[a].usingTimedDestroy && prefabBoundsList[a].instances != null)
+                            {
+                                var keptInstances = false;
+                                for (var i = 0; i < prefabBoundsList[a].instances.Length; i++)
+                                    if (prefabBoundsList[a].instances[i] != null)
+                                    {
+                                        var pendingDestroy = prefabBoundsList[a].instances[i].GetComponent<TimedDestroy>();
+                                        if (pendingDestroy != null)
+                                            Destroy(pendingDestroy);
+                                        keptInstances = true;
+                                    }
+                                if (keptInstances)
+                                {
+                                    prefabBoundsList[a].usingTimedDestroy = false;
+                                    prefabBoundsList[a].loaded = true;
+                                    continue;
+                                }
+                            }
                             var existingObjs = new Array();
                             if (prefabBoundsList[a].usePrefabObjList)
                                 SpawnUsingPrefabObjList(a, existingObjs);
@@ -498,7 +518,6 @@ public class LoadPrefabByBounds : MonoBehaviour
                 }
                 prefabBoundsList[a].firstFrame = true;
             }
-        newObjThisFrame = false;
     }
 
     public void SpawnUsingPrefabObjList(int ID, Array addToArray)
