@@ -648,7 +648,7 @@ public class MeleeAttack : MonoBehaviour
 			float distance = default(float);
 			Transform origin = null;
 			origin = ((!(attackBone != null)) ? base.transform : attackBone);
-			Vector3 attackCenter = origin.position + new Vector3(attackCenterOffset.x * (float)sideMovement.currentSide, attackCenterOffset.y, attackCenterOffset.z);
+			Vector3 attackCenter = origin.position + new Vector3(attackCenterOffset.x * (float)(-sideMovement.currentSide), attackCenterOffset.y, attackCenterOffset.z);
 			EnemyCenter enemyCenter = (EnemyCenter)allEnemies[i].GetComponentInChildren(typeof(EnemyCenter));
 			distance = ((!(enemyCenter != null)) ? Vector3.Distance(attackCenter, allEnemies[i].transform.position) : Vector3.Distance(attackCenter, enemyCenter.targetBone.position));
 			// The reach grows with speed. Example: at 5 units/s with velocityIncreaseRange 0.2,
