@@ -382,9 +382,9 @@ public class StartScreen : MonoBehaviour
 					}
 					if(!( input.inputAxis.current.x <=  inputAxisDeadZone))
 					{
-						// The slot can reach 3, one past the last save slot named in currentGame's
+						// The slot stops at 2, the last save slot named in currentGame's
 						// comment.
-						if(gameSelect.currentGame < 3)
+						if(gameSelect.currentGame < 2)
 							gameSelect.currentGame = gameSelect.currentGame+1;
 						currentGame = gameSelect.currentGame;
 						lockInputAxis = true;

@@ -53,6 +53,16 @@ public class StartChainTests : StartChainMoreWorld
     }
 
     [Fact]
+    public void J02_SlotChoiceStopsAtTheLastSlot()
+    {
+        StartScreen s = Island();
+        ToGameSelect();
+        for (int i = 0; i < 3; i++) { Hold(5, "right"); Run(5); }
+        Assert.Equal(2, s.gameSelect.currentGame);
+        Assert.Equal(2, s.currentGame);
+    }
+
+    [Fact]
     public void J02_SavedSlotLoadsItsLevelCompletedLevelsAndCats()
     {
         PlayerPrefs.SetInt("Game 1 - Current Level", 3);
