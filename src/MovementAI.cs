@@ -125,7 +125,7 @@ public class MovementAI : MonoBehaviour {
 
             Transform child = baloonThought.transform.Find("Small 1");
             PropAttach childPA = child.GetComponent<PropAttach>();
-            childPA.FindBoneForChar(transform.parent);
+            childPA.FindBoneForChar(transform.parent != null ? transform.parent : transform);
 
             baloonThought_AlphaControl = baloonThought.GetComponent<AlphaControl>();
 
