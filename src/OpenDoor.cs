@@ -294,7 +294,7 @@ public class OpenDoor : MonoBehaviour
 		// Check if player is holding correct key.
 		bool playerHasKeyInHand = false;
 		// The key counts only when the parent of the held object is the key object itself.
-		if (key != null && key != null && pickRB.pickedObject != null && pickRB.pickedObject.transform.parent != null && 
+		if (key != null && pickRB != null && pickRB.pickedObject != null && pickRB.pickedObject.transform.parent != null && 
 			pickRB.pickedObject.transform.parent.gameObject == key)
 			playerHasKeyInHand = true;
 		
