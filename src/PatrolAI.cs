@@ -74,12 +74,14 @@ public class PatrolAI : MonoBehaviour {
 
     public virtual void StopPatrol() {
         enablePatrol = false;
-        followAI.StopFollowing();
+        if (followAI != null)
+            followAI.StopFollowing();
     }
 
     public virtual void StartPatrol() {
         enablePatrol = true;
-        followAI.enableMovement = true;
+        if (followAI != null)
+            followAI.enableMovement = true;
     }
 
     public virtual void OnDrawGizmosSelected() {
