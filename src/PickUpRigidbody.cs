@@ -164,9 +164,9 @@ public class PickUpRigidbody : MonoBehaviour
 		
 		if(spine == null)
 		{
-			// Takes the first transform whose lowercase name contains "spine"; this line needs a
-			// parent, so a root-level component with no spine assigned throws here.
-			Transform[] trs = transform.parent.GetComponentsInChildren<Transform>();
+			// Takes the first transform whose lowercase name contains "spine"; searches from the
+			// parent, or from this transform when it is at root level.
+			Transform[] trs = (transform.parent != null ? transform.parent : transform).GetComponentsInChildren<Transform>();
 			for(int i = 0; i < trs.Length; i++)
 			{
 				if(trs[i].name.ToLower().Contains("spine"))
@@ -525,7 +525,7 @@ public class PickUpRigidbody : MonoBehaviour
 			{
 				pickedObject.usePickerShootForce = setShootForce;
 				
-				if(controller.inputAxis.current.y > .5f)
+				if(controller != null && controller.inputAxis.current.y > .5f)
 				{
 					pickedObject.shootUpwards = true;
 				}
