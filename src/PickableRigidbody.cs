@@ -192,96 +192,95 @@ public class PickableRigidbody : MonoBehaviour
 			scripts = transform.parent.GetComponentsInChildren<MonoBehaviour>();
 			
 			// Walks backwards so RemoveAt(i) does not shift entries still to be visited. Several
-			// checks can match the same entry, and each match removes another index, so a
-			// component that is both on this transform and one of the listed types is removed
-			// twice.
+			// checks can match the same entry, so the checks are chained and each entry is
+			// removed at most once.
 			for (int i = (int) (scripts.length - 1); i >= 0; i--) {
 				MonoBehaviour m = (MonoBehaviour)scripts[i];
 				if (m.transform == transform)
 					scripts.RemoveAt (i);
 
-				if (m is SquashPhysics)
+				else if (m is SquashPhysics)
 					scripts.RemoveAt (i);
 
-				if (m is Squash)
+				else if (m is Squash)
 					scripts.RemoveAt (i);
 
-				if (m is CatTied)
+				else if (m is CatTied)
 					scripts.RemoveAt (i);
 
-				if (m is Shadow)
+				else if (m is Shadow)
 					scripts.RemoveAt (i);
 
-				if (m is MaxRigidbodyDeltaPos)
+				else if (m is MaxRigidbodyDeltaPos)
 					scripts.RemoveAt (i);
 
-				if (m is ChangeProportions)
+				else if (m is ChangeProportions)
 					scripts.RemoveAt (i);
 
-				if (m is ColorControl)
+				else if (m is ColorControl)
 					scripts.RemoveAt (i);
 
-				if (m is UnderWater)
+				else if (m is UnderWater)
 					scripts.RemoveAt (i);
 
-				if (m is TimedDestroy)
+				else if (m is TimedDestroy)
 					scripts.RemoveAt (i);
 
-				if (m is Fuse)
+				else if (m is Fuse)
 					scripts.RemoveAt (i);
 
-				if (m is SetFrameBounds)
+				else if (m is SetFrameBounds)
 					scripts.RemoveAt (i);
 
-				if (m is Potion)
+				else if (m is Potion)
 					scripts.RemoveAt (i);
 
-				if (m is VertexColorGroups)
+				else if (m is VertexColorGroups)
 					scripts.RemoveAt (i);
 
-				if (m is UVFrameGroups)
+				else if (m is UVFrameGroups)
 					scripts.RemoveAt (i);
 
-				if (m is CustomBone)
+				else if (m is CustomBone)
 					scripts.RemoveAt (i);
 
-				if (m is FaceAnim)
+				else if (m is FaceAnim)
 					scripts.RemoveAt (i);
 
-				if (m is SweatDropsParticles)
+				else if (m is SweatDropsParticles)
 					scripts.RemoveAt (i);
 
-				if (m is Caged)
+				else if (m is Caged)
 					scripts.RemoveAt (i);
 
-				if (m is CharacterActiveByBounds)
+				else if (m is CharacterActiveByBounds)
 					scripts.RemoveAt (i);
 
-				if (m is PickRemoveScript)
+				else if (m is PickRemoveScript)
 					scripts.RemoveAt (i);
 
-				if (m is PickUpRigidbody)
+				else if (m is PickUpRigidbody)
 					scripts.RemoveAt (i);
 
-				if (m is p)
+				else if (m is p)
 					scripts.RemoveAt (i);
 
-				if (m is Health)
+				else if (m is Health)
 					scripts.RemoveAt (i);
 
-				if (m is PlayLoopAnimation)
+				else if (m is PlayLoopAnimation)
 					scripts.RemoveAt (i);
 
-				if (m is MovementAI)
+				else if (m is MovementAI)
 					scripts.RemoveAt (i);
 
-				if (m is WaitForProspero)
+				else if (m is WaitForProspero)
 					scripts.RemoveAt (i);
 
-				if (m is CharacterParty)
+				else if (m is CharacterParty)
 					scripts.RemoveAt (i);
 
-				if (m.gameObject.tag == "Help Baloon")
+				else if (m.gameObject.tag == "Help Baloon")
 					scripts.RemoveAt (i);
 			}
 			// Every MonoBehaviour under the parent except this transform's own, the listed types
