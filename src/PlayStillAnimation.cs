@@ -190,11 +190,10 @@ public virtual void Update () {
         
         if (animationComponent  != null) {
             if (sideMovement  == null) sideMovement  = FindUtility.ReverseFindSideMovement (this.transform); 
-            // Locks use length times playSpeed, while the end check below uses length divided by
-            // playSpeed; the two agree only at speed 1.
-            if (disableMovement && sideMovement  != null) sideMovement.disableMovementUntil = Time.time + animationComponent [stillAnimation  .name].length * playSpeed ; 
+            // Locks use length divided by playSpeed, matching the end check below.
+            if (disableMovement && sideMovement  != null) sideMovement.disableMovementUntil = Time.time + animationComponent [stillAnimation  .name].length / playSpeed ; 
             if (jumpSwim  == null) jumpSwim  = FindUtility.ReverseFindJumpSwim (this.transform); 
-            if (disableJump && jumpSwim  != null) jumpSwim.disableJumpUntil = Time.time + animationComponent [stillAnimation  .name].length * playSpeed ; 
+            if (disableJump && jumpSwim  != null) jumpSwim.disableJumpUntil = Time.time + animationComponent [stillAnimation  .name].length / playSpeed ; 
         }
         
         if (dropObject) {
