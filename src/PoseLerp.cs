@@ -87,29 +87,29 @@ public class PoseLerp : MonoBehaviour
 
 	public virtual void GetSourceBones()
 	{
-		// Sources are collected in hierarchy order, not in target order, and duplicate names add
-		// extra entries, so indices can mismatch the target arrays.
+		// Each source is stored at the index of the target bone with the same name, so the source
+		// arrays stay in step with the target arrays.
 		Transform[] componentsInChildren = sourceBonesRoot.GetComponentsInChildren<Transform>();
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-		UnityScript.Lang.Array array2 = new UnityScript.Lang.Array();
+		Transform[] array = new Transform[lerpLocalRotation.Length];
+		Transform[] array2 = new Transform[forceLocalRotation.Length];
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			for (int j = 0; j < lerpLocalRotation.Length; j++)
 			{
 				if (componentsInChildren[i].name == lerpLocalRotation[j].name)
 				{
-					array.Push(componentsInChildren[i]);
+					array[j] = componentsInChildren[i];
 				}
 			}
 			for (int k = 0; k < forceLocalRotation.Length; k++)
 			{
 				if (componentsInChildren[i].name == forceLocalRotation[k].name)
 				{
-					array2.Push(componentsInChildren[i]);
+					array2[k] = componentsInChildren[i];
 				}
 			}
 		}
-		lerpLocalRotationSource = (array.ToBuiltin(typeof(Transform)) as Transform[]);
-		forceLocalRotationSource = (array2.ToBuiltin(typeof(Transform)) as Transform[]);
+		lerpLocalRotationSource = array;
+		forceLocalRotationSource = array2;
 	}
 }
