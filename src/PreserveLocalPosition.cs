@@ -36,12 +36,13 @@ public class PreserveLocalPosition : MonoBehaviour
 		{
 			bones[i] = new PreserveRelativeBone();
 			bones[i].bone = skinnedMesh.bones[i];
+			bones[i].deltaRot = Quaternion.identity;
 			for (int j = 0; j < ignoreList.Length; j++)
 			if (ignoreList[j] == bones[i].bone) bones[i].ignore = true;
 			for (int j = 0; j < prefabBones.Length; j++)
 			{
 			    // Bones are matched by name; a bone with no match keeps zero position offset and
-			    // an all-zero rotation.
+			    // an identity rotation.
 			    if (bones[i].bone.name == prefabBones[j].name)
 				{
 					bones[i].deltaPos = bones[i].bone.localPosition - prefabBones[j].localPosition;
