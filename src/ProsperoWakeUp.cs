@@ -92,9 +92,9 @@ public class ProsperoWakeUp : MonoBehaviour {
 
 	public virtual void Start (){
 		GetFadeOutController();
-		// Runs after the name search and overwrites its result with whatever FadeOut is found
+		// Runs after the name search and, only if it found nothing, takes whatever FadeOut is found
 		// first.
-		controllerFadeOut = (FadeOut) UnityEngine.Object.FindObjectOfType(typeof(FadeOut));
+		if (controllerFadeOut == null) controllerFadeOut = (FadeOut) UnityEngine.Object.FindObjectOfType(typeof(FadeOut));
 	}
 	
 	public virtual void GetFadeOutController (){
@@ -109,9 +109,10 @@ public class ProsperoWakeUp : MonoBehaviour {
 	public virtual void Update (){
 		if (player == null) GetPlayer();
 
-		if (instantWakeUp){
+		if (instantWakeUp && player != null){
 			InstantWakeUp();
 			instantWakeUp = false;
+			playedSleepAnims = true;
 		}
 
 		if (player != null){
