@@ -120,7 +120,7 @@ public class RB_Attract : MonoBehaviour
 				{
 					continue;
 				}
-				float distance = default(float);
+				float distance = Mathf.Infinity;
 				float strength = default(float);
 				if (!targetBone)
 				{
@@ -142,7 +142,7 @@ public class RB_Attract : MonoBehaviour
 						thisRB.AddForce((rbs_Bone[i].transform.position - transform.position).normalized * forceCurve.Evaluate(1f - strength) * force);
 					}
 				}
-				// A skipped bone leaves distance at 0, which counts as within rangeTrigger.
+				// A skipped bone leaves distance at infinity, which never counts as within rangeTrigger.
 				if (!inRange.current && !(distance >= rangeTrigger))
 				{
 					inRange.current = true;
