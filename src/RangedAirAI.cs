@@ -135,7 +135,7 @@ public class RangedAirAI : MonoBehaviour {
 				// Force grows with horizontal distance, e.g. 3 units away at multiplier 100 gives
 				// x=300 and y=90, so farther targets get a longer arc.
 				float xForce = (closestTarget.position.x - this.transform.position.x) * shootForceMultiplier;
-				newAmmoRigidbody.AddForce(new Vector3(xForce, xForce*0.3f, 0));
+				newAmmoRigidbody.AddForce(new Vector3(xForce, Mathf.Abs(xForce)*0.3f, 0));
 				
 				if(fireBurstPrefab != null && shootBone != null){ 
 					var newBurst  = (GameObject) Instantiate(fireBurstPrefab); 
