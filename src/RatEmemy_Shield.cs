@@ -128,7 +128,7 @@ public class RatEmemy_Shield : MonoBehaviour
 				// Past the limit on the shield side the spot's x is clamped; otherwise the goBack
 				// timer returns it to the saved start position.
 				if((shieldDirection == -1 && holdPositionLocationWPos.worldPosition.x < minHoldPosX) || (shieldDirection == 1 && holdPositionLocationWPos.worldPosition.x > maxHoldPosX))
-					holdPositionLocationWPos.worldPosition.x = Mathf.Clamp(holdPositionLocationWPos.worldPosition.x, minHoldPosX,maxHoldPosX);
+					holdPositionLocationWPos.worldPosition.x = Mathf.Clamp(holdPositionLocationWPos.worldPosition.x, Mathf.Min(minHoldPosX,maxHoldPosX),Mathf.Max(minHoldPosX,maxHoldPosX));
 				else if(goBack.current)
 					holdPositionLocationWPos.worldPosition = holdPositionDefaultLocation;
 				//Attack Player
