@@ -565,9 +565,8 @@ public class RatEnemy : MonoBehaviour
                 currentStage = RatAIStages.WaitingPlayer;
             }
 
-            // The drop countdown only runs once canDropBomb is set. canDropBomb is not reset here,
-            // so after the first throw later bombs are dropped after dropBombDelay regardless of
-            // distance.
+            // The drop countdown only runs once canDropBomb is set. canDropBomb is cleared after
+            // each throw, so every bomb waits until the player is within dropBombDist.
             if (canDropBomb == false)
             {
                 dropBombTimeLeft = dropBombDelay;
@@ -597,6 +596,7 @@ public class RatEnemy : MonoBehaviour
                 }
 
                 dropBombTimeLeft = dropBombDelay;
+                canDropBomb = false;
             }
         }
         else if (currentStage == RatAIStages.GettingBomb)
@@ -611,7 +611,7 @@ public class RatEnemy : MonoBehaviour
                     movementAI.targetPosition = closestBomb.transform.position;
                     if (distance < pickUpDistance)
                     {
-                        movementAI.sideMovement.currentSide = (int)Mathf.Sign(closestBomb.transform.position.x - transform.position.x);
+                        movementAI.sideMovement.currentSide = (int)Mathf.Sign(transform.position.x - closestBomb.transform.position.x);
                         PressButton(controller.inputButtonA);
                     }
                 }
