@@ -82,8 +82,7 @@ public class ScrollMaterial : MonoBehaviour
         }
 
         // Added after wrapping, so addOffset is never wrapped away.
-        offset += addOffset;
-        rendererComp.materials[ID].SetTextureOffset("_MainTex", offset);
+        rendererComp.materials[ID].SetTextureOffset("_MainTex", offset + addOffset);
     }
 
     public virtual void SetXScrollSpeed(float newSpeed)
@@ -99,6 +98,7 @@ public class ScrollMaterial : MonoBehaviour
     public virtual void Reset()
     {
         startTime = Time.time;
+        offset = Vector2.zero;
         rendererComp.materials[ID].mainTextureOffset = startOffset;
     }
 }
