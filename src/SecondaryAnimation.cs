@@ -63,6 +63,12 @@ public class SecondaryAnimation : MonoBehaviour
         if (useRoot)
             charRoot = transform.root;
         
+        if (Time.deltaTime <= 0f){
+            transform.position += offset.current;
+            transform.localPosition += addLocalPosOffset;
+            return;
+        }
+        
         // Measures world motion including the offset added last frame, so the spring also reacts
         // to its own movement.
         velocity = (transform.position - previousPosition) / Time.deltaTime;
