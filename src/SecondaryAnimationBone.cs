@@ -52,7 +52,8 @@ public virtual void  LateUpdate (){
 	if (sideMovementScript != null)
 		side = sideMovementScript.currentSide;
 	
-	positionOffsetAcceleration = (positionOffsetVelocity-previousPositionOffsetVelocity) / Time.deltaTime;
+	if (Time.deltaTime > 0f)
+		positionOffsetAcceleration = (positionOffsetVelocity-previousPositionOffsetVelocity) / Time.deltaTime;
 	previousPositionOffsetVelocity = positionOffsetVelocity;
 	var yVel = bone.GetVelocity().y;
 	if (yVel >0)
