@@ -37,6 +37,8 @@ public class FrameZone
 			}
 		}
 		
+		var oldGroups = frameGroups;
+		var oldInBound = inBound;
 		frameGroups = temp.ToBuiltin(typeof(UVFrameGroups)) as UVFrameGroups[];
 		
 	    sweat = new SweatDropsParticles[frameGroups.Length];
@@ -50,8 +52,20 @@ public class FrameZone
 	    }
 	    
 		inBound = new ToggleBoolean[frameGroups.Length];
-		for (int i = 0; i < inBound.Length; i++)
-			inBound[i] = new ToggleBoolean();
+		for (int i = 0; i < inBound.Length; i++){
+			// A group found again keeps its previous state, so only a real entry counts.
+			if (frameGroups[i] != null && oldGroups != null && oldInBound != null){
+				for (int j = 0; j < oldGroups.Length && j < oldInBound.Length; j++){
+					if (oldGroups[j] == frameGroups[i] && oldInBound[j] != null){
+						inBound[i] = oldInBound[j];
+						oldGroups[j] = null;
+						break;
+					}
+				}
+			}
+			if (inBound[i] == null)
+				inBound[i] = new ToggleBoolean();
+		}
 	}
     
     public virtual void  Update ( Transform t  ){
