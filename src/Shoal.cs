@@ -70,7 +70,7 @@ public virtual void Start()
 
 public virtual void LateUpdate()
 {
-int mask = 10; //water layer
+int mask = 1 << 10; //water layer
 	if(waterWavesScript==null && transform.parent != null)
 		waterWavesScript = transform.parent.gameObject.GetComponent(typeof(WaterWaves)) as WaterWaves;
 	if(waterWavesScript!=null && rigidbodyList == null)
@@ -232,7 +232,7 @@ int mask = 10; //water layer
 		// bounce object
 		Ray ray = new Ray(fish[e].transform.position, fish[e].velocity);
 		RaycastHit hit = new RaycastHit();
-		// The layer mask argument here is the literal 10, taken as a bit mask.
+		// The layer mask argument here is the bit for layer 10, the water layer.
 		if(Physics.Raycast(ray, out hit, fishCollisionRadius,mask))
 		{
 			// On a hit, velocity becomes a unit vector away from the hit point and is then pushed
