@@ -45,8 +45,8 @@ public class SideDetection : MonoBehaviour {
 
 	
 	public virtual void Start () {
-		if (useParent) characterCollider = (Collider)transform.parent.GetComponent(typeof(Collider));
-		pickRB = transform.parent.GetComponentInChildren<PickUpRigidbody>();
+		if (useParent && transform.parent != null) characterCollider = (Collider)transform.parent.GetComponent(typeof(Collider));
+		if (transform.parent != null) pickRB = transform.parent.GetComponentInChildren<PickUpRigidbody>();
 
 		if (transform.parent != null) characterCollider = transform.parent.GetComponent<Collider>();
 		else characterCollider = GetComponent<Collider>();
@@ -73,9 +73,11 @@ public class SideDetection : MonoBehaviour {
 		rightRigidbody = false;
 		bool savedEnabled = false;
 		if (characterCollider == null && transform.parent != null) characterCollider = transform.parent.GetComponentInChildren<Collider>();
-		// Without a collider the method returns here, before the saved enabled flags are written
-		// back, so ignoreColliders stay disabled.
-		if (characterCollider == null) return;
+		// Without a collider the saved enabled flags are written back and the method returns here.
+		if (characterCollider == null) {
+			for (int i = 0; i < ignoreColliders.Length; i++) if (ignoreColliders[i] != null) ignoreColliders[i].enabled = ignoreCollidersEnabled[i];
+			return;
+		}
 			savedEnabled = characterCollider.enabled;
 			
 			// Sweeps the ray height between range.x and range.y over time; sin+1 times 0.5 maps to
