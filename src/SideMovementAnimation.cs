@@ -329,8 +329,8 @@ public virtual void Update () {
     }
     
     if (crouch  != null) {
-        if (crouch.crouching.toggledTrue) frameGroups.SetFrame ("Right Leg", "Side") ; 
-        if (crouch.crouching.toggledFalse) frameGroups.SetFrame ("Right Leg", "Front") ; 
+        if (crouch.crouching.toggledTrue && useFrameGroups) frameGroups.SetFrame ("Right Leg", "Side") ; 
+        if (crouch.crouching.toggledFalse && useFrameGroups) frameGroups.SetFrame ("Right Leg", "Front") ; 
     }
     
     // Weights are zeroed last so they override everything set above for this frame.
