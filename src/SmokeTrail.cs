@@ -199,13 +199,17 @@ public class SmokeTrail : MonoBehaviour { //Creates a sideways billboard for a '
 	
 	public virtual void PositionMesh () {
 		Vector3[] verticesBuffer = meshFilter.mesh.vertices;
+		Vector2[] uvBuffer = meshFilter.mesh.uv;
 		for ( int index = 0 ; index < points.length ; index ++ ) {
 			SmokePoint at = (SmokePoint)points[index];
 			// Point positions are in world space; the mesh needs them local to this transform.
 			verticesBuffer[at.vertexA] = transform.worldToLocalMatrix.MultiplyPoint3x4 ( at.vertexAPosition );
 			verticesBuffer[at.vertexB] = transform.worldToLocalMatrix.MultiplyPoint3x4 ( at.vertexBPosition );
+			uvBuffer[at.vertexA] = new Vector2 ( smokeUVStart, at.uvPhase );
+			uvBuffer[at.vertexB] = new Vector2 ( smokeUVEnd, at.uvPhase );
 		}
 		meshFilter.mesh.vertices = verticesBuffer;
+		meshFilter.mesh.uv = uvBuffer;
 		
 		meshFilter.mesh.RecalculateBounds ();
 	}
