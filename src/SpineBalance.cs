@@ -86,12 +86,12 @@ public class SpineBalance : MonoBehaviour
 		{
 			GetSpine();
 		}
-		// Rest rotations are captured once here, in world space, so Update can undo each frame's
+		// Rest rotations are captured once here, in local space, so Update can undo each frame's
 		// tilt before LateUpdate applies a new one.
 		spineDefaultRot = new Quaternion[spineTransforms.Length];
 		for (int i = 0; i < spineTransforms.Length; i++)
 		{
-			spineDefaultRot[i] = spineTransforms[i].rotation;
+			spineDefaultRot[i] = spineTransforms[i].localRotation;
 		}
 	}
 
@@ -122,7 +122,7 @@ public class SpineBalance : MonoBehaviour
 		{
 			if (!(spineTransforms[i] == null))
 			{
-				spineTransforms[i].rotation = spineDefaultRot[i];
+				spineTransforms[i].localRotation = spineDefaultRot[i];
 			}
 		}
 	}
