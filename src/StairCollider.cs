@@ -213,16 +213,20 @@ public class StairCollider : MonoBehaviour
 					stairCharacters[i].hasCharacter = true;
 					// Below the target height, vertical velocity is cancelled and gravity turned
 					// off, while grounding is forced so the character is not treated as falling.
-					// These lines assume rb and isGrounded exist.
+					// Each step is skipped when rb or isGrounded is missing.
 					if(obj.position.y < stairCharacters[i].minHeight)
 					{
-						var vel = stairCharacters[i].rb.velocity;
-						vel.y = 0;
-						stairCharacters[i].rb.velocity = vel;
-						stairCharacters[i].rb.useGravity = false;
-						stairCharacters[i].isGrounded.forceGroundUntil = Time.time + 0.4f;
+						if(stairCharacters[i].rb != null)
+						{
+							var vel = stairCharacters[i].rb.velocity;
+							vel.y = 0;
+							stairCharacters[i].rb.velocity = vel;
+							stairCharacters[i].rb.useGravity = false;
+						}
+						if(stairCharacters[i].isGrounded != null)
+							stairCharacters[i].isGrounded.forceGroundUntil = Time.time + 0.4f;
 					}
-					else
+					else if(stairCharacters[i].rb != null)
 						stairCharacters[i].rb.useGravity = true;
 					
 					var newY = Mathf.Max(stairCharacters[i].minHeight, obj.position.y);
