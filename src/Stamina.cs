@@ -103,7 +103,7 @@ public class Stamina : MonoBehaviour
 		noAirDamageTimer.Update();
 		// Once breath is gone underwater, damage is dealt each time the timer fires, every 4
 		// seconds by default.
-		if (underwater.isUnderwater.current && !(stamina > 0f) && noAirDamageTimer.current)
+		if (underwater != null && underwater.isUnderwater.current && !(stamina > 0f) && noAirDamageTimer.current)
 		{
 			Health obj = health;
 			obj.health = obj.health - noAirDamage;
