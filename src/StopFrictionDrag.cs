@@ -30,6 +30,7 @@ public bool dragThisFrame;
 
 public float setAngleDragUntil;
 public float angleDrag;
+private bool angleDragActive;
 
 [Space(30)]
 public bool holdItem;
@@ -130,8 +131,13 @@ public virtual void LateUpdate (){
 	}
 
 	// Runs last so a timed angular drag wins over the stop and water settings.
-	if(Time.time < setAngleDragUntil)
+	if(Time.time < setAngleDragUntil){
 		rb.angularDrag = angleDrag;
+		angleDragActive = true;
+	} else if(angleDragActive){
+		angleDragActive = false;
+		rb.angularDrag = defaulAngularDrag;
+	}
 }
 
 public virtual void BreakDrag(){
