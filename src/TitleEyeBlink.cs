@@ -64,7 +64,7 @@ public class TitleEyeBlink : MonoBehaviour
 		if(Time.time < blink.toggledTrueTime + blinkDuration * 0.5f)
 		currentFrame = ((Time.time - blink.toggledTrueTime) / blinkDuration) * 2 * (frameCount - 1);
 		else
-		currentFrame = (1 - ((Time.time - (blink.toggledTrueTime + blinkDuration * 0.5f)) / blinkDuration)) * (frameCount - 1);
+		currentFrame = (1 - ((Time.time - (blink.toggledTrueTime + blinkDuration * 0.5f)) / blinkDuration) * 2) * (frameCount - 1);
 		currentFrame = Mathf.Round(currentFrame);
 		// Also catches NaN when blinkDuration is zero, since NaN fails the >= test.
 		if(!(currentFrame >= 0)) currentFrame = 0;
