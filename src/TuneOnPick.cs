@@ -12,7 +12,7 @@ public class TuneOnPick : MonoBehaviour
     public GameObject createPrefab;
 
 	/// <summary>
-	/// Takes the first pickable within radius in FindObjectsOfType order, not the nearest.
+	/// Takes the first enabled pickable within radius in FindObjectsOfType order, not the nearest.
 	/// </summary>
 	public virtual void GetPickable()
 	{
@@ -20,7 +20,7 @@ public class TuneOnPick : MonoBehaviour
 		for(var i = 0; i < pickables.Length; i++)
 		{
 			var distAway = Vector3.Distance(transform.position, pickables[i].transform.position);
-			if(distAway < radius)
+			if(distAway < radius && pickables[i].enabled)
 			{
 				pickable = pickables[i];
 				break;
