@@ -434,7 +434,7 @@ public class UnderWater : MonoBehaviour
 				// outOfWaterDeepness.
 				if ( deepness < outOfWaterDeepness )
 				{
-					if ( pickable == null || pickable.beingPicked == null )
+					if ( pickable == null || !pickable.beingPicked.current )
 					{
 						rb.AddForce(new Vector3(0,outOfWaterForce,0));
 					}
