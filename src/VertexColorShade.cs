@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
@@ -24,6 +25,8 @@ public class VertexColorShade : MonoBehaviour
     public float dynamicObjs_NextObjEvery_Every = 0.5f;
 
     public int dynamicObjs_CurrentID;
+
+    private HashSet<Mesh> createdMeshes = new HashSet<Mesh>();
 
     public void Start()
     {
@@ -199,7 +202,8 @@ public class VertexColorShade : MonoBehaviour
     {
         // Works on a copy so the shared asset is never tinted. Each call makes a new mesh that is
         // built on the current sharedMesh, so repeated calls keep stacking the tint.
-        Mesh mesh = UnityEngine.Object.Instantiate(skinnedMesh.sharedMesh);
+        Mesh previous = skinnedMesh.sharedMesh;
+        Mesh mesh = UnityEngine.Object.Instantiate(previous);
         Color[] array = mesh.colors;
         for (int i = 0; i < array.Length; i++)
         {
@@ -211,6 +215,11 @@ public class VertexColorShade : MonoBehaviour
 
         mesh.colors = array;
         skinnedMesh.sharedMesh = mesh;
+        this.createdMeshes.Add(mesh);
+        if (this.createdMeshes.Remove(previous))
+        {
+            UnityEngine.Object.Destroy(previous);
+        }
     }
 
     public Color GetColorOnPos(Vector3 pos, Color currentCol, string objTag)
