@@ -118,14 +118,13 @@ public class WaterWaves : MonoBehaviour
 		getWaterObjectsTimer.Update();
 		if(getWaterObjectsTimer.current)
 			GetWaterObjects();
-		// rigidbodyList and underWaterScript share indices. A destroyed body forces a rescan, and
-		// the loop stops because both arrays were just replaced.
+		// rigidbodyList and underWaterScript share indices. Missing or destroyed bodies are skipped
+		// until the timed rescan replaces both arrays.
 		for(int i = 0;i<rigidbodyList.Length;i++)
 		{
 			if(rigidbodyList[i]==null)
 			{
-				GetWaterObjects();
-				break;
+				continue;
 			}
 			// The toggled flags fire on entering or leaving the water. Falling gives a negative y
 			// velocity, so the splash size comes out positive.
@@ -240,8 +239,7 @@ public class WaterWaves : MonoBehaviour
 	/// </summary>
 	public void GetWaterObjects()
 	{
-			// Entries whose UnderWater has no parent stay null. Update treats a null entry as a
-			// reason to rescan.
+			// Entries whose UnderWater has no parent stay null. Update skips a null entry.
 			underWaterScript=GameObject.FindObjectsOfType<UnderWater>();	
 			rigidbodyList =new Rigidbody[underWaterScript.Length];
 			for(int i = 0;i<underWaterScript.Length;i++)
