@@ -326,6 +326,8 @@ public class WingedFlight : MonoBehaviour
                 {
                     if (fish && !underwater.isUnderwater.current)
                         wingForce = 0;
+                    else
+                        wingForce = defaultWingForce;
                     // One-shot push; leaning (positive angle) pushes against x.
                     characterRigidbody.AddForce(new Vector3(-angle.current * horizontalForce, wingForce * heightCurveVal, 0));
                 }
@@ -351,6 +353,8 @@ public class WingedFlight : MonoBehaviour
                 {
                     if (fish && !underwater.isUnderwater.current)
                         wingForce = 0;
+                    else
+                        wingForce = defaultWingForce;
                     characterRigidbody.AddForce(new Vector3(-angle.current * horizontalForce, wingForce * heightCurveVal, 0));
                 }
                 angle.speed += wingRotationTorque * side;
@@ -454,6 +458,7 @@ public class WingedFlight : MonoBehaviour
         animationComponent[rightWingAnimation.name].layer = layer;
         animationComponent[rightWingAnimation.name].time = 0;
         animationComponent[rightWingAnimation.name].AddMixingTransform(rightWingBone);
+        animationComponent[rightWingAnimation.name].blendMode = AnimationBlendMode.Additive;
 
         lastFlapRightTime = Time.time;
 
