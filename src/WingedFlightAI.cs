@@ -107,11 +107,11 @@ public class WingedFlightAI:MonoBehaviour {
   targetAngle=Mathf.Clamp(-targetDirection.x*angleMultiplier-characterRigidbody.velocity.x*predictVelocity,-maxTargetAngle,maxTargetAngle);
   // Angular speed times predictAngle anticipates where the tilt is heading, which damps overshoot.
   deltaAngle=targetAngle-wingedFlight.angle.current-wingedFlight.angle.speed*predictAngle;
-  // Inside the dead zone both wings are re-enabled. Which wing is cut depends on the parent's
+  // Inside the dead zone both wings are re-enabled. Which wing is cut depends on the flip transform's
   // facing (scale sign) here and on wingedFlight.side below.
-  if(deltaAngle<-angleDeadZone )if(transform.parent.localScale.x> 0 )disableRightWing=true;
+  if(deltaAngle<-angleDeadZone )if(flipTransform.localScale.x> 0 )disableRightWing=true;
   else disableLeftWing=true;
-  else if(transform.parent.localScale.x> 0 )disableRightWing=false;
+  else if(flipTransform.localScale.x> 0 )disableRightWing=false;
   else disableLeftWing=false;
   if(deltaAngle> angleDeadZone )if(wingedFlight.side> 0 )disableLeftWing=true;
   else disableRightWing=true;
