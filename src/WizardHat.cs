@@ -116,7 +116,8 @@ public class WizardHat : MonoBehaviour
 				deleteClone.startTime = Time.time;
 				deleteClone.destroyTriggerTime = 1.5f;
 				puffSound.transform.parent = null;
-				glow.startColor = glowDefColor;
+				if(glow != null)
+					glow.startColor = glowDefColor;
 				if(globalValues != null)
 					globalValues.hasFireball = 0;
 				
