@@ -41,7 +41,7 @@ public class ZerkyBoundsDetect{
 			}
 			// Clearing end hands the ray back to the pool so the next character to enter can claim
 			// it.
-			if (inside.toggledFalse){
+			if (inside.toggledFalse && assignedRay != null){
 				assignedRay.rayMesh.end = null;
 				assignedRay.fadeControl.target = 0;
 				assignedRay = null;
@@ -49,10 +49,10 @@ public class ZerkyBoundsDetect{
 
 			
 			if (rayLoopingSound != null){
-				if (inside.current){
-					// i is the index left over from the claim loop; it only points at a ray on the
-					// frame a ray was claimed, so elsewhere it can equal rays.Length.
-					rayLoopingSound.volume = Mathf.Lerp(rayLoopingSound.volume, (1 - rays[i].fadeOppositeControl.current) * maxRaySoundVol, Time.deltaTime * 5);
+				if (inside.current && assignedRay != null){
+					// Volume follows this character's own ray; a character inside without a ray
+					// fades its sound out like one outside.
+					rayLoopingSound.volume = Mathf.Lerp(rayLoopingSound.volume, (1 - assignedRay.fadeOppositeControl.current) * maxRaySoundVol, Time.deltaTime * 5);
 				}else{
 					rayLoopingSound.volume = Mathf.Lerp(rayLoopingSound.volume, 0, Time.deltaTime * 5);
 					
