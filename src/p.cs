@@ -90,8 +90,8 @@ using UnityEngine;
     rays = 1;
     if (!useSingleRay)
       rays += 2;
-    // With useSingleRay and additionalRays present, extra rays land in slots 1.. while Update
-    // reads them from 3+i, so array sizes must stay as built here.
+    // With useSingleRay and additionalRays present, extra rays land in slots 1.., and Update
+    // reads them from rays - additionalRays.Length + i, so array sizes must stay as built here.
     rays += additionalRays.Length;
 
     groundDistance = new float[rays];
@@ -176,13 +176,13 @@ using UnityEngine;
       avgGroundDistance += groundDistance[1] + groundDistance[2];
     }
     for (int i = 0; i < additionalRays.Length; i++)
-      floorNormal += normalAverage[3+i];
+      floorNormal += normalAverage[rays - additionalRays.Length + i];
     floorNormal /= rays;
     for (int i = 0; i < additionalRays.Length; i++)
-      slopeAngle += slopeAverage[3+i];
+      slopeAngle += slopeAverage[rays - additionalRays.Length + i];
     slopeAngle /= rays;
     for (int i = 0; i < additionalRays.Length; i++)
-      avgGroundDistance += groundDistance[3+i];
+      avgGroundDistance += groundDistance[rays - additionalRays.Length + i];
     avgGroundDistance /= rays;
 
     if (debug)
@@ -216,7 +216,7 @@ using UnityEngine;
       } 
       // Velocity of each surface from its position change; a surface added this pass has
       // previousPos equal to its current position, giving zero.
-      g.deltaPos = ((g.collider.transform.position - g.previousPos)) / Time.deltaTime;
+      g.deltaPos = ((g.collider.transform.position - g.previousPos)) / (Time.deltaTime * skip);
       g.previousPos = g.collider.transform.position;
     }
     
