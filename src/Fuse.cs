@@ -127,8 +127,7 @@ public class Fuse : MonoBehaviour
 		}
 		if (keepDist != null)
 		{
-			// The enemy distance behaviour is disabled while the fuse is lit, using last frame's
-			// state.
+			// Enemies keep their distance only while the fuse is lit, using last frame's state.
 			keepDist.disable = !fuseOn.current;
 		}
 		fuseOn.Update();

@@ -103,7 +103,7 @@ public class UnderwaterPlant : MonoBehaviour
 				else
 				{
 					float distance = Vector3.Distance(this.rigidbodyList[j].position, this.bones[i].position);
-					// Only bodies moving toward the bone push it.
+					// Only bodies moving away from the bone push it, as in GrassInteract.
 					if (Mathf.Sign(this.bones[i].position.x - this.rigidbodyList[j].position.x) != Mathf.Sign(this.rigidbodyList[j].velocity.x))
 					{
 						// Push fades with squared distance. Example: speed 3 at distance 1 gives
