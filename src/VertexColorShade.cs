@@ -30,39 +30,39 @@ public class VertexColorShade : MonoBehaviour
 
     public void Start()
     {
-        int num = 0;
+        int i = 0;
         // Bounds that use the water area take the first AreaMesh under the first WaterArea found.
         // If there is none, areaMesh stays as it was set.
-        while (num < this.zColorLayerBounds.Length)
+        while (i < this.zColorLayerBounds.Length)
         {
-            if (this.zColorLayerBounds[num].useWaterAreaMesh)
+            if (this.zColorLayerBounds[i].useWaterAreaMesh)
             {
                 WaterArea waterArea = UnityEngine.Object.FindObjectOfType<WaterArea>();
                 if (waterArea != null)
                 {
-                    this.zColorLayerBounds[num].areaMesh = waterArea.gameObject.GetComponentInChildren<AreaMesh>();
+                    this.zColorLayerBounds[i].areaMesh = waterArea.gameObject.GetComponentInChildren<AreaMesh>();
                 }
             }
-            num++;
+            i++;
         }
 
-        num = 0;
-        while (num < this.horizontalLayers.Length)
+        i = 0;
+        while (i < this.horizontalLayers.Length)
         {
-            float xStart = this.horizontalLayers[num].xStart;
-            float xEnd = this.horizontalLayers[num].xEnd;
-            float range = this.horizontalLayers[num].range;
+            float xStart = this.horizontalLayers[i].xStart;
+            float xEnd = this.horizontalLayers[i].xEnd;
+            float range = this.horizontalLayers[i].range;
             // Each band's weight is 0 at xStart - range, rises to 1 at xStart, stays 1 until xEnd
             // and falls back to 0 at xEnd + range. For xStart 10, xEnd 20 and range 5, x = 7.5
             // gives about 0.5.
-            this.horizontalLayers[num].rangeCurve = new AnimationCurve(new Keyframe[]
+            this.horizontalLayers[i].rangeCurve = new AnimationCurve(new Keyframe[]
             {
                 new Keyframe(xStart - range, 0f),
                 new Keyframe(xStart, 1f),
                 new Keyframe(xEnd, 1f),
                 new Keyframe(xEnd + range, 0f)
             });
-            num++;
+            i++;
         }
 
         // The timer interval is copied once here, so changing the field after Start has no effect.
@@ -98,15 +98,15 @@ public class VertexColorShade : MonoBehaviour
         {
             // The index is wrapped after every step, so one object is tinted per timer tick and
             // the list is walked round-robin.
-            VertexColorShade_Dynamic vertexColorShade_Dynamic = (VertexColorShade_Dynamic)this.dynamicObjs[this.dynamicObjs_CurrentID];
-            if (vertexColorShade_Dynamic.meshF != null)
+            VertexColorShade_Dynamic dynamicObj = (VertexColorShade_Dynamic)this.dynamicObjs[this.dynamicObjs_CurrentID];
+            if (dynamicObj.meshF != null)
             {
-                this.ApplyColsToMesh(vertexColorShade_Dynamic.meshF);
+                this.ApplyColsToMesh(dynamicObj.meshF);
             }
 
-            if (vertexColorShade_Dynamic.skinnedMesh != null)
+            if (dynamicObj.skinnedMesh != null)
             {
-                this.ApplyColsToMesh(vertexColorShade_Dynamic.skinnedMesh);
+                this.ApplyColsToMesh(dynamicObj.skinnedMesh);
             }
 
             this.dynamicObjs_CurrentID++;
@@ -124,26 +124,26 @@ public class VertexColorShade : MonoBehaviour
     public float GetMatLerpValue(Vector3 pos, string objTag)
     {
         float result = 1f;
-        int num = 0;
-        while (num < this.horizontalLayers.Length)
+        int layerIndex = 0;
+        while (layerIndex < this.horizontalLayers.Length)
         {
-            float num2 = this.horizontalLayers[num].areaBlendsMaterial;
-            int num3 = 0;
-            while (num3 < this.horizontalLayers[num].areaBlendsMaterialSpecific.Length)
+            float areaBlend = this.horizontalLayers[layerIndex].areaBlendsMaterial;
+            int k = 0;
+            while (k < this.horizontalLayers[layerIndex].areaBlendsMaterialSpecific.Length)
             {
-                if (this.horizontalLayers[num].areaBlendsMaterialSpecific[num3].CheckTag(objTag))
+                if (this.horizontalLayers[layerIndex].areaBlendsMaterialSpecific[k].CheckTag(objTag))
                 {
-                    num2 = this.horizontalLayers[num].areaBlendsMaterialSpecific[num3].areaBlendsMaterial;
+                    areaBlend = this.horizontalLayers[layerIndex].areaBlendsMaterialSpecific[k].areaBlendsMaterial;
                     break;
                 }
-                num3++;
+                k++;
             }
 
             result = Mathf.Lerp(
                 result,
-                num2,
-                this.horizontalLayers[num].rangeCurve.Evaluate(pos.x) * this.horizontalLayers[num].blend);
-            num++;
+                areaBlend,
+                this.horizontalLayers[layerIndex].rangeCurve.Evaluate(pos.x) * this.horizontalLayers[layerIndex].blend);
+            layerIndex++;
         }
 
         for (int i = 0; i < this.zColorLayerBounds.Length; i++)
@@ -151,32 +151,32 @@ public class VertexColorShade : MonoBehaviour
             if (zColorLayerBounds[i].disable)
                 continue;
 
-            float num2 = this.zColorLayerBounds[i].areaBlendsMaterial;
-            int num3 = 0;
-            while (num3 < this.zColorLayerBounds[i].areaBlendsMaterialSpecific.Length)
+            float areaBlend = this.zColorLayerBounds[i].areaBlendsMaterial;
+            int k = 0;
+            while (k < this.zColorLayerBounds[i].areaBlendsMaterialSpecific.Length)
             {
-                if (this.zColorLayerBounds[i].areaBlendsMaterialSpecific[num3].CheckTag(objTag))
+                if (this.zColorLayerBounds[i].areaBlendsMaterialSpecific[k].CheckTag(objTag))
                 {
-                    num2 = this.zColorLayerBounds[i].areaBlendsMaterialSpecific[num3].areaBlendsMaterial;
+                    areaBlend = this.zColorLayerBounds[i].areaBlendsMaterialSpecific[k].areaBlendsMaterial;
                     break;
                 }
-                num3++;
+                k++;
             }
 
-            float num4 = 0f;
+            float weight = 0f;
             for (int j = 0; j < this.zColorLayerBounds[i].bounds.Length; j++)
             {
-                float num5 = Vector3.Distance(pos, this.zColorLayerBounds[i].bounds[j].ClosestPoint(pos));
+                float dist = Vector3.Distance(pos, this.zColorLayerBounds[i].bounds[j].ClosestPoint(pos));
                 // The range is floored at 1E-05 so a zero range does not divide by zero. Each
                 // bound adds up to 1 when pos is inside it, falling to 0 at the range distance.
-                float num6 = Mathf.Max(1E-05f, this.zColorLayerBounds[i].range);
-                num4 += Mathf.Max(0f, num6 - num5) / num6;
+                float range = Mathf.Max(1E-05f, this.zColorLayerBounds[i].range);
+                weight += Mathf.Max(0f, range - dist) / range;
             }
 
-            num4 = Mathf.Clamp01(num4);
+            weight = Mathf.Clamp01(weight);
             // Squaring makes the falloff ease in. A combined weight of 0.5 blends only 0.25.
-            num4 *= num4;
-            result = Mathf.Lerp(result, num2, num4);
+            weight *= weight;
+            result = Mathf.Lerp(result, areaBlend, weight);
         }
 
         return result;
@@ -188,14 +188,14 @@ public class VertexColorShade : MonoBehaviour
         // other users of the shared asset. Colours are read from the existing colours, so a mesh
         // without vertex colours has none and stays untouched.
         Mesh mesh = meshF.mesh;
-        Color[] array = mesh.colors;
-        for (int i = 0; i < array.Length; i++)
+        Color[] colors = mesh.colors;
+        for (int i = 0; i < colors.Length; i++)
         {
             Vector3 pos = meshF.transform.TransformPoint(mesh.vertices[i]);
-            array[i] = this.GetColorOnPos(pos, array[i]);
+            colors[i] = this.GetColorOnPos(pos, colors[i]);
         }
 
-        mesh.colors = array;
+        mesh.colors = colors;
     }
 
     public void ApplyColsToMesh(SkinnedMeshRenderer skinnedMesh)
@@ -204,16 +204,16 @@ public class VertexColorShade : MonoBehaviour
         // built on the current sharedMesh, so repeated calls keep stacking the tint.
         Mesh previous = skinnedMesh.sharedMesh;
         Mesh mesh = UnityEngine.Object.Instantiate(previous);
-        Color[] array = mesh.colors;
-        for (int i = 0; i < array.Length; i++)
+        Color[] colors = mesh.colors;
+        for (int i = 0; i < colors.Length; i++)
         {
             // Uses bind-pose vertices, not the skinned pose, so the tint follows where the mesh
             // sits at rest.
             Vector3 pos = skinnedMesh.transform.TransformPoint(mesh.vertices[i]);
-            array[i] = this.GetColorOnPos(pos, array[i]);
+            colors[i] = this.GetColorOnPos(pos, colors[i]);
         }
 
-        mesh.colors = array;
+        mesh.colors = colors;
         skinnedMesh.sharedMesh = mesh;
         this.createdMeshes.Add(mesh);
         if (this.createdMeshes.Remove(previous))
@@ -225,124 +225,124 @@ public class VertexColorShade : MonoBehaviour
     public Color GetColorOnPos(Vector3 pos, Color currentCol, string objTag)
     {
         Color result = Color.Lerp(currentCol, this.baseColor, this.baseColorBlend);
-        float num = 1f;
-        // The empty tag means "no tag". Every global match overwrites num, so the last matching
+        float globalBlend = 1f;
+        // The empty tag means "no tag". Every global match overwrites globalBlend, so the last matching
         // entry wins.
         if (objTag != string.Empty)
         {
-            int num2 = 0;
-            while (num2 < this.blendColorSpecificGLOBAL.Length)
+            int k = 0;
+            while (k < this.blendColorSpecificGLOBAL.Length)
             {
-                if (this.blendColorSpecificGLOBAL[num2].CheckTag(objTag))
+                if (this.blendColorSpecificGLOBAL[k].CheckTag(objTag))
                 {
-                    num = this.blendColorSpecificGLOBAL[num2].areaBlendsMaterial;
+                    globalBlend = this.blendColorSpecificGLOBAL[k].areaBlendsMaterial;
                 }
-                num2++;
+                k++;
             }
         }
 
-        int num3 = 0;
-        while (num3 < this.zColorLayer.Length)
+        int layerIndex = 0;
+        while (layerIndex < this.zColorLayer.Length)
         {
-            result = Color.Lerp(result, this.ApplyColorLayer(pos.z, result, this.zColorLayer[num3]), num);
-            num3++;
+            result = Color.Lerp(result, this.ApplyColorLayer(pos.z, result, this.zColorLayer[layerIndex]), globalBlend);
+            layerIndex++;
         }
 
-        float num4 = num;
+        float tagBlend = globalBlend;
         for (int i = 0; i < this.zColorLayerBounds.Length; i++)
         {
             if (zColorLayerBounds[i].disable)
                 continue;
             
-            float num5 = 0f;
+            float weight = 0f;
             // Area meshes are tested in the XY plane with z dropped. A hit gives full weight and
             // skips the distance falloff.
             if (this.zColorLayerBounds[i].areaMesh != null &&
                 this.zColorLayerBounds[i].areaMesh.TestPoint(new Vector3(pos.x, pos.y, 0f)))
             {
-                num5 += 1f;
+                weight += 1f;
             }
             
-            if (num5 < 1f && this.zColorLayerBounds[i].areaMeshes != null)
+            if (weight < 1f && this.zColorLayerBounds[i].areaMeshes != null)
             {
-                int num6 = 0;
-                while (num6 < this.zColorLayerBounds[i].areaMeshes.Length)
+                int meshIndex = 0;
+                while (meshIndex < this.zColorLayerBounds[i].areaMeshes.Length)
                 {
-                    if (this.zColorLayerBounds[i].areaMeshes[num6] != null &&
-                        this.zColorLayerBounds[i].areaMeshes[num6].TestPoint(new Vector3(pos.x, pos.y, 0f)))
+                    if (this.zColorLayerBounds[i].areaMeshes[meshIndex] != null &&
+                        this.zColorLayerBounds[i].areaMeshes[meshIndex].TestPoint(new Vector3(pos.x, pos.y, 0f)))
                     {
-                        num5 += 1f;
+                        weight += 1f;
                         break;
                     }
 
-                    num6++;
+                    meshIndex++;
                 }
             }
 
-            if (num5 < 1f)
+            if (weight < 1f)
             {
                 for (int j = 0; j < this.zColorLayerBounds[i].bounds.Length; j++)
                 {
                     float d = Vector3.Distance(pos, this.zColorLayerBounds[i].bounds[j].ClosestPoint(pos));
-                    num5 += Mathf.Max(0f, this.zColorLayerBounds[i].range - d) / Mathf.Max(1E-05f, this.zColorLayerBounds[i].range);
-                    if (num5 >= 1f)
+                    weight += Mathf.Max(0f, this.zColorLayerBounds[i].range - d) / Mathf.Max(1E-05f, this.zColorLayerBounds[i].range);
+                    if (weight >= 1f)
                     {
                         break;
                     }
                 }
             }
 
-            num5 = Mathf.Min(num5, 1f);
+            weight = Mathf.Min(weight, 1f);
             // Reset for each bounds entry so one entry's tag override does not leak into the next.
             // Here the last matching tag wins.
-            num4 = num;
+            tagBlend = globalBlend;
 			
             if (objTag != string.Empty)
             {
-                int num7 = 0;
-                while (num7 < this.zColorLayerBounds[i].blendColorSpecific.Length)
+                int k = 0;
+                while (k < this.zColorLayerBounds[i].blendColorSpecific.Length)
                 {
-                    if (this.zColorLayerBounds[i].blendColorSpecific[num7].CheckTag(objTag))
+                    if (this.zColorLayerBounds[i].blendColorSpecific[k].CheckTag(objTag))
                     {
-                        num4 = this.zColorLayerBounds[i].blendColorSpecific[num7].areaBlendsMaterial;
+                        tagBlend = this.zColorLayerBounds[i].blendColorSpecific[k].areaBlendsMaterial;
                     }
-                    num7++;
+                    k++;
                 }
             }
 			
-            for (int num8 = 0; num8 < this.zColorLayerBounds[i].zColorLayer.Length; num8++)
+            for (int j = 0; j < this.zColorLayerBounds[i].zColorLayer.Length; j++)
             {
-                Color current = this.ApplyColorLayer(pos.z, result, this.zColorLayerBounds[i].zColorLayer[num8]);
-                result = Color.Lerp(result, current, num5 * num4);
+                Color current = this.ApplyColorLayer(pos.z, result, this.zColorLayerBounds[i].zColorLayer[j]);
+                result = Color.Lerp(result, current, weight * tagBlend);
             }
         }
 
-        // num4 carries over from the last enabled bounds entry, or from the global value when
+        // tagBlend carries over from the last enabled bounds entry, or from the global value when
         // there is none, unless a horizontal tag match sets it again.
         for (int i = 0; i < this.horizontalLayers.Length; i++)
         {
             Color current = result;
-            num3 = 0;
-            while (num3 < this.horizontalLayers[i].zColorLayer.Length)
+            layerIndex = 0;
+            while (layerIndex < this.horizontalLayers[i].zColorLayer.Length)
             {
-                current = this.ApplyColorLayer(pos.z, current, this.horizontalLayers[i].zColorLayer[num3]);
-                num3++;
+                current = this.ApplyColorLayer(pos.z, current, this.horizontalLayers[i].zColorLayer[layerIndex]);
+                layerIndex++;
             }
 
             if (objTag != string.Empty)
             {
-                int num2 = 0;
-                while (num2 < this.horizontalLayers[i].blendColorSpecific.Length)
+                int k = 0;
+                while (k < this.horizontalLayers[i].blendColorSpecific.Length)
                 {
-                    if (this.horizontalLayers[i].blendColorSpecific[num2].CheckTag(objTag))
+                    if (this.horizontalLayers[i].blendColorSpecific[k].CheckTag(objTag))
                     {
-                        num4 = this.horizontalLayers[i].blendColorSpecific[num2].areaBlendsMaterial;
+                        tagBlend = this.horizontalLayers[i].blendColorSpecific[k].areaBlendsMaterial;
                     }
-                    num2++;
+                    k++;
                 }
             }
 
-            result = Color.Lerp(result, current, this.horizontalLayers[i].rangeCurve.Evaluate(pos.x) * this.horizontalLayers[i].blend * num4);
+            result = Color.Lerp(result, current, this.horizontalLayers[i].rangeCurve.Evaluate(pos.x) * this.horizontalLayers[i].blend * tagBlend);
         }
 
         return result;
@@ -355,12 +355,12 @@ public class VertexColorShade : MonoBehaviour
 
     public Color ApplyColorLayer(float zPos, Color current, VCShade_ZColorLayer cLayer)
     {
-        float num = zPos - cLayer.zPos;
+        float zOffset = zPos - cLayer.zPos;
         // The weight falls off linearly with distance in z and goes negative past the range.
         // Color.Lerp clamps it to 0 there. A range of 0 gives an infinite or NaN weight.
-        float num2 = 1 - Mathf.Abs(num) / cLayer.range;
-        num2 *= cLayer.blend;
-        return Color.Lerp(current, cLayer.color, num2);
+        float weight = 1 - Mathf.Abs(zOffset) / cLayer.range;
+        weight *= cLayer.blend;
+        return Color.Lerp(current, cLayer.color, weight);
     }
 
     public void OnDrawGizmosSelected()
