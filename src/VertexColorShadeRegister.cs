@@ -32,24 +32,24 @@ public class VertexColorShadeRegister : MonoBehaviour
             VertexColorShade vertexColorShade = UnityEngine.Object.FindObjectOfType<VertexColorShade>();
             if (this.addThis)
             {
-                MeshFilter component = base.GetComponent<MeshFilter>();
-                if (component != null)
+                MeshFilter meshFilter = base.GetComponent<MeshFilter>();
+                if (meshFilter != null)
                 {
-                    vertexColorShade.ApplyColsToMesh(component);
+                    vertexColorShade.ApplyColsToMesh(meshFilter);
                 }
             }
 
             if (this.allChildrenMesh)
             {
-                MeshFilter[] componentsInChildren = base.GetComponentsInChildren<MeshFilter>();
-                for (int i = 0; i < componentsInChildren.Length; i++)
+                MeshFilter[] childMeshFilters = base.GetComponentsInChildren<MeshFilter>();
+                for (int i = 0; i < childMeshFilters.Length; i++)
                 {
-                    if (this.IsExcluded(componentsInChildren[i]))
+                    if (this.IsExcluded(childMeshFilters[i]))
                     {
                         continue;
                     }
 
-                    vertexColorShade.ApplyColsToMesh(componentsInChildren[i]);
+                    vertexColorShade.ApplyColsToMesh(childMeshFilters[i]);
                 }
             }
 
@@ -72,26 +72,26 @@ public class VertexColorShadeRegister : MonoBehaviour
     public bool IsExcluded(MeshFilter test)
     {
         bool result = false;
-        int num = 0;
-        while (num < this.excludeList.Length)
+        int i = 0;
+        while (i < this.excludeList.Length)
         {
-            if (this.excludeList[num] == test)
+            if (this.excludeList[i] == test)
             {
                 result = true;
             }
-            num++;
+            i++;
         }
 
         if (this.exludeString != null)
         {
-            int num2 = 0;
-            while (num2 < this.exludeString.Length)
+            int j = 0;
+            while (j < this.exludeString.Length)
             {
-                if (test.transform.name.Contains(this.exludeString[num2]))
+                if (test.transform.name.Contains(this.exludeString[j]))
                 {
                     result = true;
                 }
-                num2++;
+                j++;
             }
         }
 
