@@ -81,10 +81,10 @@ public class LookAt2D : MonoBehaviour
 		defaultRotation = transform.rotation;
 		if (transform.parent != null)
 		{
-			Vector3 vector = transform.parent.TransformPoint(Vector3.right);
+			Vector3 parentRight = transform.parent.TransformPoint(Vector3.right);
 			// Angle of the parent's X axis at start; later frames subtract how far the parent has
 			// turned since, so localAngle stays relative to the parent.
-			defaultHandleAngle = Mathf.Atan2(vector.y - transform.parent.position.y, vector.x - transform.parent.position.x) * 57.29578f;
+			defaultHandleAngle = Mathf.Atan2(parentRight.y - transform.parent.position.y, parentRight.x - transform.parent.position.x) * 57.29578f;
 		}
 		// A SetParams entry flagged lookAt2DTarget overrides both the inspector target and the tag
 		// search.
@@ -105,21 +105,21 @@ public class LookAt2D : MonoBehaviour
 	/// </summary>
 	public virtual void GetTarget()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag(targetTag);
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] candidates = GameObject.FindGameObjectsWithTag(targetTag);
+		for (int i = 0; i < candidates.Length; i++)
 		{
 			if (target == null)
 			{
-				target = array[i].transform;
+				target = candidates[i].transform;
 				continue;
 			}
 			float dist1 = Vector3.Distance(transform.position, target.transform.position);
-			float num = Vector3.Distance(transform.position, array[i].transform.position);
-			if (dist1 <= num)
+			float dist2 = Vector3.Distance(transform.position, candidates[i].transform.position);
+			if (dist1 <= dist2)
 			{
 				continue;
 			}
-			target = array[i].transform;
+			target = candidates[i].transform;
 		}
 	}
 
@@ -131,33 +131,33 @@ public class LookAt2D : MonoBehaviour
 		}
 		if (!(target == null))
 		{
-			float num = target.position.x - transform.position.x;
-			float num2 = target.position.y - transform.position.y;
+			float dx = target.position.x - transform.position.x;
+			float dy = target.position.y - transform.position.y;
 			if (invertX)
 			{
-				num = 0f - num;
+				dx = 0f - dx;
 			}
 			if (invertY)
 			{
-				num2 = 0f - num2;
+				dy = 0f - dy;
 			}
-			float num3 = Mathf.Atan2(num2, num) * 57.29578f;
+			float targetAngle = Mathf.Atan2(dy, dx) * 57.29578f;
 			// Sign and axis flips are applied before the root scale sign, so a mirrored character
 			// flips the final angle once more.
 			if (negativeAngle)
 			{
-				num3 = 0f - num3;
+				targetAngle = 0f - targetAngle;
 			}
-			float num4 = 1f;
+			float scaleSign = 1f;
 			if (multiplyByRootXScaleSign)
 			{
 				if (charRoot != null)
 				{
-					num4 = Mathf.Sign(charRoot.localScale.x);
+					scaleSign = Mathf.Sign(charRoot.localScale.x);
 				}
 				// Without a charRoot the multiplier stays 1 and angleOffsetOnNegativeScale never
 				// applies.
-				num3 *= num4;
+				targetAngle *= scaleSign;
 			}
 			if (localAngle && transform.parent != null)
 			{
@@ -168,38 +168,38 @@ public class LookAt2D : MonoBehaviour
 					// frame.
 					transform.localRotation = defaultLocalRotation;
 				}
-				Vector3 vector = transform.parent.TransformPoint(Vector3.right);
-				handleAngle = Mathf.Atan2(vector.y - transform.parent.position.y, vector.x - transform.parent.position.x) * 57.29578f;
-				float num5 = Mathf.DeltaAngle(defaultHandleAngle, handleAngle);
-				num3 -= num5;
+				Vector3 parentRight = transform.parent.TransformPoint(Vector3.right);
+				handleAngle = Mathf.Atan2(parentRight.y - transform.parent.position.y, parentRight.x - transform.parent.position.x) * 57.29578f;
+				float parentTurn = Mathf.DeltaAngle(defaultHandleAngle, handleAngle);
+				targetAngle -= parentTurn;
 			}
 			else if (!useHingeJoint)
 			{
 				transform.rotation = defaultRotation;
 			}
-			num3 += angleOffset;
-			if (num4 < 0f)
+			targetAngle += angleOffset;
+			if (scaleSign < 0f)
 			{
-				num3 += angleOffsetOnNegativeScale;
+				targetAngle += angleOffsetOnNegativeScale;
 			}
 			if (clamp)
 			{
-				num3 = Mathf.Clamp(num3, clampMin, clampMax);
+				targetAngle = Mathf.Clamp(targetAngle, clampMin, clampMax);
 			}
 			if (smoothAngle)
 			{
 				// Smoothing only affects the transform path; the hinge spring below receives the
 				// unsmoothed angle.
-				angle = Mathf.LerpAngle(angle, num3, Time.deltaTime * smoothAngleSpeed);
+				angle = Mathf.LerpAngle(angle, targetAngle, Time.deltaTime * smoothAngleSpeed);
 			}
 			else
 			{
-				angle = num3;
+				angle = targetAngle;
 			}
 			if (useHingeJoint != null)
 			{
 				JointSpring spring = useHingeJoint.spring;
-				spring.targetPosition = num3;
+				spring.targetPosition = targetAngle;
 				useHingeJoint.spring = spring;
 			}
 			else
