@@ -76,59 +76,59 @@ public class MaintainVelMag : MonoBehaviour
 	/// </summary>
 	public virtual void GetRbs()
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array taggedObjs = new UnityScript.Lang.Array();
 		for (int i = 0; i < searchTags.Length; i++)
 		{
-			GameObject[] array2 = GameObject.FindGameObjectsWithTag(searchTags[i]);
-			for (int j = 0; j < array2.Length; j++)
+			GameObject[] found = GameObject.FindGameObjectsWithTag(searchTags[i]);
+			for (int j = 0; j < found.Length; j++)
 			{
-				array.Add(array2[j]);
+				taggedObjs.Add(found[j]);
 			}
 		}
-		UnityScript.Lang.Array array3 = new UnityScript.Lang.Array();
-		for (int k = 0; k < array.length; k++)
+		UnityScript.Lang.Array objList = new UnityScript.Lang.Array();
+		for (int k = 0; k < taggedObjs.length; k++)
 		{
-			GameObject gameObject = (GameObject) RuntimeServices.Coerce(array[k], typeof(GameObject));
-			Rigidbody component = gameObject.GetComponent<Rigidbody>();
-			if (component == null)
+			GameObject taggedObj = (GameObject) RuntimeServices.Coerce(taggedObjs[k], typeof(GameObject));
+			Rigidbody rb = taggedObj.GetComponent<Rigidbody>();
+			if (rb == null)
 			{
 				continue;
 			}
 			// Only the first matching object found is kept as mainTagObj, and it is never replaced
 			// while it still exists.
-			if (gameObject.tag == mainTag && mainTagObj == null)
+			if (taggedObj.tag == mainTag && mainTagObj == null)
 			{
-				mainTagObj = gameObject;
+				mainTagObj = taggedObj;
 			}
-			bool flag = default(bool);
+			bool alreadyListed = default(bool);
 			// The search is linear per body, so a rescan costs bodies times existing entries.
 			if (!RuntimeServices.EqualityOperator(objs, null))
 			{
-				for (int num = 0; num < objs.Length; num++)
+				for (int m = 0; m < objs.Length; m++)
 				{
-					if (objs[num].rb == null)
+					if (objs[m].rb == null)
 					{
 						continue;
 					}
-					if (component == objs[num].rb)
+					if (rb == objs[m].rb)
 					{
-						array3.Add(objs[num]);
-						flag = true;
+						objList.Add(objs[m]);
+						alreadyListed = true;
 						break;
 					}
 				}
 			}
-			if (!flag)
+			if (!alreadyListed)
 			{
-				MaintainVelMag_Obj maintainVelMag_Obj = new MaintainVelMag_Obj();
-				maintainVelMag_Obj.rb = component;
-				maintainVelMag_Obj.fFric = gameObject.GetComponentInChildren<ForceFriction>();
-				maintainVelMag_Obj.feetPart = gameObject.GetComponentInChildren<FeetParticle>();
-				maintainVelMag_Obj.inMaintainVelBounds = new ToggleBoolean();
-				array3.Add(maintainVelMag_Obj);
+				MaintainVelMag_Obj newObj = new MaintainVelMag_Obj();
+				newObj.rb = rb;
+				newObj.fFric = taggedObj.GetComponentInChildren<ForceFriction>();
+				newObj.feetPart = taggedObj.GetComponentInChildren<FeetParticle>();
+				newObj.inMaintainVelBounds = new ToggleBoolean();
+				objList.Add(newObj);
 			}
 		}
-		objs = (MaintainVelMag_Obj[]) array3.ToBuiltin(typeof(MaintainVelMag_Obj));
+		objs = (MaintainVelMag_Obj[]) objList.ToBuiltin(typeof(MaintainVelMag_Obj));
 	}
 
 	public virtual void Start()
