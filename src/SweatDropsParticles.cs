@@ -53,24 +53,24 @@ public class SweatDropsParticles : MonoBehaviour
 		{
 			currentSide = sideMovement.currentSide;
 		}
-		bool flag = false;
-		bool flag2 = false;
+		bool almostFalling = false;
+		bool pushing = false;
 		if (sideMovementAnimation != null)
 		{
 			if (sideMovementAnimation.almostFalling.current)
 			{
-				flag = true;
+				almostFalling = true;
 			}
 			if (sideMovementAnimation.IsPushing())
 			{
-				flag2 = true;
+				pushing = true;
 			}
 		}
 		// The countdown only runs on the ground while almost falling, pushing or forced; otherwise
 		// it is reset. In the air it holds its value.
 		if (isGrounded.isGrounded)
 		{
-			if (!flag && !flag2 && !(Time.time < forceSweatDropUntil))
+			if (!almostFalling && !pushing && !(Time.time < forceSweatDropUntil))
 			{
 				currentEmitWait = emitWait;
 			}
@@ -81,26 +81,26 @@ public class SweatDropsParticles : MonoBehaviour
 		}
 		if (!(currentEmitWait >= 0f) && !(Time.time <= nextEmitTime))
 		{
-			int num = currentSide;
-			float num2 = emitRate;
-			float num3 = emitRateRandomness;
+			int side = currentSide;
+			float rate = emitRate;
+			float randomness = emitRateRandomness;
 			// When almost falling or forced, drops alternate sides and come at twice the rate with
 			// half the randomness.
-			if (flag || !(Time.time >= forceSweatDropUntil))
+			if (almostFalling || !(Time.time >= forceSweatDropUntil))
 			{
 				if (toggleSide)
 				{
-					num *= -1;
+					side *= -1;
 				}
 				toggleSide = !toggleSide;
-				num2 *= 2f;
-				num3 *= 0.5f;
+				rate *= 2f;
+				randomness *= 0.5f;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(sweatDropPrefab);
-			gameObject.transform.position = base.transform.position + new Vector3(emitPosition.x * (float)num, emitPosition.y, emitPosition.z) + UnityEngine.Random.insideUnitSphere * emitRadius;
-			((RandomProjectile)gameObject.GetComponent(typeof(RandomProjectile))).side = num;
+			GameObject sweatDrop = UnityEngine.Object.Instantiate(sweatDropPrefab);
+			sweatDrop.transform.position = base.transform.position + new Vector3(emitPosition.x * side, emitPosition.y, emitPosition.z) + UnityEngine.Random.insideUnitSphere * emitRadius;
+			((RandomProjectile)sweatDrop.GetComponent(typeof(RandomProjectile))).side = side;
 			// Wait until the next drop: e.g. rate 2 with randomness 0.5 gives 0.5 to 1 seconds.
-			nextEmitTime = Time.time + 1f / num2 + UnityEngine.Random.value * num3;
+			nextEmitTime = Time.time + 1f / rate + UnityEngine.Random.value * randomness;
 		}
 	}
 }
