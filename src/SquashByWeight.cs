@@ -51,20 +51,20 @@ public class SquashByWeight : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		bool flag = false;
+		bool contactOnTop = false;
 		// Only contacts above the collider top minus lowerMaxBounds count, so a hit must land on
 		// the top of this body.
-		float num = GetComponent<Collider>().bounds.max.y + lowerMaxBounds;
+		float topY = GetComponent<Collider>().bounds.max.y + lowerMaxBounds;
 		for (int i = 0; i < collision.contacts.Length; i++)
 		{
-			if (!(collision.contacts[i].point.y <= num))
+			if (!(collision.contacts[i].point.y <= topY))
 			{
-				flag = true;
+				contactOnTop = true;
 			}
 		}
 		// A negative relative y velocity is needed, meaning the other body was moving down onto
 		// this one.
-		if (!flag || (double)collision.relativeVelocity.y >= 0.0)
+		if (!contactOnTop || collision.relativeVelocity.y >= 0.0)
 		{
 			return;
 		}
@@ -85,7 +85,7 @@ public class SquashByWeight : MonoBehaviour
 		if (!RuntimeServices.EqualityOperator(squeakSounds, null) && !(Time.time <= disableSqueakSoundUntil) && squeakSounds.Length > 0 && !(collision.relativeVelocity.y >= 0f - minSqueakVelocity))
 		{
 			// Random.value can return 1, which would index one past the end of the array.
-			squeakSounds[(int)(UnityEngine.Random.value * (float)squeakSounds.Length)].Play();
+			squeakSounds[(int)(UnityEngine.Random.value * squeakSounds.Length)].Play();
 			disableSqueakSoundUntil = Time.time + disableSqueakFor;
 		}
 		if (!(health != null) || !(collision.relativeVelocity.y < 0f))
@@ -95,15 +95,14 @@ public class SquashByWeight : MonoBehaviour
 		// Damage grows with impact speed, squared when damageExp is set; e.g. speed 4 with
 		// damageFromWeight 2 gives 8, or 64 squared, and anything at or below minDamage is
 		// dropped.
-		float num2 = (0f - collision.relativeVelocity.y) * damageFromWeight;
+		float damage = (0f - collision.relativeVelocity.y) * damageFromWeight;
 		if (damageExp)
 		{
-			num2 *= num2;
+			damage *= damage;
 		}
-		if (!(num2 <= minDamage))
+		if (!(damage <= minDamage))
 		{
-			Health obj = health;
-			obj.health = obj.health - num2;
+			health.health = health.health - damage;
 		}
 	}
 
@@ -111,8 +110,8 @@ public class SquashByWeight : MonoBehaviour
 	{
 		if (debug)
 		{
-			float num = GetComponent<Collider>().bounds.max.y + lowerMaxBounds;
-			Debug.DrawRay(new Vector3(base.transform.position.x - 1f, num, base.transform.position.z), new Vector3(2f, 0f, 0f), Color.red);
+			float topY = GetComponent<Collider>().bounds.max.y + lowerMaxBounds;
+			Debug.DrawRay(new Vector3(base.transform.position.x - 1f, topY, base.transform.position.z), new Vector3(2f, 0f, 0f), Color.red);
 		}
 	}
 }
