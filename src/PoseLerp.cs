@@ -49,10 +49,10 @@ public class PoseLerp : MonoBehaviour
 	{
 		if (Application.isPlaying)
 		{
-			Vector3 vector = deltaPosSource.localPosition - deltaPosDefault;
+			Vector3 deltaPos = deltaPosSource.localPosition - deltaPosDefault;
 			// Offset is scaled by this object's scale, e.g. offset (0,1,0) with scale 2 moves
 			// targets by 2.
-			vector = Vector3.Scale(vector, transform.localScale);
+			deltaPos = Vector3.Scale(deltaPos, transform.localScale);
 			// Blend weight is the inverse of the still animation weight, so a fully weighted still
 			// pose gives no blending.
 			lerpValue.target = 1 - anim.stillAnimationWeightControl.current;
@@ -70,7 +70,7 @@ public class PoseLerp : MonoBehaviour
 			for (int k = 0; k < addDeltaPos.Length; k++)
 			{
 				// This offset adds to each target's current position every frame.
-				addDeltaPos[k].position = addDeltaPos[k].position + vector;
+				addDeltaPos[k].position = addDeltaPos[k].position + deltaPos;
 			}
 			if (playNow)
 			{
@@ -89,27 +89,27 @@ public class PoseLerp : MonoBehaviour
 	{
 		// Each source is stored at the index of the target bone with the same name, so the source
 		// arrays stay in step with the target arrays.
-		Transform[] componentsInChildren = sourceBonesRoot.GetComponentsInChildren<Transform>();
-		Transform[] array = new Transform[lerpLocalRotation.Length];
-		Transform[] array2 = new Transform[forceLocalRotation.Length];
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Transform[] sourceBones = sourceBonesRoot.GetComponentsInChildren<Transform>();
+		Transform[] lerpSources = new Transform[lerpLocalRotation.Length];
+		Transform[] forceSources = new Transform[forceLocalRotation.Length];
+		for (int i = 0; i < sourceBones.Length; i++)
 		{
 			for (int j = 0; j < lerpLocalRotation.Length; j++)
 			{
-				if (componentsInChildren[i].name == lerpLocalRotation[j].name)
+				if (sourceBones[i].name == lerpLocalRotation[j].name)
 				{
-					array[j] = componentsInChildren[i];
+					lerpSources[j] = sourceBones[i];
 				}
 			}
 			for (int k = 0; k < forceLocalRotation.Length; k++)
 			{
-				if (componentsInChildren[i].name == forceLocalRotation[k].name)
+				if (sourceBones[i].name == forceLocalRotation[k].name)
 				{
-					array2[k] = componentsInChildren[i];
+					forceSources[k] = sourceBones[i];
 				}
 			}
 		}
-		lerpLocalRotationSource = array;
-		forceLocalRotationSource = array2;
+		lerpLocalRotationSource = lerpSources;
+		forceLocalRotationSource = forceSources;
 	}
 }
