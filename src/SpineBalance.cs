@@ -48,16 +48,16 @@ public class SpineBalance : MonoBehaviour
 	/// </summary>
 	public virtual void GetSpine()
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-		Transform[] componentsInChildren = transform.parent.GetComponentsInChildren<Transform>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		UnityScript.Lang.Array found = new UnityScript.Lang.Array();
+		Transform[] children = transform.parent.GetComponentsInChildren<Transform>();
+		for (int i = 0; i < children.Length; i++)
 		{
-			if (componentsInChildren[i].name.ToLower().Contains("spine") || componentsInChildren[i].name.ToLower().Contains("head"))
+			if (children[i].name.ToLower().Contains("spine") || children[i].name.ToLower().Contains("head"))
 			{
-				array.Push(componentsInChildren[i]);
+				found.Push(children[i]);
 			}
 		}
-		spineTransforms = (array.ToBuiltin(typeof(Transform)) as Transform[]);
+		spineTransforms = (found.ToBuiltin(typeof(Transform)) as Transform[]);
 	}
 
 	public virtual void Start()
@@ -97,19 +97,19 @@ public class SpineBalance : MonoBehaviour
 
 	public virtual void AutoGetSpine()
 	{
-		Transform[] componentsInChildren = transform.parent.GetComponentsInChildren<Transform>();
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		Transform[] children = transform.parent.GetComponentsInChildren<Transform>();
+		UnityScript.Lang.Array found = new UnityScript.Lang.Array();
 		for (int i = 0; i < autofindByName.Length; i++)
 		{
-			for (int j = 0; j < componentsInChildren.Length; j++)
+			for (int j = 0; j < children.Length; j++)
 			{
-				if (componentsInChildren[j].name.ToLower().Contains(autofindByName[i].ToLower()))
+				if (children[j].name.ToLower().Contains(autofindByName[i].ToLower()))
 				{
-					array.Push(componentsInChildren[j]);
+					found.Push(children[j]);
 				}
 			}
 		}
-		spineTransforms = (array.ToBuiltin(typeof(Transform)) as Transform[]);
+		spineTransforms = (found.ToBuiltin(typeof(Transform)) as Transform[]);
 	}
 
 	/// <summary>
@@ -142,7 +142,7 @@ public class SpineBalance : MonoBehaviour
 			targetAngle = Mathf.Clamp(targetAngle, 0f - maxAngle, maxAngle);
 			// Flips the tilt when the parent is mirrored by a negative x scale, so the lean stays
 			// toward the slope.
-			targetAngle *= (float)side;
+			targetAngle *= side;
 		}
 		else
 		{
@@ -150,7 +150,7 @@ public class SpineBalance : MonoBehaviour
 		}
 		// Inertia lean: |accel.x| is capped at maxInertiaAngle before the multiplier, so with
 		// defaults the term can reach 40 * 10 = 400 degrees and is not clamped by maxAngle.
-		targetAngle += Mathf.Min(Mathf.Abs(acceleration.x), maxInertiaAngle) * Mathf.Sign(acceleration.x) * (float)side * horizontalInertiaMultiplier;
+		targetAngle += Mathf.Min(Mathf.Abs(acceleration.x), maxInertiaAngle) * Mathf.Sign(acceleration.x) * side * horizontalInertiaMultiplier;
 		targetAngle += angleOffset;
 		currentAngle = Mathf.SmoothDamp(currentAngle, targetAngle, ref angleVelocity, smoothTime);
 		if (!disable)
@@ -161,7 +161,7 @@ public class SpineBalance : MonoBehaviour
 				{
 					// The total angle is split evenly over the bones, e.g. 20 degrees over 4 bones
 					// turns each by 5, so the chain bends gradually.
-					spineTransforms[i].RotateAround(spineTransforms[i].position, -Vector3.forward, currentAngle / (float)spineTransforms.Length);
+					spineTransforms[i].RotateAround(spineTransforms[i].position, -Vector3.forward, currentAngle / spineTransforms.Length);
 				}
 			}
 		}
