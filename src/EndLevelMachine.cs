@@ -121,52 +121,52 @@ public class EndLevelMachine : MonoBehaviour
 	{
 		animComp = (Animation)GetComponent(typeof(Animation));
 		screenSpiral = (ScreenSpiral)Camera.main.transform.GetComponentInChildren(typeof(ScreenSpiral));
-		GameObject gameObject = GameObject.FindGameObjectWithTag(gameMusicTag);
-		gameMusic = (AudioSource)gameObject.GetComponent(typeof(AudioSource));
+		GameObject gameMusicObj = GameObject.FindGameObjectWithTag(gameMusicTag);
+		gameMusic = (AudioSource)gameMusicObj.GetComponent(typeof(AudioSource));
 		cameraFollow = (FollowCharacter)Camera.main.transform.root.GetComponent(typeof(FollowCharacter));
 		cameraStayInRoom = (StayInRoom)Camera.main.transform.root.GetChild(0).GetComponent(typeof(StayInRoom));
 		if (autoGetParty) GetEndLevelParties();
 		confetti = (Confetti)GetComponentInChildren(typeof(Confetti));
-		GameObject gameObject2 = GameObject.Find(globalValuesName);
-		if (gameObject2 != null) globalValues = (HoldGlobalValues)gameObject2.GetComponent(typeof(HoldGlobalValues));
+		GameObject globalValuesObj = GameObject.Find(globalValuesName);
+		if (globalValuesObj != null) globalValues = (HoldGlobalValues)globalValuesObj.GetComponent(typeof(HoldGlobalValues));
 		if (globalValues != null) thisLevel = globalValues.currentLevel;
-		GameObject gameObject3 = GameObject.Find(pressButtonToContName);
-		if (gameObject3 != null) pressButtonGUIAnim = (ColorAnimation)gameObject3.GetComponent(typeof(ColorAnimation));
-		if (pressButtonGUIAnim != null) ((Behaviour)pressButtonGUIAnim).enabled = false;
+		GameObject pressButtonGUIObj = GameObject.Find(pressButtonToContName);
+		if (pressButtonGUIObj != null) pressButtonGUIAnim = (ColorAnimation)pressButtonGUIObj.GetComponent(typeof(ColorAnimation));
+		if (pressButtonGUIAnim != null) pressButtonGUIAnim.enabled = false;
 		if (getInputFromPlayer) GetPlayer();
 	}
 
 	public virtual void GetEndLevelParties()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag(catTag);
-		endLevelParties = new CharacterParty[array.Length];
+		GameObject[] catObjs = GameObject.FindGameObjectsWithTag(catTag);
+		endLevelParties = new CharacterParty[catObjs.Length];
 		int i = 0;
 		while (i < endLevelParties.Length)
 		{
-			endLevelParties[i] = (CharacterParty)array[i].GetComponentInChildren(typeof(CharacterParty));
+			endLevelParties[i] = (CharacterParty)catObjs[i].GetComponentInChildren(typeof(CharacterParty));
 			i++;
 		}
 	}
 
 	public virtual void GetPlayer()
 	{
-		GameObject gameObject = GameObject.FindGameObjectWithTag(playerTag);
-		if (gameObject != null)
+		GameObject player = GameObject.FindGameObjectWithTag(playerTag);
+		if (player != null)
 		{
-			input = gameObject.GetComponentInChildren<ControllerInput>();
-			Transform[] array = gameObject.GetComponentsInChildren<Transform>() as Transform[];
+			input = player.GetComponentInChildren<ControllerInput>();
+			Transform[] playerTransforms = player.GetComponentsInChildren<Transform>();
 			int i = 0;
-			while (i < array.Length)
+			while (i < playerTransforms.Length)
 			{
-				if (array[i].name.ToLower().Contains("head"))
+				if (playerTransforms[i].name.ToLower().Contains("head"))
 				{
-					prosperoHead = array[i];
+					prosperoHead = playerTransforms[i];
 					break;
 				}
 				i++;
 			}
-			prosperoRB = gameObject.GetComponentInChildren<Rigidbody>();
-			prosperoClampXPosition = gameObject.GetComponentInChildren<ClampXPosition>();
+			prosperoRB = player.GetComponentInChildren<Rigidbody>();
+			prosperoClampXPosition = player.GetComponentInChildren<ClampXPosition>();
 		}
 	}
 
@@ -243,9 +243,9 @@ public class EndLevelMachine : MonoBehaviour
 				// The button click is skipped when the end was reached through the end bounds
 				// rather than the button.
 				if (!playerOnEndBounds) buttonSound.Play();
-				((Behaviour)cameraFollow).enabled = false;
-				((Behaviour)cameraStayInRoom).enabled = false;
-				((Behaviour)(DefaultTransformFixedUpdate)Camera.main.transform.GetComponent(typeof(DefaultTransformFixedUpdate))).enabled = false;
+				cameraFollow.enabled = false;
+				cameraStayInRoom.enabled = false;
+				((DefaultTransformFixedUpdate)Camera.main.transform.GetComponent(typeof(DefaultTransformFixedUpdate))).enabled = false;
 				if (prosperoClampXPosition != null)
 				{
 					// Confines the hero to the machine's position plus clampXPos.x to plus
@@ -263,15 +263,15 @@ public class EndLevelMachine : MonoBehaviour
 				if (confetti != null) confetti.emitting.current = true;
 				if (pressButtonGUIAnim != null)
 				{
-					((Behaviour)pressButtonGUIAnim).enabled = true;
+					pressButtonGUIAnim.enabled = true;
 					pressButtonGUIAnim.startTime = Time.time;
 				}
 				// Marks which of cats 1 to 3 sit inside the zerky rays at the moment of the press;
 				// other numbers are ignored.
 				Cats cats = (Cats)UnityEngine.Object.FindObjectOfType(typeof(Cats));
-				bool flag = default(bool);
-				bool flag2 = default(bool);
-				bool flag3 = default(bool);
+				bool catOneInRays = default(bool);
+				bool catTwoInRays = default(bool);
+				bool catThreeInRays = default(bool);
 				if (zerkyRays != null)
 				{
 					for (int l = 0; l < zerkyRays.zerkies.Length; l++)
@@ -279,9 +279,9 @@ public class EndLevelMachine : MonoBehaviour
 						if (zerkyRays.zerkies[l].inside.current && cats != null)
 						{
 							int catNumber = cats.GetCatNumber(zerkyRays.zerkies[l].zerky);
-							if (catNumber == 1) flag = true;
-							if (catNumber == 2) flag2 = true;
-							if (catNumber == 3) flag3 = true;
+							if (catNumber == 1) catOneInRays = true;
+							if (catNumber == 2) catTwoInRays = true;
+							if (catNumber == 3) catThreeInRays = true;
 						}
 					}
 				}
@@ -292,15 +292,15 @@ public class EndLevelMachine : MonoBehaviour
 					// without a cat keeps an earlier rescue.
 					if (!globalValues.catOneSaved[thisLevel])
 					{
-						globalValues.catOneSaved[thisLevel] = flag;
+						globalValues.catOneSaved[thisLevel] = catOneInRays;
 					}
 					if (!globalValues.catTwoSaved[thisLevel])
 					{
-						globalValues.catTwoSaved[thisLevel] = flag2;
+						globalValues.catTwoSaved[thisLevel] = catTwoInRays;
 					}
 					if (!globalValues.catThreeSaved[thisLevel])
 					{
-						globalValues.catThreeSaved[thisLevel] = flag3;
+						globalValues.catThreeSaved[thisLevel] = catThreeInRays;
 					}
 					globalValues.lastDefeatedLevel = thisLevel;
 					globalValues.GetInventoryVals();
