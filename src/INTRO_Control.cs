@@ -353,19 +353,19 @@ public class INTRO_Control : MonoBehaviour
 			dragonLookAt[i].target = dragonLookAtTarget;
 			i++;
 		}
-		PickUpRigidbody componentInChildren = dragon.GetComponentInChildren<PickUpRigidbody>();
-		componentInChildren.onlyPickID = new int[1];
-		componentInChildren.onlyPickID[0] = 1;
-		componentInChildren.ID = 1;
-		Transform[] componentsInChildren = dragon.GetComponentsInChildren<Transform>();
-		for (int j = 0; j < componentsInChildren.Length; j++)
+		PickUpRigidbody dragonPicker = dragon.GetComponentInChildren<PickUpRigidbody>();
+		dragonPicker.onlyPickID = new int[1];
+		dragonPicker.onlyPickID[0] = 1;
+		dragonPicker.ID = 1;
+		Transform[] dragonBones = dragon.GetComponentsInChildren<Transform>();
+		for (int j = 0; j < dragonBones.Length; j++)
 		{
-			if (componentsInChildren[j].name == dragonFocusBoneName)
+			if (dragonBones[j].name == dragonFocusBoneName)
 			{
 				// Camera change entry 2 must exist; it is the one triggered later when the dragon
 				// flies off, and it then follows the head bone.
-				camPlayer.changeTgt[2].newTarget = componentsInChildren[j];
-				dragonPos = componentsInChildren[j];
+				camPlayer.changeTgt[2].newTarget = dragonBones[j];
+				dragonPos = dragonBones[j];
 				break;
 			}
 		}
@@ -412,21 +412,18 @@ public class INTRO_Control : MonoBehaviour
 		}
 		// The quit key or flag both blocks opening the skip prompt and acts as "no" while the
 		// prompt is showing.
-		bool flag;
+		bool quit;
 		if (gVals != null)
 		{
-			bool quit2;
-			if (!(quit2 = gVals.quit))
+			if (!(quit = gVals.quit))
 			{
-				quit2 = Input.GetKeyDown(gVals.quitKey);
+				quit = Input.GetKeyDown(gVals.quitKey);
 			}
-			flag = quit2;
 		}
 		else
 		{
-			flag = false;
+			quit = false;
 		}
-		bool quit = flag;
 		previousQuit = quit;
 		// Confirming skip closes the spiral and fades music fast; the scene loads further down
 		// once the spiral reports closed.
@@ -461,24 +458,24 @@ public class INTRO_Control : MonoBehaviour
 			pause.StopGame();
 			BringPopupQuestion("skip intro?");
 		}
-		bool flag2;
+		bool endingSpiralDue;
 		// The ending closes the spiral spiralDelay seconds after the rat starts picking up the
 		// lid.
 		if (focusOnRat.current && lidPO.beingPicked.current)
 		{
-			flag2 = Time.time > lidPO.beingPicked.toggledTrueTime + spiralDelay;
+			endingSpiralDue = Time.time > lidPO.beingPicked.toggledTrueTime + spiralDelay;
 		}
 		else
 		{
-			flag2 = false;
+			endingSpiralDue = false;
 		}
-		if (flag2)
+		if (endingSpiralDue)
 		{
 			spiral.open = false;
 		}
 		// Skip also reaches this check, but the spiral is only closed once skip is confirmed, so
 		// the scene load waits for that.
-		if (flag2 || skip)
+		if (endingSpiralDue || skip)
 		{
 			if (spiral.IsClosed())
 			{
@@ -565,22 +562,22 @@ public class INTRO_Control : MonoBehaviour
 			if (!(Time.time <= emitDragonParticle.toggledTrueTime + dragonParticleDelay))
 			{
 				emittedDragon = true;
-				GameObject gameObject = (GameObject)Instantiate(enemyParticlePrefab);
-				gameObject.transform.position = emitPos.position;
-				JarParticle component = gameObject.GetComponent<JarParticle>();
-				component.enableSpawn = true;
-				component.pointSpeed = dragonPointSpeed;
-				component.spawnEnemyPrefab = dragonPrefab;
-				component.spawnLocation = dragonSpawnLocation;
-				component.spawnEffectSize = dragonSpawnEffectSize;
-				component.offsetSpawnEffectPosition = offsetDragonSpawnEffectPosition;
-				component.enemySpawnPrefabLoader = enemySpawn;
-				component.spawnAtGlobalSL = true;
-				Squash componentInChildren = component.gameObject.GetComponentInChildren<Squash>();
-				componentInChildren.scale = Vector3.one * dragonParticleSize;
-				componentInChildren.useEditorScale = false;
-				Renderer componentInChildren2 = component.gameObject.GetComponentInChildren<Renderer>();
-				componentInChildren2.material.mainTexture = dragonParticleTexture;
+				GameObject dragonParticleObj = (GameObject)Instantiate(enemyParticlePrefab);
+				dragonParticleObj.transform.position = emitPos.position;
+				JarParticle dragonJarParticle = dragonParticleObj.GetComponent<JarParticle>();
+				dragonJarParticle.enableSpawn = true;
+				dragonJarParticle.pointSpeed = dragonPointSpeed;
+				dragonJarParticle.spawnEnemyPrefab = dragonPrefab;
+				dragonJarParticle.spawnLocation = dragonSpawnLocation;
+				dragonJarParticle.spawnEffectSize = dragonSpawnEffectSize;
+				dragonJarParticle.offsetSpawnEffectPosition = offsetDragonSpawnEffectPosition;
+				dragonJarParticle.enemySpawnPrefabLoader = enemySpawn;
+				dragonJarParticle.spawnAtGlobalSL = true;
+				Squash dragonParticleSquash = dragonJarParticle.gameObject.GetComponentInChildren<Squash>();
+				dragonParticleSquash.scale = Vector3.one * dragonParticleSize;
+				dragonParticleSquash.useEditorScale = false;
+				Renderer dragonParticleRenderer = dragonJarParticle.gameObject.GetComponentInChildren<Renderer>();
+				dragonParticleRenderer.material.mainTexture = dragonParticleTexture;
 				dragonParticle_ShootEffect = (GameObject)Instantiate(dragonParticle_ShootEffectPrefab);
 				dragonParticle_ShootEffect.transform.position = emitPos.position + dragonParticle_ShootEffect_Offset;
 			}
@@ -613,24 +610,24 @@ public class INTRO_Control : MonoBehaviour
 			if (emitEnemyTimer.current)
 			{
 				cameraShakiness.lowQuake = true;
-				GameObject gameObject2 = (GameObject)Instantiate(enemyParticlePrefab);
-				JarParticle component2 = gameObject2.GetComponent<JarParticle>();
+				GameObject enemyParticleObj = (GameObject)Instantiate(enemyParticlePrefab);
+				JarParticle enemyJarParticle = enemyParticleObj.GetComponent<JarParticle>();
 				// Speeds and spawn entries are cycled with modulo, so pointSpeeds and
 				// spawnParticles must be non-empty or this throws.
-				component2.pointSpeed = pointSpeeds[currentPointSpeed];
+				enemyJarParticle.pointSpeed = pointSpeeds[currentPointSpeed];
 				currentPointSpeed++;
 				currentPointSpeed %= pointSpeeds.Length;
-				gameObject2.transform.position = emitPos.position;
+				enemyParticleObj.transform.position = emitPos.position;
 				// Only particles whose index appears in spawnParticlesID become enemies; the
 				// others just fly around.
 				for (int i = 0; i < spawnParticlesID.Length; i++)
 				{
 					if (spawnParticlesID[i] == particleCount)
 					{
-						component2.enableSpawn = true;
-						component2.spawnEnemyPrefab = spawnParticles[currentSpawnValID].spawnID;
-						component2.spawnLocation = spawnParticles[currentSpawnValID].spawnLocation;
-						component2.enemySpawnPrefabLoader = enemySpawn;
+						enemyJarParticle.enableSpawn = true;
+						enemyJarParticle.spawnEnemyPrefab = spawnParticles[currentSpawnValID].spawnID;
+						enemyJarParticle.spawnLocation = spawnParticles[currentSpawnValID].spawnLocation;
+						enemyJarParticle.enemySpawnPrefabLoader = enemySpawn;
 						currentSpawnValID++;
 						currentSpawnValID %= spawnParticles.Length;
 						break;
@@ -734,8 +731,8 @@ public class INTRO_Control : MonoBehaviour
 			catchB.movAI.enabled = false;
 			catchB.movAI.controller.inputAxis.target.x = 0;
 			collideForce.explode = true;
-			GameObject gameObject3 = (GameObject)Instantiate(impactPrefab);
-			gameObject3.transform.position = transform.position;
+			GameObject impact = (GameObject)Instantiate(impactPrefab);
+			impact.transform.position = transform.position;
 			impactSound.Play();
 			catBump.animationPlay.current = true;
 			cameraShakiness.lowQuake = true;
