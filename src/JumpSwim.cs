@@ -240,9 +240,9 @@ public class JumpSwim : MonoBehaviour
 
         if (!isGrounded) {
             // Horizontal air drag is frame-rate scaled and reduces only x.
-            var num = Mathf.Lerp(characterRigidbody.velocity.x, 0, Time.deltaTime * airDrag);
+            var velocityX = Mathf.Lerp(characterRigidbody.velocity.x, 0, Time.deltaTime * airDrag);
             var vel = characterRigidbody.velocity;
-            vel.x = num;
+            vel.x = velocityX;
             characterRigidbody.velocity = vel;
         }
 
@@ -356,11 +356,11 @@ public class JumpSwim : MonoBehaviour
             if (firstJump)
             {
                 // Jump force fades linearly as upward speed nears currentJumpTargetSpeed. With a
-                // target of 10 and vy = 4, num = 0.6, so the push is 60% of maxJumpForce. Falling
+                // target of 10 and vy = 4, forceFraction = 0.6, so the push is 60% of maxJumpForce. Falling
                 // speed counts as zero, so a full push is applied while descending.
-                var num = 1 - (Mathf.Max(0, characterRigidbody.velocity.y) / currentJumpTargetSpeed);
-                num = Mathf.Clamp01(num);
-                var num2 = maxJumpForce * num;
+                var forceFraction = 1 - (Mathf.Max(0, characterRigidbody.velocity.y) / currentJumpTargetSpeed);
+                forceFraction = Mathf.Clamp01(forceFraction);
+                var jumpForce = maxJumpForce * forceFraction;
 
                 Vector3 jump = new Vector3();
 
@@ -368,10 +368,10 @@ public class JumpSwim : MonoBehaviour
                 {
                     // floorNormalBias tilts a ground jump slightly toward the floor normal; 0
                     // gives straight up.
-                    jump = Vector3.Lerp(Vector3.up, floorNormal, floorNormalBias) * num2;		
+                    jump = Vector3.Lerp(Vector3.up, floorNormal, floorNormalBias) * jumpForce;		
 
                     if (useSpringVector)
-                        jump = springVector * num2;
+                        jump = springVector * jumpForce;
                 }
                 else
                 {
@@ -383,7 +383,7 @@ public class JumpSwim : MonoBehaviour
                     // goes left.
                     if (sideDetection.IsRightSideBlocked())
                     {
-                        jump = Vector3.right * num2 * wallJumpMultiplier;
+                        jump = Vector3.right * jumpForce * wallJumpMultiplier;
 
                         sideMovementScript.currentSide = (int)leftSide;
 
@@ -395,7 +395,7 @@ public class JumpSwim : MonoBehaviour
                     }
                     else
                     {
-                        jump = Vector3.left * num2 * wallJumpMultiplier;
+                        jump = Vector3.left * jumpForce * wallJumpMultiplier;
 
                         sideMovementScript.currentSide = (int)rightSide;
                         sideMovementScript.currentHorizontalScale = Mathf.Sign(rightSide);
@@ -414,7 +414,7 @@ public class JumpSwim : MonoBehaviour
                     // result renormalized, so swim length stays at swimMultiplier times the push
                     // while direction tilts. Near the surface it is boosted so the character can
                     // leave the water.
-                    jump = (jump - (Vector3.right * input.inputAxis.current.x * num2)).normalized * mag;
+                    jump = (jump - (Vector3.right * input.inputAxis.current.x * jumpForce)).normalized * mag;
 
                     if (underWaterScript.deepness < waterSurfaceDeepness)
                         jump *= waterJumpOutMultiplier;
@@ -437,11 +437,11 @@ public class JumpSwim : MonoBehaviour
        disableJumpUntil = Time.time + 0.1f;
 
         // Charge scales the target speed from 1x to longJumpMultiplier. With multiplier 2,
-        // maxJumpTime 0.2 and 0.1s held, num = 1.5, so the target is 15 when maxJumpSpeed is 10. A
+        // maxJumpTime 0.2 and 0.1s held, chargeMultiplier = 1.5, so the target is 15 when maxJumpSpeed is 10. A
         // wall jump sets jumpButtonTime to maxJumpTime first, so it always gets the full
         // multiplier.
-        var num = 1 + ((longJumpMultiplier - 1) * (jumpButtonTime / maxJumpTime));
-        currentJumpTargetSpeed = maxJumpSpeed * num;
+        var chargeMultiplier = 1 + ((longJumpMultiplier - 1) * (jumpButtonTime / maxJumpTime));
+        currentJumpTargetSpeed = maxJumpSpeed * chargeMultiplier;
 
         lastJumpTime = Time.time;
         jumpButtonTime = 0;
