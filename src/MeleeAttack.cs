@@ -214,35 +214,35 @@ public class MeleeAttack : MonoBehaviour
 	{
 		if (isGrounded == null)
 		{
-			isGrounded = (p)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(p)));
+			isGrounded = (p)transform.parent.gameObject.GetComponentInChildren(typeof(p));
 		}
 		if (sideMovement == null)
 		{
-			sideMovement = (SideMovement)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(SideMovement)));
+			sideMovement = (SideMovement)transform.parent.gameObject.GetComponentInChildren(typeof(SideMovement));
 		}
 		if (controller == null)
 		{
-			controller = (ControllerInput)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(ControllerInput)));
+			controller = (ControllerInput)transform.parent.gameObject.GetComponentInChildren(typeof(ControllerInput));
 		}
 		if (underWater == null)
 		{
-			underWater = (UnderWater)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(UnderWater)));
+			underWater = (UnderWater)transform.parent.gameObject.GetComponentInChildren(typeof(UnderWater));
 		}
 		if (rb == null)
 		{
-			rb = (Rigidbody)((Component)transform.parent).GetComponentInChildren(typeof(Rigidbody));
+			rb = (Rigidbody)transform.parent.GetComponentInChildren(typeof(Rigidbody));
 		}
 		if (pickRB == null)
 		{
-			pickRB = (PickUpRigidbody)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(PickUpRigidbody)));
+			pickRB = (PickUpRigidbody)transform.parent.gameObject.GetComponentInChildren(typeof(PickUpRigidbody));
 		}
 		if (animComp == null)
 		{
-			animComp = (Animation)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(Animation)));
+			animComp = (Animation)transform.parent.gameObject.GetComponentInChildren(typeof(Animation));
 		}
 		if (stamina == null)
 		{
-			stamina = (Stamina)((Component)((Component)transform.parent).gameObject.GetComponentInChildren(typeof(Stamina)));
+			stamina = (Stamina)transform.parent.gameObject.GetComponentInChildren(typeof(Stamina));
 		}
 		importantID = new UnityScript.Lang.Array();
 		GetAllEnemies();
@@ -250,7 +250,7 @@ public class MeleeAttack : MonoBehaviour
 		// stays as assigned.
 		if (Camera.main.transform.parent != null)
 		{
-			cameraShakiness = (Shakiness)((Component)((Component)Camera.main.transform.parent).GetComponent(typeof(Shakiness)));
+			cameraShakiness = (Shakiness)Camera.main.transform.parent.GetComponent(typeof(Shakiness));
 		}
 	}
 
@@ -479,13 +479,13 @@ public class MeleeAttack : MonoBehaviour
 			{
 				fireballThrown = true;
 				GameObject fireball = (GameObject)UnityEngine.Object.Instantiate(fireballPrefab);
-				Vector3 position = base.transform.position + new Vector3(fireballPosition.x * (float)(-sideMovement.currentSide), fireballPosition.y, fireballPosition.z);
+				Vector3 position = base.transform.position + new Vector3(fireballPosition.x * -sideMovement.currentSide, fireballPosition.y, fireballPosition.z);
 				fireball.transform.position = position;
 				Rigidbody fireballBody = fireball.GetComponent<Rigidbody>();
 				Vector3 velocity = default(Vector3);
 				// Holding the stick above 0.5 on y throws the fireball steeply upward: horizontal
 				// speed is scaled by fireball_UpXMul and vertical speed by fireball_UpYMul.
-				velocity = ((!(controller.inputAxis.current.y <= 0.5f)) ? new Vector3(fireballSpeed.x * (float)(-sideMovement.currentSide) * fireball_UpXMul, fireballSpeed.y * fireball_UpYMul, 0f) : new Vector3(fireballSpeed.x * (float)(-sideMovement.currentSide), fireballSpeed.y, 0f));
+				velocity = ((!(controller.inputAxis.current.y <= 0.5f)) ? new Vector3(fireballSpeed.x * -sideMovement.currentSide * fireball_UpXMul, fireballSpeed.y * fireball_UpYMul, 0f) : new Vector3(fireballSpeed.x * -sideMovement.currentSide, fireballSpeed.y, 0f));
 				// The fireball takes on the player's horizontal speed, so it does not fall behind
 				// while running.
 				velocity.x += rb.velocity.x;
@@ -529,24 +529,24 @@ public class MeleeAttack : MonoBehaviour
 					{
 						cameraShakiness.lowQuake = true;
 					}
-					Rigidbody targetBody = ((Component)attackTargets[enemyID]).GetComponent<Rigidbody>();
+					Rigidbody targetBody = attackTargets[enemyID].GetComponent<Rigidbody>();
 					if (targetBody != null)
 					{
-						Vector3 pushVelocity = new Vector3(pushSpeed.x * (float)(-sideMovement.currentSide), pushSpeed.y, 0f);
+						Vector3 pushVelocity = new Vector3(pushSpeed.x * -sideMovement.currentSide, pushSpeed.y, 0f);
 						PhysicsUtility.ApplyForceForVelocity(targetBody, pushVelocity, pushForce);
 					}
-					Vector3 smokeSpawnPosition = base.transform.position + new Vector3(smokePosition.x * (float)(-sideMovement.currentSide), smokePosition.y, smokePosition.z);
+					Vector3 smokeSpawnPosition = base.transform.position + new Vector3(smokePosition.x * -sideMovement.currentSide, smokePosition.y, smokePosition.z);
 					UnityEngine.Object.Instantiate(smokePrefab, smokeSpawnPosition, Quaternion.identity);
-					Vector3 hitEffectSpawnPosition = base.transform.position + new Vector3(punchHitEffectPosition.x * (float)(-sideMovement.currentSide), punchHitEffectPosition.y, punchHitEffectPosition.z);
+					Vector3 hitEffectSpawnPosition = base.transform.position + new Vector3(punchHitEffectPosition.x * -sideMovement.currentSide, punchHitEffectPosition.y, punchHitEffectPosition.z);
 					Transform hitEffect = (Transform)UnityEngine.Object.Instantiate(punchHitEffectPrefab, hitEffectSpawnPosition, Quaternion.identity);
 					// The effect is mirrored by facing through a sign change on its x scale.
-					float scaleX = hitEffect.localScale.x * (float)sideMovement.currentSide;
+					float scaleX = hitEffect.localScale.x * sideMovement.currentSide;
 					Vector3 localScale = hitEffect.localScale;
 					localScale.x = scaleX;
 					hitEffect.localScale = localScale;
-					SideMovement enemySideMovement = (SideMovement)((Component)attackTargets[enemyID]).GetComponent(typeof(SideMovement));
-					JumpSwim jumpSwim = (JumpSwim)((Component)attackTargets[enemyID]).GetComponent(typeof(JumpSwim));
-					BasicAttackAI basicAttackAI = (BasicAttackAI)((Component)attackTargets[enemyID]).GetComponent(typeof(BasicAttackAI));
+					SideMovement enemySideMovement = (SideMovement)attackTargets[enemyID].GetComponent(typeof(SideMovement));
+					JumpSwim jumpSwim = (JumpSwim)attackTargets[enemyID].GetComponent(typeof(JumpSwim));
+					BasicAttackAI basicAttackAI = (BasicAttackAI)attackTargets[enemyID].GetComponent(typeof(BasicAttackAI));
 					if (enemySideMovement != null)
 					{
 						enemySideMovement.disableMovementUntil = Time.time + enemyDisableMovementTime;
@@ -573,7 +573,7 @@ public class MeleeAttack : MonoBehaviour
 						// Later targets in a chain take less damage: multEnem_ReducePower per
 						// place after the first, never below zero. Example: a kick of 90 at
 						// stamina factor 0.5 on the third target (enemyID 2) deals 45 - 5*2 = 35.
-						enemyHealth.health -= Mathf.Max(0f, attackPower * staminaFactor - multEnem_ReducePower * (float)enemyID);
+						enemyHealth.health -= Mathf.Max(0f, attackPower * staminaFactor - multEnem_ReducePower * enemyID);
 						enemyHealth.healthLossText_ManualSide = true;
 						// The damage text side is taken from the sign of the parent's x scale, not
 						// from currentSide.
@@ -598,7 +598,7 @@ public class MeleeAttack : MonoBehaviour
 				punchRun = false;
 				// A running punch gives one extra push of addPunchRunVel toward the facing side.
 				// punchRun is cleared first, so this happens once per attack.
-				float velocityX = rb.velocity.x - addPunchRunVel * (float)sideMovement.currentSide;
+				float velocityX = rb.velocity.x - addPunchRunVel * sideMovement.currentSide;
 				Vector3 bodyVelocity = rb.velocity;
 				bodyVelocity.x = velocityX;
 				rb.velocity = bodyVelocity;
@@ -648,7 +648,7 @@ public class MeleeAttack : MonoBehaviour
 			float distance = default(float);
 			Transform origin = null;
 			origin = ((!(attackBone != null)) ? base.transform : attackBone);
-			Vector3 attackCenter = origin.position + new Vector3(attackCenterOffset.x * (float)(-sideMovement.currentSide), attackCenterOffset.y, attackCenterOffset.z);
+			Vector3 attackCenter = origin.position + new Vector3(attackCenterOffset.x * -sideMovement.currentSide, attackCenterOffset.y, attackCenterOffset.z);
 			EnemyCenter enemyCenter = (EnemyCenter)allEnemies[i].GetComponentInChildren(typeof(EnemyCenter));
 			distance = ((!(enemyCenter != null)) ? Vector3.Distance(attackCenter, allEnemies[i].transform.position) : Vector3.Distance(attackCenter, enemyCenter.targetBone.position));
 			// The reach grows with speed. Example: at 5 units/s with velocityIncreaseRange 0.2,
@@ -725,7 +725,7 @@ public class MeleeAttack : MonoBehaviour
 			bool noThreat = false;
 			// An enemy counts as no threat only when its first child carries noThreatTag. Any
 			// other enemy is added to importantID.
-			if (allEnemies[i].transform.childCount > 0 && ((Component)allEnemies[i].transform.GetChild(0)).tag == noThreatTag)
+			if (allEnemies[i].transform.childCount > 0 && allEnemies[i].transform.GetChild(0).tag == noThreatTag)
 			{
 				noThreat = true;
 			}
@@ -735,7 +735,7 @@ public class MeleeAttack : MonoBehaviour
 			}
 			// Each tagged object is replaced by its parent's GameObject, keeping its index, so the
 			// importantID entries still line up. Every tagged object must have a parent.
-			allEnemies[i] = ((Component)allEnemies[i].transform.parent).gameObject;
+			allEnemies[i] = allEnemies[i].transform.parent.gameObject;
 		}
 	}
 
