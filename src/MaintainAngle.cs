@@ -22,14 +22,14 @@ public class MaintainAngle : MonoBehaviour
 		{
 			rb = GetComponent<Rigidbody>();
 		}
-		Vector3 vector = transform.TransformDirection(1f, 0f, 0f);
-		defaultAngle = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
+		Vector3 right = transform.TransformDirection(1f, 0f, 0f);
+		defaultAngle = Mathf.Atan2(right.y, right.x) * 57.29578f;
 	}
 
 	public virtual void FixedUpdate()
 	{
-		Vector3 vector = transform.TransformDirection(1f, 0f, 0f);
-		currentAngle = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
+		Vector3 right = transform.TransformDirection(1f, 0f, 0f);
+		currentAngle = Mathf.Atan2(right.y, right.x) * 57.29578f;
 		// DeltaAngle gives the shortest signed difference, e.g. current 170 and default -170 gives
 		// 20, not -340.
 		rb.AddTorque(new Vector3(0f, 0f, 1f) * Mathf.DeltaAngle(currentAngle, defaultAngle) * torque);
