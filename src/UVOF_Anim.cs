@@ -21,12 +21,12 @@ public class UVOF_Anim
 	public virtual void SetFrame(float currentTime, UVFrameGroups frameGroups, ToggleBoolean playingAnim)
 	{
 		// Stays true only if every frame is played; an empty list ends the sequence at once.
-		bool flag = true;
+		bool allPlayed = true;
 		for (int i = 0; i < frames.Length; i++)
 		{
 			if (!frames[i].played)
 			{
-				flag = false;
+				allPlayed = false;
 				// Several frames may fire in one update if their times have all passed.
 				if (!(currentTime <= frames[i].time))
 				{
@@ -35,7 +35,7 @@ public class UVOF_Anim
 				}
 			}
 		}
-		if (flag)
+		if (allPlayed)
 		{
 			playingAnim.current = false;
 		}
