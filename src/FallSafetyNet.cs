@@ -39,12 +39,12 @@ public class FallSafetyNet : MonoBehaviour
 		{
 			lastPosAboveGround = hitInfo.point;
 		}
-		int num = 0;
-		while (num < fallForeverBounds.Length)
+		int i = 0;
+		while (i < fallForeverBounds.Length)
 		{
-			if (!fallForeverBounds[num].Contains(base.transform.position))
+			if (!fallForeverBounds[i].Contains(base.transform.position))
 			{
-				num++;
+				i++;
 				continue;
 			}
 			// Casts from one unit above the last ground point so the ray starts above that
