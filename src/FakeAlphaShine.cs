@@ -31,28 +31,27 @@ public class FakeAlphaShine : MonoBehaviour
 
 	public virtual void Update()
 	{
-		float num = default(float);
+		float shine = default(float);
 		if (scaleObj_useRoot) scaleObj = transform.root;
-		int num2 = 1;
+		int facing = 1;
 		// The sign of the scale object's x tells facing; flipped objects use cosine, a
 		// quarter-wave offset, so the shine does not just mirror.
-		if (scaleObj != null) num2 = (int)Mathf.Sign(scaleObj.localScale.x);
-		if (num2 > 0)
+		if (scaleObj != null) facing = (int)Mathf.Sign(scaleObj.localScale.x);
+		if (facing > 0)
 		{
-			num = Mathf.Sin(transform.position.x * posWaveLength.x + transform.position.y * posWaveLength.y);
+			shine = Mathf.Sin(transform.position.x * posWaveLength.x + transform.position.y * posWaveLength.y);
 		}
 		else
 		{
-			num = Mathf.Cos(transform.position.x * posWaveLength.x + transform.position.y * posWaveLength.y);
+			shine = Mathf.Cos(transform.position.x * posWaveLength.x + transform.position.y * posWaveLength.y);
 		}
 		// Brightness is |wave| raised to powCurve, never below min, e.g. a wave of 0.1 with min
 		// 0.2 gives alpha 0.2.
-		num = Mathf.Abs(num);
-		num = Mathf.Pow(num, powCurve);
-		num = Mathf.Max(num, min);
-		float a = num;
+		shine = Mathf.Abs(shine);
+		shine = Mathf.Pow(shine, powCurve);
+		shine = Mathf.Max(shine, min);
 		Color color = rend.material.color;
-		color.a = a;
+		color.a = shine;
 		rend.material.color = color;
 	}
 
