@@ -57,8 +57,8 @@ public class FeedCannonBall : MonoBehaviour
 				{
 					continue;
 				}
-				float num = Vector3.Distance(transform.position, cannonBalls[i].transform.position);
-				if (!(num >= feedRadius)) inside[i].current = true; else inside[i].current = false;
+				float distance = Vector3.Distance(transform.position, cannonBalls[i].transform.position);
+				if (!(distance >= feedRadius)) inside[i].current = true; else inside[i].current = false;
 				inside[i].Update();
 				// A ball must stay inside feedRadius for longer than feedDelay before it is eaten
 				// and the fed flag is raised.
