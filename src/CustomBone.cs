@@ -40,7 +40,7 @@ public class CustomBone : MonoBehaviour
 					tempBoneVertex.id = i;
 					// Rest positions are stored in world space so Update can offset them by the
 					// bone's movement.
-					tempBoneVertex.defaultGlobalPos = ((Component)meshFilter).transform.localToWorldMatrix.MultiplyPoint(meshFilter.sharedMesh.vertices[i]);
+					tempBoneVertex.defaultGlobalPos = meshFilter.transform.localToWorldMatrix.MultiplyPoint(meshFilter.sharedMesh.vertices[i]);
 					tempVertexArray.Push(tempBoneVertex);
 				}
 			}
@@ -54,11 +54,11 @@ public class CustomBone : MonoBehaviour
 	public virtual void SetVertexArray(int[] vArray)
 	{
 		vertices = new BoneVertex[vArray.Length];
-		Vector3[] tempRefVertexArray = (Vector3[])meshFilter.sharedMesh.vertices;
+		Vector3[] tempRefVertexArray = meshFilter.sharedMesh.vertices;
 		for (int i = 0; i < vertices.Length; i++) {
 			vertices[i] = new BoneVertex();
 			vertices[i].id = vArray[i];
-			vertices[i].defaultGlobalPos = ((Component)meshFilter).transform.localToWorldMatrix.MultiplyPoint(tempRefVertexArray[vArray[i]]);
+			vertices[i].defaultGlobalPos = meshFilter.transform.localToWorldMatrix.MultiplyPoint(tempRefVertexArray[vArray[i]]);
 		}
 	}
 
@@ -71,19 +71,19 @@ public class CustomBone : MonoBehaviour
 		if (previousPos != transform.position || previousRot != transform.rotation) {
 			previousPos = transform.position;
 			previousRot = transform.rotation;
-			Vector3 offsetPos = (Vector3)(transform.position - startingPos);
-			Quaternion offsetRot = (Quaternion)(transform.rotation * Quaternion.Inverse(startingRot));
+			Vector3 offsetPos = transform.position - startingPos;
+			Quaternion offsetRot = transform.rotation * Quaternion.Inverse(startingRot);
 			Vector3[] mVertices = meshFilter.mesh.vertices;
 			for (int i = 0; i < vertices.Length; i++) {
-				Vector3 tempPos = (Vector3)(vertices[i].defaultGlobalPos + offsetPos);
+				Vector3 tempPos = vertices[i].defaultGlobalPos + offsetPos;
 				// Vertices are translated by the bone's offset, then rotated by its rotation
 				// change about the bone's current position.
-				tempPos = (Vector3)(Quaternion.Euler(offsetRot.eulerAngles) * (tempPos - transform.position) + transform.position);
+				tempPos = Quaternion.Euler(offsetRot.eulerAngles) * (tempPos - transform.position) + transform.position;
 				// Results are converted back to the mesh's local space; unbound vertices keep
 				// their current positions.
-				mVertices[vertices[i].id] = ((Component)meshFilter).transform.worldToLocalMatrix.MultiplyPoint(tempPos);
+				mVertices[vertices[i].id] = meshFilter.transform.worldToLocalMatrix.MultiplyPoint(tempPos);
 			}
-			meshFilter.mesh.vertices = (Vector3[])mVertices;
+			meshFilter.mesh.vertices = mVertices;
 		}
 	}
 
