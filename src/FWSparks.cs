@@ -72,14 +72,14 @@ public class FWSparks : MonoBehaviour
 			for (int i = 0; i < sparkAmount; i++)
 			{
 				// Sparks fire sparkRate seconds apart, the first one now.
-				FWSpark fWSpark = new FWSpark(Time.time + i * sparkRate);
+				FWSpark spark = new FWSpark(Time.time + i * sparkRate);
 				// Spreads color and scale evenly from start to end, e.g. 5 sparks give t of 0,
 				// 0.25, 0.5, 0.75, 1; a single spark gets the start values and avoids dividing by
 				// zero.
 				float t = sparkAmount > 1 ? i * 1f / (sparkAmount - 1) : 0f;
-				fWSpark.color = Color.Lerp(startColor, endColor, t);
-				fWSpark.scale = Vector3.Lerp(startScale, endScale, t);
-				sparks.Push(fWSpark);
+				spark.color = Color.Lerp(startColor, endColor, t);
+				spark.scale = Vector3.Lerp(startScale, endScale, t);
+				sparks.Push(spark);
 			}
 			explode = false;
 		}
@@ -88,22 +88,22 @@ public class FWSparks : MonoBehaviour
 	public virtual void FixedUpdate()
 	{
 		// Walks backward so RemoveAt does not shift entries still to be visited.
-		for (int num = sparks.length - 1; num >= 0; num--)
+		for (int i = sparks.length - 1; i >= 0; i--)
 		{
-			FWSpark fWSpark = sparks[num] as FWSpark;
-			if (Time.time > fWSpark.triggerTime)
+			FWSpark spark = sparks[i] as FWSpark;
+			if (Time.time > spark.triggerTime)
 			{
-				CreateSpark(fWSpark.color, fWSpark.scale);
-				sparks.RemoveAt(num);
+				CreateSpark(spark.color, spark.scale);
+				sparks.RemoveAt(i);
 			}
 		}
 	}
 
 	public virtual void CreateSpark(Color color, Vector3 scale)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(sparksPrefab, transform.position, transform.rotation);
-		gameObject.GetComponentInChildren<ColorAnimation>().multiplyColor = color;
-		gameObject.transform.localScale = scale;
+		GameObject spark = (GameObject)UnityEngine.Object.Instantiate(sparksPrefab, transform.position, transform.rotation);
+		spark.GetComponentInChildren<ColorAnimation>().multiplyColor = color;
+		spark.transform.localScale = scale;
 	}
 
 	public virtual void Main()
