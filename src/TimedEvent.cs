@@ -75,16 +75,14 @@ public class TimedEvent
 
     public virtual float TimeLeft()
     {
-        bool flag = true;
-        if (firstTrigger != flag) return 0;
+        if (firstTrigger != true) return 0;
 
         return Mathf.Max(0, lastTriggerTime + duration - Time.time);
     }
 
     public virtual float TimeLeftNormalized()
     {
-        bool flag = true;
-        if (firstTrigger != flag) return 0;
+        if (firstTrigger != true) return 0;
 
         // A duration of zero makes this divide by zero.
         return Mathf.Clamp01((lastTriggerTime + duration - Time.time) / duration);
@@ -92,16 +90,14 @@ public class TimedEvent
 
     public virtual float EventTime()
     {
-        bool flag = true;
-        if (firstTrigger != flag) return 0;
+        if (firstTrigger != true) return 0;
 
         return Mathf.Clamp(Time.time - lastTriggerTime, 0f, duration);
     }
 
     public virtual float EventTimeNormalized()
     {
-        bool flag = true;
-        if (firstTrigger != flag) return 0;
+        if (firstTrigger != true) return 0;
 
         return Mathf.Clamp01((Time.time - lastTriggerTime) / duration);
     }
