@@ -39,17 +39,17 @@ public class Spring : MonoBehaviour
 	/// </summary>
 	public virtual void GetJumpChars()
 	{
-		JumpSwim[] array = UnityEngine.Object.FindObjectsOfType<JumpSwim>();
-		UnityScript.Lang.Array array2 = new UnityScript.Lang.Array();
-		for (int i = 0; i < array.Length; i++)
+		JumpSwim[] jumpSwims = UnityEngine.Object.FindObjectsOfType<JumpSwim>();
+		UnityScript.Lang.Array newJumpChars = new UnityScript.Lang.Array();
+		for (int i = 0; i < jumpSwims.Length; i++)
 		{
 			JumpSpringChar jumpSpringChar = new JumpSpringChar();
-			jumpSpringChar.jumpSwim = array[i];
+			jumpSpringChar.jumpSwim = jumpSwims[i];
 			if (!RuntimeServices.EqualityOperator(jumpChars, null))
 			{
 				for (int j = 0; j < jumpChars.Length; j++)
 				{
-					if (array[i] == jumpChars[j].jumpSwim)
+					if (jumpSwims[i] == jumpChars[j].jumpSwim)
 					{
 						jumpSpringChar.maxYPos = jumpChars[j].maxYPos;
 						break;
@@ -59,9 +59,9 @@ public class Spring : MonoBehaviour
 			// Assumes each JumpSwim has a parent holding a p component; the grounded flag read in
 			// Update comes from it.
 			jumpSpringChar.isGrounded = jumpSpringChar.jumpSwim.transform.parent.GetComponentInChildren<p>();
-			array2.Push(jumpSpringChar);
+			newJumpChars.Push(jumpSpringChar);
 		}
-		jumpChars = (JumpSpringChar[])array2.ToBuiltin(typeof(JumpSpringChar));
+		jumpChars = (JumpSpringChar[])newJumpChars.ToBuiltin(typeof(JumpSpringChar));
 	}
 
 	public virtual float GetSpringVal(JumpSwim jumpSwim)
