@@ -68,7 +68,7 @@ public class FallingWeight : MonoBehaviour
 
 	public virtual void GetTargets()
 	{
-		allHealth = UnityEngine.Object.FindObjectsOfType<Health>() as Health[];
+		allHealth = UnityEngine.Object.FindObjectsOfType<Health>();
 		pickableRB = new PickableRigidbody[allHealth.Length];
 		int i = 0;
 		while (i < allHealth.Length)
@@ -139,9 +139,9 @@ public class FallingWeight : MonoBehaviour
 				// negative kills outright.
 				if (damageRate > 0)
 				{
-					float num = damageRate;
-					if (speedAffectsDamageRage) num *= rb.velocity.magnitude;
-					allHealth[i].health -= num * Time.deltaTime;
+					float damage = damageRate;
+					if (speedAffectsDamageRage) damage *= rb.velocity.magnitude;
+					allHealth[i].health -= damage * Time.deltaTime;
 				}
 				else allHealth[i].health = 0;
 				if (!(allHealth[i].health > 0))
