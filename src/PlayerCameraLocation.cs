@@ -128,11 +128,11 @@ public class PlayerCameraLocation : MonoBehaviour
 				// anything added meanwhile stays untouched.
 				playerChildren = player.transform.GetComponentsInChildren<Transform>();
 				int i = 0;
-				for (Transform[] array = playerChildren; i < array.Length; i++)
+				for (Transform[] children = playerChildren; i < children.Length; i++)
 				{
-					if (array[i] != player.transform)
+					if (children[i] != player.transform)
 					{
-						array[i].gameObject.SetActive(false);
+						children[i].gameObject.SetActive(false);
 					}
 				}
 			}
@@ -167,11 +167,11 @@ public class PlayerCameraLocation : MonoBehaviour
 			if (SetInactiveAllButRoot)
 			{
 				int j = 0;
-				for (Transform[] array = playerChildren; j < array.Length; j++)
+				for (Transform[] children = playerChildren; j < children.Length; j++)
 				{
-					if (array[j] != player.transform)
+					if (children[j] != player.transform)
 					{
-						array[j].gameObject.SetActive(true);
+						children[j].gameObject.SetActive(true);
 					}
 				}
 			}
