@@ -74,8 +74,8 @@ public class HoleWHands : UnityEngine.MonoBehaviour
     public virtual void Start()
     {
         this.GetTargets();
-        this.alphaColorGroups = ((UnityEngine.Component)this).GetComponentInChildren<AlphaColorGroups>();
-        this.animationComponent = ((UnityEngine.Component)this).GetComponent<UnityEngine.Animation>();
+        this.alphaColorGroups = this.GetComponentInChildren<AlphaColorGroups>();
+        this.animationComponent = this.GetComponent<UnityEngine.Animation>();
         this.killList = new UnityScript.Lang.Array();
         // An unset interval of 0 becomes 2, so targets are searched again at that rate rather than
         // each frame.
@@ -98,11 +98,11 @@ public class HoleWHands : UnityEngine.MonoBehaviour
             if (this.closestTarget == null)
             {
                 this.closestTarget = this.targets[targetIndex];
-                this.closestTargetDistance = UnityEngine.Vector3.Distance(((UnityEngine.Component)this).transform.position, this.closestTarget.position);
+                this.closestTargetDistance = UnityEngine.Vector3.Distance(this.transform.position, this.closestTarget.position);
             }
             else
             {
-                float targetDistance = UnityEngine.Vector3.Distance(this.targets[targetIndex].position, ((UnityEngine.Component)this).transform.position);
+                float targetDistance = UnityEngine.Vector3.Distance(this.targets[targetIndex].position, this.transform.position);
                 // closestTargetDistance is kept from earlier frames, so a target that has moved
                 // away stays closest until something comes nearer.
                 if (!(targetDistance >= this.closestTargetDistance))
@@ -121,7 +121,7 @@ public class HoleWHands : UnityEngine.MonoBehaviour
         UnityEngine.Transform killed;
         if (this.closestTarget != null)
         {
-            this.closestTargetDistance = UnityEngine.Vector3.Distance(((UnityEngine.Component)this).transform.position, this.closestTarget.position);
+            this.closestTargetDistance = UnityEngine.Vector3.Distance(this.transform.position, this.closestTarget.position);
             for (armIndex = 0; armIndex < this.arms.Length; armIndex++)
             {
                 offset = this.closestTarget.position - this.arms[armIndex].position;
@@ -134,10 +134,10 @@ public class HoleWHands : UnityEngine.MonoBehaviour
                 this.arms[armIndex].RotateAround(this.arms[armIndex].position + this.rotationPivotOffset, UnityEngine.Vector3.forward, this.rotationCurve.Evaluate(offset.x));
             }
             if (this.debug)
-                DebugUtility.DrawArrow(((UnityEngine.Component)this).transform.position, this.closestTarget.position - ((UnityEngine.Component)this).transform.position, UnityEngine.Color.cyan);
+                DebugUtility.DrawArrow(this.transform.position, this.closestTarget.position - this.transform.position, UnityEngine.Color.cyan);
         }
         // % 1 keeps the phase of a looping idle clip within 0 to 1 across repeats.
-        idleTime = this.animationComponent[((UnityEngine.Object)this.idleAnimation).name].normalizedTime % 1f;
+        idleTime = this.animationComponent[this.idleAnimation.name].normalizedTime % 1f;
         for (frameIndex = 0; frameIndex < this.frames.Length; frameIndex++)
             if (!(idleTime <= this.frames[frameIndex].normalizedTime.x) && !(idleTime >= this.frames[frameIndex].normalizedTime.y) && this.alphaColorGroups.alphaFrameGroups[this.frames[frameIndex].arm].currentFrame != this.frames[frameIndex].frame)
             {
@@ -148,17 +148,17 @@ public class HoleWHands : UnityEngine.MonoBehaviour
         if (this.closestTarget != null)
         {
             // Distance is measured to the hole's point at holeRelativePos, not the pivot.
-            this.currentHoleDistance = UnityEngine.Vector3.Distance(this.closestTarget.position, ((UnityEngine.Component)this).transform.position + this.holeRelativePos);
+            this.currentHoleDistance = UnityEngine.Vector3.Distance(this.closestTarget.position, this.transform.position + this.holeRelativePos);
             if (!(this.currentHoleDistance >= this.killDistance))
             {
                 notYetKilled = true;
                 // Linear scan so each target is recorded and the kill sound played only once.
                 for (killIndex = 0; killIndex < this.killList.length; killIndex++)
                 {
-                    object obj = this.killList[killIndex];
-                    if (!(obj is UnityEngine.Transform))
-                        obj = RuntimeServices.Coerce(obj, typeof(UnityEngine.Transform));
-                    killed = (UnityEngine.Transform)obj;
+                    object entry = this.killList[killIndex];
+                    if (!(entry is UnityEngine.Transform))
+                        entry = RuntimeServices.Coerce(entry, typeof(UnityEngine.Transform));
+                    killed = (UnityEngine.Transform)entry;
                     if (killed == this.closestTarget)
                     {
                         notYetKilled = false;
@@ -181,15 +181,15 @@ public class HoleWHands : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void GetTargets()
     {
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array rootTargets = new UnityScript.Lang.Array();
         for (int i = 0; i < this.targetTags.Length; i++)
         {
             UnityEngine.GameObject[] taggedObjects = UnityEngine.GameObject.FindGameObjectsWithTag(this.targetTags[i]);
             for (int j = 0; j < taggedObjects.Length; j++)
                 if (taggedObjects[j].transform.parent == null)
-                    array.Push(taggedObjects[j].transform);
+                    rootTargets.Push(taggedObjects[j].transform);
         }
-        this.targets = (object)array.ToBuiltin(typeof(UnityEngine.Transform)) as UnityEngine.Transform[];
+        this.targets = rootTargets.ToBuiltin(typeof(UnityEngine.Transform)) as UnityEngine.Transform[];
     }
 
     public virtual void OnDrawGizmosSelected()
