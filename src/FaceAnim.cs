@@ -132,24 +132,24 @@ public class FaceAnim : MonoBehaviour
 					MouthUVAnimation(defHelpAnimLength);
 				}
 				blinking.Update();
-				bool flag;
+				bool canBlink;
 				if (autoBlink)
 				{
 					if (!(sideMovement != null))
 					{
-						flag = true;
+						canBlink = true;
 					}
 					else
 					{
 						// Assumes sideMovementAnimation exists whenever sideMovement does.
-						flag = !sideMovement.isPushing && !sideMovementAnimation.almostFalling.current;
+						canBlink = !sideMovement.isPushing && !sideMovementAnimation.almostFalling.current;
 					}
 				}
 				else
 				{
-					flag = false;
+					canBlink = false;
 				}
-				if (flag)
+				if (canBlink)
 				{
 					if (blinking.A.toggledTrue)
 					{
@@ -200,15 +200,15 @@ public class FaceAnim : MonoBehaviour
 		if (!(askHelpAnim == null))
 		{
 			// Phase within the current loop of the clip, 0 to 1.
-			float num = animationComponent[askHelpAnim.name].normalizedTime % 1f;
-			if (!(num <= mouthOpenTime) && !(num >= mouthCloseTime) && !mouthOpen)
+			float phase = animationComponent[askHelpAnim.name].normalizedTime % 1f;
+			if (!(phase <= mouthOpenTime) && !(phase >= mouthCloseTime) && !mouthOpen)
 			{
 				frameGroups.SetFrame("Mouth", "Open");
 				mouthOpen = true;
 			}
 			// Closes before mouthOpenTime or after mouthCloseTime; phase exactly 0 is left as it
 			// is.
-			if (!(num <= 0f) && num < mouthOpenTime || !(num <= mouthCloseTime))
+			if (!(phase <= 0f) && phase < mouthOpenTime || !(phase <= mouthCloseTime))
 			{
 				if (mouthOpen)
 				{
@@ -223,14 +223,14 @@ public class FaceAnim : MonoBehaviour
 	{
 		// With length 1.5 and time 4.0, phase is 1.0/1.5 = 0.67, between 0.2 and 0.6 is false, so
 		// the mouth closes.
-		float num = Time.time % animLenght / animLenght;
+		float phase = Time.time % animLenght / animLenght;
 		frameGroups.SetFrame("Eyes", "Closed");
-		if (!(num <= mouthOpenTime) && !(num >= mouthCloseTime) && !mouthOpen)
+		if (!(phase <= mouthOpenTime) && !(phase >= mouthCloseTime) && !mouthOpen)
 		{
 			frameGroups.SetFrame("Mouth", "Open");
 			mouthOpen = true;
 		}
-		if (!(num <= 0f) && num < mouthOpenTime || !(num <= mouthCloseTime))
+		if (!(phase <= 0f) && phase < mouthOpenTime || !(phase <= mouthCloseTime))
 		{
 			if (mouthOpen)
 			{
