@@ -93,14 +93,14 @@ public class Fireball : MonoBehaviour
 		}
 		else
 		{
-			UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+			UnityScript.Lang.Array newIgnoreList = new UnityScript.Lang.Array();
 			for (int i = 0; i < ignoreList.Length; i++)
 			{
-				array.Push(ignoreList[i]);
+				newIgnoreList.Push(ignoreList[i]);
 			}
-			array.Push(ignore);
-			ignoreList = new Transform[array.length];
-			ignoreList = array.ToBuiltin(typeof(Transform)) as Transform[];
+			newIgnoreList.Push(ignore);
+			ignoreList = new Transform[newIgnoreList.length];
+			ignoreList = newIgnoreList.ToBuiltin(typeof(Transform)) as Transform[];
 		}
 	}
 
@@ -130,7 +130,7 @@ public class Fireball : MonoBehaviour
 		}
 		// The first child whose name contains "center" or "trail" (case-insensitive) wins, and the
 		// search stops once both are found.
-		Transform[] children = GetComponentsInChildren<Transform>() as Transform[];
+		Transform[] children = GetComponentsInChildren<Transform>();
 		for (int i = 0; i < children.Length; i++)
 		{
 			if (children[i].name.ToLower().Contains("Center".ToLower()))
@@ -216,7 +216,7 @@ public class Fireball : MonoBehaviour
 				{
 					// Random.value can be 1, which would make the index equal Length; the same
 					// applies to the other random picks below.
-					int soundIndex = (int)(UnityEngine.Random.value * (float)fireBurstSounds.Length);
+					int soundIndex = (int)(UnityEngine.Random.value * fireBurstSounds.Length);
 					if (fireBurstSounds[soundIndex].enabled)
 					{
 						fireBurstSounds[soundIndex].Play();
@@ -238,7 +238,7 @@ public class Fireball : MonoBehaviour
 			energy -= bounceEnergyLoss;
 			if (fireBurstSounds != null)
 			{
-				fireBurstSounds[(int)(UnityEngine.Random.value * (float)fireBurstSounds.Length)].Play();
+				fireBurstSounds[(int)(UnityEngine.Random.value * fireBurstSounds.Length)].Play();
 			}
 		}
 		// Setting destroy here only takes effect next frame, when destroy.Update reports the
@@ -286,7 +286,7 @@ public class Fireball : MonoBehaviour
 						}
 						if (fireBurstSounds != null)
 						{
-							fireBurstSounds[(int)(UnityEngine.Random.value * (float)fireBurstSounds.Length)].Play();
+							fireBurstSounds[(int)(UnityEngine.Random.value * fireBurstSounds.Length)].Play();
 						}
 					}
 				}
