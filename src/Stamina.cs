@@ -105,12 +105,11 @@ public class Stamina : MonoBehaviour
 		// seconds by default.
 		if (underwater != null && underwater.isUnderwater.current && !(stamina > 0f) && noAirDamageTimer.current)
 		{
-			Health obj = health;
-			obj.health = obj.health - noAirDamage;
+			health.health = health.health - noAirDamage;
 			if (drownBubblesPrefab != null && headBone != null)
 			{
-				GameObject obj2 = (GameObject)UnityEngine.Object.Instantiate(drownBubblesPrefab);
-				obj2.transform.position = headBone.transform.position;
+				GameObject bubbles = (GameObject)UnityEngine.Object.Instantiate(drownBubblesPrefab);
+				bubbles.transform.position = headBone.transform.position;
 			}
 		}
 		if (health.godMode)
