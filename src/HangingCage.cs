@@ -74,15 +74,15 @@ public class HangingCage : UnityEngine.MonoBehaviour
     {
         // Start assumes the cage has a child Animation, a p, a Health, a PickUpRigidbody and its
         // own ConfigurableJoint; any missing one throws here or in Update.
-        this.doorAnimationComponent = (UnityEngine.Animation)((UnityEngine.Component)this).GetComponentInChildren(typeof(UnityEngine.Animation));
-        this.door = ((UnityEngine.Component)this.doorAnimationComponent).transform;
-        this.isGrounded = (p)((UnityEngine.Component)this).GetComponentInChildren(typeof(p));
-        this.health = (Health)((UnityEngine.Component)this).GetComponentInChildren(typeof(Health));
-        this.configurableJoint = (UnityEngine.ConfigurableJoint)((UnityEngine.Component)this).GetComponent(typeof(UnityEngine.ConfigurableJoint));
-        this.pickUpRB = (PickUpRigidbody)((UnityEngine.Component)this).GetComponentInChildren(typeof(PickUpRigidbody));
+        this.doorAnimationComponent = (UnityEngine.Animation)this.GetComponentInChildren(typeof(UnityEngine.Animation));
+        this.door = this.doorAnimationComponent.transform;
+        this.isGrounded = (p)this.GetComponentInChildren(typeof(p));
+        this.health = (Health)this.GetComponentInChildren(typeof(Health));
+        this.configurableJoint = (UnityEngine.ConfigurableJoint)this.GetComponent(typeof(UnityEngine.ConfigurableJoint));
+        this.pickUpRB = (PickUpRigidbody)this.GetComponentInChildren(typeof(PickUpRigidbody));
         // Stored so the anchor can be raised while held and put back later.
         this.connectedAnchorPos = this.configurableJoint.connectedAnchor;
-        this.rb = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
+        this.rb = this.GetComponent<UnityEngine.Rigidbody>();
         // A cage linked to a slab starts held up; it is released only when the slab is stepped on.
         if (this.linkToLooseSlab == null)
             this.dontFall.current = false;
@@ -96,15 +96,15 @@ public class HangingCage : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void LinkToSlab()
     {
-        Trigger[] array = UnityEngine.Object.FindObjectsOfType<Trigger>();
+        Trigger[] triggers = UnityEngine.Object.FindObjectsOfType<Trigger>();
         Trigger trigger = null;
         float closestDistance = float.PositiveInfinity;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < triggers.Length; i++)
         {
-            float distance = UnityEngine.Vector3.Distance(((UnityEngine.Component)this).transform.position, ((UnityEngine.Component)array[i]).transform.position);
+            float distance = UnityEngine.Vector3.Distance(this.transform.position, triggers[i].transform.position);
             if (!(distance >= closestDistance))
             {
-                trigger = array[i];
+                trigger = triggers[i];
                 closestDistance = distance;
             }
         }
@@ -120,7 +120,7 @@ public class HangingCage : UnityEngine.MonoBehaviour
     {
         Caged caged = default(Caged);
         if (this.pickUpRB != null && this.pickUpRB.pickedObject != null && this.pickUpRB.pickedObject.character != null)
-            caged = ((UnityEngine.Component)this.pickUpRB.pickedObject.character).GetComponentInChildren<Caged>();
+            caged = this.pickUpRB.pickedObject.character.GetComponentInChildren<Caged>();
         if (caged != null)
             caged.isCaged = false;
     }
@@ -132,7 +132,7 @@ public class HangingCage : UnityEngine.MonoBehaviour
         // here.
         if (this.pickUpRB.justPickedUp)
         {
-            caged = ((UnityEngine.Component)this.pickUpRB.pickedObject.character).GetComponentInChildren<Caged>();
+            caged = this.pickUpRB.pickedObject.character.GetComponentInChildren<Caged>();
             if (caged != null)
                 caged.isCaged = true;
         }
@@ -173,7 +173,7 @@ public class HangingCage : UnityEngine.MonoBehaviour
             // caged may still hold the Caged found above from this frame's pickup, so it is
             // cleared again here.
             if (this.pickUpRB != null && this.pickUpRB.pickedObject != null && this.pickUpRB.pickedObject.character != null)
-                caged = ((UnityEngine.Component)this.pickUpRB.pickedObject.character).GetComponentInChildren<Caged>();
+                caged = this.pickUpRB.pickedObject.character.GetComponentInChildren<Caged>();
             if (caged != null)
                 caged.isCaged = false;
             this.pickUpRB.Drop();
@@ -191,17 +191,17 @@ public class HangingCage : UnityEngine.MonoBehaviour
         }
         // Both clips are scrubbed by hand at speed 0: open plays forward and close plays backward
         // over the same 0 to 1 value.
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorOpenAnimationClip).name].enabled = true;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorCloseAnimationClip).name].enabled = true;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorOpenAnimationClip).name].normalizedTime = this.doorOpenCloseTime.current;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorCloseAnimationClip).name].normalizedTime = 1 - this.doorOpenCloseTime.current;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorOpenAnimationClip).name].speed = 0;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorCloseAnimationClip).name].speed = 0;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorOpenAnimationClip).name].weight = this.doorOpenAnimWeightControl.current;
-        this.doorAnimationComponent[((UnityEngine.Object)this.doorCloseAnimationClip).name].weight = this.doorCloseAnimWeightControl.current;
+        this.doorAnimationComponent[this.doorOpenAnimationClip.name].enabled = true;
+        this.doorAnimationComponent[this.doorCloseAnimationClip.name].enabled = true;
+        this.doorAnimationComponent[this.doorOpenAnimationClip.name].normalizedTime = this.doorOpenCloseTime.current;
+        this.doorAnimationComponent[this.doorCloseAnimationClip.name].normalizedTime = 1 - this.doorOpenCloseTime.current;
+        this.doorAnimationComponent[this.doorOpenAnimationClip.name].speed = 0;
+        this.doorAnimationComponent[this.doorCloseAnimationClip.name].speed = 0;
+        this.doorAnimationComponent[this.doorOpenAnimationClip.name].weight = this.doorOpenAnimWeightControl.current;
+        this.doorAnimationComponent[this.doorCloseAnimationClip.name].weight = this.doorCloseAnimWeightControl.current;
         // Angle in degrees of this object seen from angleHandle; past tiltAngle either way it
         // counts as tilted.
-        this.angle = UnityEngine.Mathf.Atan2(((UnityEngine.Component)this).transform.position.y - this.angleHandle.position.y, ((UnityEngine.Component)this).transform.position.x - this.angleHandle.position.x) * 57.29578f;
+        this.angle = UnityEngine.Mathf.Atan2(this.transform.position.y - this.angleHandle.position.y, this.transform.position.x - this.angleHandle.position.x) * 57.29578f;
         if (!(UnityEngine.Mathf.Abs(this.angle) <= this.tiltAngle))
             this.tilted.current = true;
         else
@@ -222,24 +222,24 @@ public class HangingCage : UnityEngine.MonoBehaviour
             // slack.
             this.drop = false;
             // JointDrive is a struct, so every change has to be copied back to the joint.
-            UnityEngine.JointDrive xDrive = this.configurableJoint.xDrive;
-            xDrive.positionSpring = 0;
-            this.configurableJoint.xDrive = xDrive;
-            UnityEngine.JointDrive xDrive2 = this.configurableJoint.xDrive;
-            xDrive2.positionDamper = 0;
-            this.configurableJoint.xDrive = xDrive2;
-            UnityEngine.JointDrive yDrive = this.configurableJoint.yDrive;
-            yDrive.positionSpring = 0;
-            this.configurableJoint.yDrive = yDrive;
-            UnityEngine.JointDrive yDrive2 = this.configurableJoint.yDrive;
-            yDrive2.positionDamper = 0;
-            this.configurableJoint.yDrive = yDrive2;
-            UnityEngine.JointDrive angularYZDrive = this.configurableJoint.angularYZDrive;
-            angularYZDrive.positionSpring = 0;
-            this.configurableJoint.angularYZDrive = angularYZDrive;
-            UnityEngine.JointDrive angularYZDrive2 = this.configurableJoint.angularYZDrive;
-            angularYZDrive2.positionDamper = 0;
-            this.configurableJoint.angularYZDrive = angularYZDrive2;
+            UnityEngine.JointDrive xSpringDrive = this.configurableJoint.xDrive;
+            xSpringDrive.positionSpring = 0;
+            this.configurableJoint.xDrive = xSpringDrive;
+            UnityEngine.JointDrive xDamperDrive = this.configurableJoint.xDrive;
+            xDamperDrive.positionDamper = 0;
+            this.configurableJoint.xDrive = xDamperDrive;
+            UnityEngine.JointDrive ySpringDrive = this.configurableJoint.yDrive;
+            ySpringDrive.positionSpring = 0;
+            this.configurableJoint.yDrive = ySpringDrive;
+            UnityEngine.JointDrive yDamperDrive = this.configurableJoint.yDrive;
+            yDamperDrive.positionDamper = 0;
+            this.configurableJoint.yDrive = yDamperDrive;
+            UnityEngine.JointDrive angularYZSpringDrive = this.configurableJoint.angularYZDrive;
+            angularYZSpringDrive.positionSpring = 0;
+            this.configurableJoint.angularYZDrive = angularYZSpringDrive;
+            UnityEngine.JointDrive angularYZDamperDrive = this.configurableJoint.angularYZDrive;
+            angularYZDamperDrive.positionDamper = 0;
+            this.configurableJoint.angularYZDrive = angularYZDamperDrive;
             // A zero break distance lets the chain follower break.
             if (this.chainFollowBreak != null)
                 this.chainFollowBreak.breakDist = 0;
