@@ -343,8 +343,7 @@ public class UnderWater : MonoBehaviour
 		{
 			for ( int i = 0; i < propRends.length; i++ )
 			{
-				object obj = propRends[i];
-				Renderer ren = (Renderer)obj;
+				Renderer ren = (Renderer)propRends[i];
 				ren.gameObject.SetActive(false);
 			}
 		}
@@ -356,8 +355,7 @@ public class UnderWater : MonoBehaviour
 		{
 			for ( int i = 0; i < propRends.length; i++ )
 			{
-				object obj = propRends[i];
-				Renderer ren = (Renderer)obj;
+				Renderer ren = (Renderer)propRends[i];
 				ren.gameObject.SetActive(true);
 			}
 		}
@@ -378,8 +376,7 @@ public class UnderWater : MonoBehaviour
 		{
 			for ( int i = 0; i < propRends.length; i++ )
 			{
-				object obj = propRends[i];
-				Renderer ren = (Renderer)obj;
+				Renderer ren = (Renderer)propRends[i];
 				if ( ren != null )
 				{
 					ren.material.color = col;
