@@ -154,7 +154,7 @@ public class WingedFlight : MonoBehaviour
         input = (ControllerInput)transform.parent.GetComponentInChildren(typeof(ControllerInput));
 
         //setup some stuff by checking for other components
-        if (forceCurve != null && forceCurve.keys != null && ((System.Array)forceCurve.keys).Length > 0) curveWingLength = AnimationCurveUtility.GetLength(forceCurve);
+        if (forceCurve != null && forceCurve.keys != null && forceCurve.keys.Length > 0) curveWingLength = AnimationCurveUtility.GetLength(forceCurve);
         fCurveArray = new UnityScript.Lang.Array();
         if (animationComponent == null && transform.parent != null) animationComponent = (Animation)transform.parent.GetComponentInChildren(typeof(Animation));
         if (characterRigidbody == null && transform.parent != null) characterRigidbody = (Rigidbody)transform.parent.GetComponentInChildren(typeof(Rigidbody));
@@ -238,7 +238,7 @@ public class WingedFlight : MonoBehaviour
         }
 
         //secondary anims
-        for (int i = 0; i < ((System.Array)secondaryAnimationObjects).Length; i++) {
+        for (int i = 0; i < secondaryAnimationObjects.Length; i++) {
             // Secondary bones swing with the tilt's angular speed, not its angle, so they react to
             // flaps and settle when the body holds still.
             secondaryAnimationObjects[i].rotation.target = angle.speed * secondaryAnimationObjects[i].multiplier;
@@ -389,12 +389,12 @@ public class WingedFlight : MonoBehaviour
         if (Time.time > disableUntil)
         {
             //right flap priority?
-            if (flapRight && Time.time > lastFlapRightTime + ((AnimationClip)animationComponent[rightWingAnimation.name].clip).length / animationComponent[rightWingAnimation.name].speed) {
+            if (flapRight && Time.time > lastFlapRightTime + animationComponent[rightWingAnimation.name].clip.length / animationComponent[rightWingAnimation.name].speed) {
                 doRightApply = true;
                 applyRightForce = true;
                 if (doWing) doLeftApply = true;
             }
-            if (flapLeft && Time.time > lastFlapLeftTime + ((AnimationClip)animationComponent[leftWingAnimation.name].clip).length / animationComponent[leftWingAnimation.name].speed) {
+            if (flapLeft && Time.time > lastFlapLeftTime + animationComponent[leftWingAnimation.name].clip.length / animationComponent[leftWingAnimation.name].speed) {
                 doLeftApply = true;
                 applyLeftForce = true;
                 if (doWing) doRightApply = true;
@@ -412,9 +412,9 @@ public class WingedFlight : MonoBehaviour
 
         // Starts fading the weight out about 1/speed seconds before the clip ends, so the blend
         // reaches near zero as it finishes.
-        if (Time.time > lastFlapLeftTime + ((AnimationClip)animationComponent[leftWingAnimation.name].clip).length / leftWingSpeed - 1/leftWingWeight.speed) leftWingWeight.target = 0;
+        if (Time.time > lastFlapLeftTime + animationComponent[leftWingAnimation.name].clip.length / leftWingSpeed - 1/leftWingWeight.speed) leftWingWeight.target = 0;
 
-        if (Time.time > lastFlapRightTime + ((AnimationClip)animationComponent[rightWingAnimation.name].clip).length / rightWingSpeed - 1 / rightWingWeight.speed) rightWingWeight.target = 0;
+        if (Time.time > lastFlapRightTime + animationComponent[rightWingAnimation.name].clip.length / rightWingSpeed - 1 / rightWingWeight.speed) rightWingWeight.target = 0;
 
         leftWingWeight.Lerp();
         rightWingWeight.Lerp();
@@ -439,11 +439,11 @@ public class WingedFlight : MonoBehaviour
 
         lastFlapLeftTime = Time.time;
 
-        if (flapSounds != null && ((System.Array)flapSounds).Length > 0)
+        if (flapSounds != null && flapSounds.Length > 0)
         {
             // Floor of value times length picks an index; Random.value can return 1, which would
             // index one past the end.
-            int randomNumber = (int)Mathf.Floor(UnityEngine.Random.value * ((System.Array)flapSounds).Length);
+            int randomNumber = (int)Mathf.Floor(UnityEngine.Random.value * flapSounds.Length);
             flapSounds[randomNumber].pitch = UnityEngine.Random.Range(flapPitchRange.x,flapPitchRange.y);
             flapSounds[randomNumber].Play();
         }
@@ -462,9 +462,9 @@ public class WingedFlight : MonoBehaviour
 
         lastFlapRightTime = Time.time;
 
-        if (flapSounds != null && ((System.Array)flapSounds).Length > 0)
+        if (flapSounds != null && flapSounds.Length > 0)
         {
-            flapSounds[(int)Mathf.Floor(UnityEngine.Random.value * ((System.Array)flapSounds).Length)].Play();
+            flapSounds[(int)Mathf.Floor(UnityEngine.Random.value * flapSounds.Length)].Play();
         }
     }
 }
