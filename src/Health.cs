@@ -631,11 +631,11 @@ public class Health : MonoBehaviour {
 				if(hurtSounds != null && hurtSounds.Length > 0) {
 					if(Time.time > disableSoundUntil) {
 						disableSoundUntil = Time.time + hurtSoundDisableDuration;
-						int num = (int) (Random.value * hurtSounds.Length);
+						int soundIndex = (int) (Random.value * hurtSounds.Length);
 						
-						if(hurtSounds[num] != null) {
-							if(hurtSounds[num].enabled)
-								hurtSounds[num].Play();
+						if(hurtSounds[soundIndex] != null) {
+							if(hurtSounds[soundIndex].enabled)
+								hurtSounds[soundIndex].Play();
 						} else if(transform.parent != null)
 							Debug.Log(transform.parent.name + "'s Health script is missing a hurt audio source");
 					}
