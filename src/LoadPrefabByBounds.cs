@@ -116,10 +116,10 @@ public class LoadPrefabByBounds : MonoBehaviour
         // useChildren is set.
         if (prefabBoundsList[ID].useChildren)
         {
-            var temp1 = new Array();
+            var children = new Array();
             for (var a = 0; a < prefabBoundsList[ID].useTransformPosition.childCount; a++)
-                temp1.Push(prefabBoundsList[ID].useTransformPosition.GetChild(a));
-            tempTransArray = temp1.ToBuiltin(typeof(Transform)) as Transform[];
+                children.Push(prefabBoundsList[ID].useTransformPosition.GetChild(a));
+            tempTransArray = children.ToBuiltin(typeof(Transform)) as Transform[];
             prefabBoundsList[ID].escapeLocation = tempTransArray;
         }
 
@@ -131,9 +131,9 @@ public class LoadPrefabByBounds : MonoBehaviour
             for (var a = 0; a < manyTransforms.Length; a++)
                 if (manyTransforms[a].name.ToLower().Contains("escape location"))
                 {
-                    var temp = manyTransforms[a].GetComponent<IsWorldPosition>();
-                    if (temp != null)
-                        posList.Push(temp);
+                    var worldPos = manyTransforms[a].GetComponent<IsWorldPosition>();
+                    if (worldPos != null)
+                        posList.Push(worldPos);
                 }
             // Only as many escape markers get positions as there are escape locations; extra
             // markers keep their own.
@@ -170,11 +170,11 @@ public class LoadPrefabByBounds : MonoBehaviour
             // Shadow and balloon renderers always keep their own material.
             if (rends[a].gameObject.name == "Shadow" || rends[a].gameObject.name.Contains("Baloon"))
                 continue;
-            var drait = false;
+            var ignored = false;
             for (var b = 0; b < prefabBoundsList[ID].changeMaterial_IgnoreString.Length; b++)
                 if (rends[a].gameObject.name.Contains(prefabBoundsList[ID].changeMaterial_IgnoreString[b]))
-                    drait = true;
-            if (drait)
+                    ignored = true;
+            if (ignored)
                 continue;
             // A per-ID material is applied after the common one, so it wins.
             if (prefabBoundsList[ID].changeMaterial != null)
@@ -201,32 +201,32 @@ public class LoadPrefabByBounds : MonoBehaviour
         if (prefabBoundsList[ID].setName != string.Empty)
             newPrefab.name = prefabBoundsList[ID].setName;
 
-        // When dynamicShade runs after the level shade, temp3 and temp4 hold its results, reused
+        // When dynamicShade runs after the level shade, meshFilters and skinnedMesh hold its results, reused
         // below for render queue.
         var shadeScript = FindObjectOfType<VertexColorShade>();
-        MeshFilter[] temp3 = null;
-        SkinnedMeshRenderer temp4 = null;
+        MeshFilter[] meshFilters = null;
+        SkinnedMeshRenderer skinnedMesh = null;
         if (shadeScript != null)
         {
             if (prefabBoundsList[ID].ApplyLevelVColorShade)
             {
-                temp3 = newPrefab.GetComponentsInChildren<MeshFilter>();
-                if (temp3 != null)
-                    for (var a = 0; a < temp3.Length; a++)
-                        shadeScript.ApplyColsToMesh(temp3[a]);
-                temp4 = newPrefab.GetComponentInChildren<SkinnedMeshRenderer>();
-                if (temp4 != null)
-                    shadeScript.ApplyColsToMesh(temp4);
+                meshFilters = newPrefab.GetComponentsInChildren<MeshFilter>();
+                if (meshFilters != null)
+                    for (var a = 0; a < meshFilters.Length; a++)
+                        shadeScript.ApplyColsToMesh(meshFilters[a]);
+                skinnedMesh = newPrefab.GetComponentInChildren<SkinnedMeshRenderer>();
+                if (skinnedMesh != null)
+                    shadeScript.ApplyColsToMesh(skinnedMesh);
             }
             if (prefabBoundsList[ID].dynamicShade)
             {
-                temp3 = newPrefab.GetComponentsInChildren<MeshFilter>();
-                if (temp3 != null)
-                    for (var a = 0; a < temp3.Length; a++)
-                        shadeScript.AddDynamic(temp3[a]);
-                temp4 = newPrefab.GetComponentInChildren<SkinnedMeshRenderer>();
-                if (temp4 != null)
-                    shadeScript.AddDynamic(temp4);
+                meshFilters = newPrefab.GetComponentsInChildren<MeshFilter>();
+                if (meshFilters != null)
+                    for (var a = 0; a < meshFilters.Length; a++)
+                        shadeScript.AddDynamic(meshFilters[a]);
+                skinnedMesh = newPrefab.GetComponentInChildren<SkinnedMeshRenderer>();
+                if (skinnedMesh != null)
+                    shadeScript.AddDynamic(skinnedMesh);
             }
         }
 
@@ -278,25 +278,25 @@ public class LoadPrefabByBounds : MonoBehaviour
         if (prefabBoundsList[ID].renderQueue)
         {
             // Adds a RenderQueue where missing so every mesh gets the configured queue value.
-            RenderQueue temp;
-            if (temp3 == null)
-                temp3 = newPrefab.GetComponentsInChildren<MeshFilter>();
-            if (temp3 != null)
-                for (var a = 0; a < temp3.Length; a++)
+            RenderQueue renderQueue;
+            if (meshFilters == null)
+                meshFilters = newPrefab.GetComponentsInChildren<MeshFilter>();
+            if (meshFilters != null)
+                for (var a = 0; a < meshFilters.Length; a++)
                 {
-                    temp = temp3[a].GetComponent<RenderQueue>();
-                    if (temp == null)
-                        temp = temp3[a].gameObject.AddComponent<RenderQueue>();
-                    temp.queue = (int) prefabBoundsList[ID].renderQueue_Val;
+                    renderQueue = meshFilters[a].GetComponent<RenderQueue>();
+                    if (renderQueue == null)
+                        renderQueue = meshFilters[a].gameObject.AddComponent<RenderQueue>();
+                    renderQueue.queue = (int) prefabBoundsList[ID].renderQueue_Val;
                 }
-            if (temp4 == null)
-                temp4 = newPrefab.GetComponentInChildren<SkinnedMeshRenderer>();
-            if (temp4 != null)
+            if (skinnedMesh == null)
+                skinnedMesh = newPrefab.GetComponentInChildren<SkinnedMeshRenderer>();
+            if (skinnedMesh != null)
             {
-                temp = temp4.GetComponent<RenderQueue>();
-                if (temp == null)
-                    temp = temp4.gameObject.AddComponent<RenderQueue>();
-                temp.queue = (int) prefabBoundsList[ID].renderQueue_Val;
+                renderQueue = skinnedMesh.GetComponent<RenderQueue>();
+                if (renderQueue == null)
+                    renderQueue = skinnedMesh.gameObject.AddComponent<RenderQueue>();
+                renderQueue.queue = (int) prefabBoundsList[ID].renderQueue_Val;
             }
         }
     }
