@@ -913,18 +913,18 @@ public class FadeByBounds : MonoBehaviour
 		{
 			for (int i = 0; i < onImplode_SendMsg.Length; i++)
 			{
-				UnityScript.Lang.Array filive = new UnityScript.Lang.Array();
+				UnityScript.Lang.Array foundObjs = new UnityScript.Lang.Array();
 				for (int i2 = 0; i2 < onImplode_SendMsg[i].tags.Length; i2++)
 				{
-					GameObject[] _temp = GameObject.FindGameObjectsWithTag(onImplode_SendMsg[i].tags[i2]);
-					for (int i3 = 0; i3 < _temp.Length; i3++)
+					GameObject[] tagged = GameObject.FindGameObjectsWithTag(onImplode_SendMsg[i].tags[i2]);
+					for (int i3 = 0; i3 < tagged.Length; i3++)
 					{
 						// The objects for all tags of one entry are merged into a single array. An
 						// object that carries two of the listed tags appears only once.
-						filive.Add(_temp[i3]);
+						foundObjs.Add(tagged[i3]);
 					}
 				}
-				onImplode_SendMsg[i].tagObjs = (GameObject[])(filive.ToBuiltin(typeof(GameObject)));
+				onImplode_SendMsg[i].tagObjs = (GameObject[])(foundObjs.ToBuiltin(typeof(GameObject)));
 			}
 		}
 		
@@ -988,10 +988,10 @@ public class FadeByBounds : MonoBehaviour
 			{
 				if (implodePrefab != null)
 				{
-					var _temp = Instantiate(implodePrefab);
+					var implosion = Instantiate(implodePrefab);
 					// The spawned prefab is placed at this object's world position. Its own
 					// rotation is kept.
-					_temp.transform.position = transform.position;
+					implosion.transform.position = transform.position;
 				}
 				if (implodeAudio != null)
 				{
