@@ -110,13 +110,13 @@ public class Bird : MonoBehaviour
             // heads up and to the left.
             var newX =
                 transform.position.x +
-                Mathf.Cos(flyAwayDir * 0.01745329238474369f) * flyCurrentSpeed.current * Time.deltaTime;
+                Mathf.Cos(flyAwayDir * Mathf.Deg2Rad) * flyCurrentSpeed.current * Time.deltaTime;
             var position = transform.position;
             position.x = newX;
             transform.position = position;
             var newY =
                 transform.position.y +
-                Mathf.Sin(flyAwayDir * 0.01745329238474369f) * flyCurrentSpeed.current * Time.deltaTime;
+                Mathf.Sin(flyAwayDir * Mathf.Deg2Rad) * flyCurrentSpeed.current * Time.deltaTime;
             var position2 = transform.position;
             position2.y = newY;
             transform.position = position2;

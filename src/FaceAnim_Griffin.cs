@@ -36,7 +36,7 @@ public class FaceAnim_Griffin : MonoBehaviour
 	{
 		side = charMng.wingedFlight.side;
 		// Radians to degrees; tilt of the ride-to-handle line.
-		angle = Mathf.Atan2(angleHandle.position.y - ride.position.y, angleHandle.position.x - ride.position.x) * 57.29578f;
+		angle = Mathf.Atan2(angleHandle.position.y - ride.position.y, angleHandle.position.x - ride.position.x) * Mathf.Rad2Deg;
 		if (side == -1)
 		{
 			// Mirrors the angle when facing left so the curve serves both sides.

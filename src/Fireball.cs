@@ -197,9 +197,9 @@ public class Fireball : MonoBehaviour
 			}
 		}
 		trail.localRotation = Quaternion.identity;
-		// Points the trail along the velocity; 57.29578 converts radians to degrees, e.g. velocity
+		// Points the trail along the velocity; Rad2Deg converts radians to degrees, e.g. velocity
 		// (0,1) gives 90.
-		trail.RotateAround(trail.position, Vector3.forward, Mathf.Atan2(rb.velocity.y, rb.velocity.x) * 57.29578f);
+		trail.RotateAround(trail.position, Vector3.forward, Mathf.Atan2(rb.velocity.y, rb.velocity.x) * Mathf.Rad2Deg);
 		Vector3 trailScale = trail.localScale;
 		// Stretch grows with speed but is capped, e.g. speed 10 with stretch 0.2 gives 2, limited
 		// by trailStretchMax.

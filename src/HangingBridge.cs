@@ -164,9 +164,9 @@ public class HangingBridge : UnityEngine.MonoBehaviour
                 float nextAngle;
                 nextAngle = default(float);
                 if (i > 0)
-                    previousAngle = UnityEngine.Mathf.Atan2(this.boards[i - 1].position.y - this.boards[i].position.y, this.boards[i - 1].position.x - this.boards[i].position.x) * 57.29578f;
+                    previousAngle = UnityEngine.Mathf.Atan2(this.boards[i - 1].position.y - this.boards[i].position.y, this.boards[i - 1].position.x - this.boards[i].position.x) * UnityEngine.Mathf.Rad2Deg;
                 if (i < (this.boards.Length - 1))
-                    nextAngle = UnityEngine.Mathf.Atan2(this.boards[i].position.y - this.boards[i + 1].position.y, this.boards[i].position.x - this.boards[i + 1].position.x) * 57.29578f;
+                    nextAngle = UnityEngine.Mathf.Atan2(this.boards[i].position.y - this.boards[i + 1].position.y, this.boards[i].position.x - this.boards[i + 1].position.x) * UnityEngine.Mathf.Rad2Deg;
                 float averageAngle = (nextAngle + previousAngle) * 0.5f;
                 // Rotation is reset to the rest pose first so the tilt does not build up frame
                 // after frame.

@@ -201,7 +201,7 @@ public class HangingCage : UnityEngine.MonoBehaviour
         this.doorAnimationComponent[this.doorCloseAnimationClip.name].weight = this.doorCloseAnimWeightControl.current;
         // Angle in degrees of this object seen from angleHandle; past tiltAngle either way it
         // counts as tilted.
-        this.angle = UnityEngine.Mathf.Atan2(this.transform.position.y - this.angleHandle.position.y, this.transform.position.x - this.angleHandle.position.x) * 57.29578f;
+        this.angle = UnityEngine.Mathf.Atan2(this.transform.position.y - this.angleHandle.position.y, this.transform.position.x - this.angleHandle.position.x) * UnityEngine.Mathf.Rad2Deg;
         if (!(UnityEngine.Mathf.Abs(this.angle) <= this.tiltAngle))
             this.tilted.current = true;
         else

@@ -25,7 +25,7 @@ public class LegacyParticleFollowSpeed : MonoBehaviour
         // The particle array is a copy, so changes take effect only when it is assigned back.
         Particle[] particles = particleComp.particles;
         for (int i = 0; i < particles.Length; i++)
-            particles[i].rotation = Mathf.Atan2(particles[i].velocity.y, particles[i].velocity.x) * 57.29578f;
+            particles[i].rotation = Mathf.Atan2(particles[i].velocity.y, particles[i].velocity.x) * Mathf.Rad2Deg;
         particleComp.particles = particles;
 	}
 }

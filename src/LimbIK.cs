@@ -79,7 +79,7 @@ public class LimbIK : MonoBehaviour
 		this.clavicle.position = Vector3.MoveTowards(this.clavicle.position, this.target.position, clavicleOffset);
 		this.upperArm.eulerAngles = this.zeroRotation;
 		Vector3 toLimb = this.upperArm.position - this.target.position;
-		float angle = Mathf.Atan2(toLimb.y, toLimb.x) * 57.29578f + this.offsetAngle;
+		float angle = Mathf.Atan2(toLimb.y, toLimb.x) * Mathf.Rad2Deg + this.offsetAngle;
 		this.upperArm.RotateAround(this.upperArm.position, Vector3.forward, angle);
 		float upperLength = Vector3.Distance(this.upperArm.position, this.forearm.position);
 		// Forearm length is taken to equal upper-arm length, so the reach is twice the upper-arm
@@ -92,11 +92,11 @@ public class LimbIK : MonoBehaviour
 		// Law of cosines: with equal segments this is reach/2, for example upper 1 and reach 1.2
 		// gives 0.6, so Acos(0.6) is about 53 degrees of bend.
 		float projection = (upperLength * upperLength - lowerLength * lowerLength + reach * reach) / (2f * reach);
-		angle = Mathf.Acos(projection / upperLength) * 57.29578f;
+		angle = Mathf.Acos(projection / upperLength) * Mathf.Rad2Deg;
 		this.upperArm.RotateAround(this.upperArm.position, Vector3.forward, angle * this.upperArmAngleMultiplier);
 		this.forearm.eulerAngles = this.zeroRotation;
 		toLimb = this.forearm.position - this.target.position;
-		angle = Mathf.Atan2(toLimb.y, toLimb.x) * 57.29578f + this.offsetAngle;
+		angle = Mathf.Atan2(toLimb.y, toLimb.x) * Mathf.Rad2Deg + this.offsetAngle;
 		this.forearm.RotateAround(this.forearm.position, Vector3.forward, angle * this.forearmAngleMultiplier);
 		this.upperArm.rotation = Quaternion.Lerp(startUpperArmRotation, this.upperArm.rotation, this.transition);
 		this.forearm.rotation = Quaternion.Lerp(startForearmRotation, this.forearm.rotation, this.transition);

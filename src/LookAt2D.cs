@@ -84,7 +84,7 @@ public class LookAt2D : MonoBehaviour
 			Vector3 parentRight = transform.parent.TransformPoint(Vector3.right);
 			// Angle of the parent's X axis at start; later frames subtract how far the parent has
 			// turned since, so localAngle stays relative to the parent.
-			defaultHandleAngle = Mathf.Atan2(parentRight.y - transform.parent.position.y, parentRight.x - transform.parent.position.x) * 57.29578f;
+			defaultHandleAngle = Mathf.Atan2(parentRight.y - transform.parent.position.y, parentRight.x - transform.parent.position.x) * Mathf.Rad2Deg;
 		}
 		// A SetParams entry flagged lookAt2DTarget overrides both the inspector target and the tag
 		// search.
@@ -141,7 +141,7 @@ public class LookAt2D : MonoBehaviour
 			{
 				dy = 0f - dy;
 			}
-			float targetAngle = Mathf.Atan2(dy, dx) * 57.29578f;
+			float targetAngle = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg;
 			// Sign and axis flips are applied before the root scale sign, so a mirrored character
 			// flips the final angle once more.
 			if (negativeAngle)
@@ -169,7 +169,7 @@ public class LookAt2D : MonoBehaviour
 					transform.localRotation = defaultLocalRotation;
 				}
 				Vector3 parentRight = transform.parent.TransformPoint(Vector3.right);
-				handleAngle = Mathf.Atan2(parentRight.y - transform.parent.position.y, parentRight.x - transform.parent.position.x) * 57.29578f;
+				handleAngle = Mathf.Atan2(parentRight.y - transform.parent.position.y, parentRight.x - transform.parent.position.x) * Mathf.Rad2Deg;
 				float parentTurn = Mathf.DeltaAngle(defaultHandleAngle, handleAngle);
 				targetAngle -= parentTurn;
 			}

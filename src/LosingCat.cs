@@ -134,9 +134,9 @@ public class LosingCat : MonoBehaviour
 			//Set object in the clamped screen position
 			this.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(currentScreenPos.x, currentScreenPos.y, startingZCameraDistance));
 
-			// 57.29578 turns radians into degrees. The angle is measured from the screen centre,
+			// Rad2Deg turns radians into degrees. The angle is measured from the screen centre,
 			// so a sign on the right edge gives 0 and one on the top edge gives 90.
-			currentAngle = 57.29578f*Mathf.Atan2((currentScreenPos.y)-0.5f, (currentScreenPos.x)-0.5f);
+			currentAngle = Mathf.Rad2Deg*Mathf.Atan2((currentScreenPos.y)-0.5f, (currentScreenPos.x)-0.5f);
 			
 			directionBone.localRotation = defaultDBoneRot;
 			directionBone.RotateAround(directionBone.position, Vector3.forward, -currentAngle);

@@ -24,11 +24,11 @@ public class PerspectiveEffect : MonoBehaviour {
 		if(dependOnDefaultPositionScript && !defaultPositionScript.enabled)
 			return;
 		
-		// rotationRate is in radians per second; 57.29578 turns it into degrees, and curve bends
+		// rotationRate is in radians per second; Rad2Deg turns it into degrees, and curve bends
 		// small against large motions while keeping the sign.
-		hRotation += Mathf.Pow(Mathf.Abs(Input.gyro.rotationRate.y) * Time.deltaTime * 57.29578f, curve) * Mathf.Sign(Input.gyro.rotationRate.y) * sensitivity;
-		vRotation += Mathf.Pow(Mathf.Abs(Input.gyro.rotationRate.x) * Time.deltaTime * 57.29578f, curve) * Mathf.Sign(Input.gyro.rotationRate.x) * sensitivity;
-		roll += Input.gyro.rotationRate.z * Time.deltaTime * 57.29578f * 0.5f;
+		hRotation += Mathf.Pow(Mathf.Abs(Input.gyro.rotationRate.y) * Time.deltaTime * Mathf.Rad2Deg, curve) * Mathf.Sign(Input.gyro.rotationRate.y) * sensitivity;
+		vRotation += Mathf.Pow(Mathf.Abs(Input.gyro.rotationRate.x) * Time.deltaTime * Mathf.Rad2Deg, curve) * Mathf.Sign(Input.gyro.rotationRate.x) * sensitivity;
+		roll += Input.gyro.rotationRate.z * Time.deltaTime * Mathf.Rad2Deg * 0.5f;
 		
 		// Settling gets stronger as the angle nears maxRotation: at 0 it does not pull, at the
 		// limit it pulls at full settleSpeed.

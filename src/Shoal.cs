@@ -158,15 +158,15 @@ int mask = 1 << 10; //water layer
 				fish[e].nextSwimTime = Time.time + swimEverySecondsFast ;
 			else
 				fish[e].nextSwimTime = Time.time + swimEverySeconds + Random.Range(-swimRandomize*0.5f,swimRandomize);
-			// Vertical offset is scaled by 0.3 so fish aim mostly sideways; 57.29578 converts
+			// Vertical offset is scaled by 0.3 so fish aim mostly sideways; Rad2Deg converts
 			// radians to degrees.
-			fish[e].angleTarget = Mathf.Atan2((fish[e].targetPos.y - fish[e].transform.position.y)*0.3f, (fish[e].targetPos.x - fish[e].transform.position.x)) * 57.29578f;
+			fish[e].angleTarget = Mathf.Atan2((fish[e].targetPos.y - fish[e].transform.position.y)*0.3f, (fish[e].targetPos.x - fish[e].transform.position.x)) * Mathf.Rad2Deg;
 		}
 		
 		// move
 		if(Time.time >= fish[e].lastSwimTime && Time.time < fish[e].lastSwimTime + swimForceDuration) 
 		{
-			fish[e].velocity += (Vector2)(new Vector3(Mathf.Cos(fish[e].angle*0.0174532925f),Mathf.Sin(fish[e].angle*0.0174532925f),0) * swimForce*Time.deltaTime); 		
+			fish[e].velocity += (Vector2)(new Vector3(Mathf.Cos(fish[e].angle*Mathf.Deg2Rad),Mathf.Sin(fish[e].angle*Mathf.Deg2Rad),0) * swimForce*Time.deltaTime); 		
 			fish[e].angleSpeed += Mathf.DeltaAngle(fish[e].angle, fish[e].angleTarget ) * fishAngleSpeed * Time.deltaTime;
 		}
 		
@@ -202,7 +202,7 @@ int mask = 1 << 10; //water layer
 		
 		// When the fish faces left, local Y scale is made negative so the sprite is not drawn
 		// upside down after the rotation.
-		if(Mathf.Cos(fish[e].angle*0.0174532925f)<0)
+		if(Mathf.Cos(fish[e].angle*Mathf.Deg2Rad)<0)
 			fish[e].transform.localScale = new Vector3(fish[e].transform.localScale.x, - Mathf.Abs(fish[e].transform.localScale.y), fish[e].transform.localScale.z); 
 		else
 			fish[e].transform.localScale = new Vector3(fish[e].transform.localScale.x, Mathf.Abs(fish[e].transform.localScale.y), fish[e].transform.localScale.z);		

@@ -135,9 +135,9 @@ public class SpineBalance : MonoBehaviour
 		Vector3 acceleration = rigidbodyAccelerationScript.GetAcceleration();
 		if (isGrounded)
 		{
-			// Degrees between the floor normal and this object's up vector; 57.29578 converts
+			// Degrees between the floor normal and this object's up vector; Rad2Deg converts
 			// radians to degrees. On flat ground with an upright body this gives 0.
-			targetAngle = Mathf.DeltaAngle(Mathf.Atan2(floorNormal.x, floorNormal.y) * 57.29578f, Mathf.Atan2(base.transform.up.x, base.transform.up.y) * 57.29578f);
+			targetAngle = Mathf.DeltaAngle(Mathf.Atan2(floorNormal.x, floorNormal.y) * Mathf.Rad2Deg, Mathf.Atan2(base.transform.up.x, base.transform.up.y) * Mathf.Rad2Deg);
 			targetAngle *= multiplier;
 			targetAngle = Mathf.Clamp(targetAngle, 0f - maxAngle, maxAngle);
 			// Flips the tilt when the parent is mirrored by a negative x scale, so the lean stays

@@ -11,8 +11,8 @@ namespace UnityEngine
     {
         public const float PI = MathF.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float Deg2Rad = MathF.PI / 180f;
-        public const float Rad2Deg = 180f / MathF.PI;
+        public const float Deg2Rad = MathF.PI * 2f / 360f;
+        public const float Rad2Deg = 1f / Deg2Rad;
 
         public static float Abs(float f) => Math.Abs(f);
         public static float Sin(float f) => MathF.Sin(f);
