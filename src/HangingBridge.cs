@@ -73,14 +73,14 @@ public class HangingBridge : UnityEngine.MonoBehaviour
     {
         // Looks for the alpha group under the parent, not this object, so the bridge must have a
         // parent or this throws.
-        this.boardAlpha = ((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).GetComponentInChildren<VColorGroupAlpha>();
+        this.boardAlpha = this.transform.parent.GetComponentInChildren<VColorGroupAlpha>();
         int i;
         if (this.useChildren)
         {
-            this.boards = new UnityEngine.Transform[((UnityEngine.Component)this).transform.childCount];
+            this.boards = new UnityEngine.Transform[this.transform.childCount];
             i = 0;
-            for (; i < ((UnityEngine.Component)this).transform.childCount; i++)
-                this.boards[i] = ((UnityEngine.Component)this).transform.GetChild(i);
+            for (; i < this.transform.childCount; i++)
+                this.boards[i] = this.transform.GetChild(i);
         }
         // Sorting descends by world x, so index 0 is the rightmost board and the last index the
         // leftmost, whichever source filled the array.
@@ -123,13 +123,13 @@ public class HangingBridge : UnityEngine.MonoBehaviour
                 float power = this.bridgePreserveShapeCurve.Evaluate(t) * this.bridgeForce;
                 // Pulls each board toward its rest position raised by offsetY, scaled by the shape
                 // curve at that spot along the span.
-                PhysicsUtility.ApplyForceForPosition(((UnityEngine.Component)this.boards[i]).GetComponent<UnityEngine.Rigidbody>(), this.defaultBoardsPosition[i] + (UnityEngine.Vector3.up * this.offsetY), power, this.bridgePreserveShapeExponent);
+                PhysicsUtility.ApplyForceForPosition(this.boards[i].GetComponent<UnityEngine.Rigidbody>(), this.defaultBoardsPosition[i] + (UnityEngine.Vector3.up * this.offsetY), power, this.bridgePreserveShapeExponent);
                 // Neighbour coupling pushes a board toward the height of the board on either side;
                 // for a board 0.2 below its neighbour and transfer 10, that is 2 upward.
                 if (i < (this.boards.Length - 1))
-                    ((UnityEngine.Component)this.boards[i]).GetComponent<UnityEngine.Rigidbody>().AddForce(((UnityEngine.Vector3.up * (this.boards[i + 1].position.y - this.boards[i].position.y)) * this.bridgeTransferForce));
+                    this.boards[i].GetComponent<UnityEngine.Rigidbody>().AddForce(((UnityEngine.Vector3.up * (this.boards[i + 1].position.y - this.boards[i].position.y)) * this.bridgeTransferForce));
                 if (i > 0)
-                    ((UnityEngine.Component)this.boards[i]).GetComponent<UnityEngine.Rigidbody>().AddForce(((UnityEngine.Vector3.up * (this.boards[i - 1].position.y - this.boards[i].position.y)) * this.bridgeTransferForce));
+                    this.boards[i].GetComponent<UnityEngine.Rigidbody>().AddForce(((UnityEngine.Vector3.up * (this.boards[i - 1].position.y - this.boards[i].position.y)) * this.bridgeTransferForce));
             }
         }
     }

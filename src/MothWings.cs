@@ -69,8 +69,8 @@ public class MothWings : UnityEngine.MonoBehaviour
     {
         this.fWingDefLocalRot = this.frontWing.localRotation;
         this.bWingDefLocalRot = this.backWing.localRotation;
-        this.rend = ((UnityEngine.Component)this).GetComponentInChildren<UnityEngine.Renderer>();
-        this.frame = ((UnityEngine.Component)this).GetComponentInChildren<UVFrameGroups>();
+        this.rend = this.GetComponentInChildren<UnityEngine.Renderer>();
+        this.frame = this.GetComponentInChildren<UVFrameGroups>();
         UnityEngine.GameObject globalValuesObject = UnityEngine.GameObject.Find(this.globalValuesName);
         if (globalValuesObject != null)
             this.globalValues = (HoldGlobalValues)globalValuesObject.GetComponent(typeof(HoldGlobalValues));
@@ -140,15 +140,15 @@ public class MothWings : UnityEngine.MonoBehaviour
         if (this.hurt != null && this.hurt.hurt.toggledTrue)
         {
             puff = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(this.putOnPuffPrefab);
-            puff.transform.position = ((UnityEngine.Component)this.frontWing).transform.position;
+            puff.transform.position = this.frontWing.transform.position;
             this.puffSound.Play();
-            TimedDestroy timedDestroy = ((UnityEngine.Component)this.puffSound).gameObject.AddComponent<TimedDestroy>();
+            TimedDestroy timedDestroy = this.puffSound.gameObject.AddComponent<TimedDestroy>();
             timedDestroy.startTime = UnityEngine.Time.time;
             timedDestroy.destroyTriggerTime = 1.5f;
-            ((UnityEngine.Component)this.puffSound).transform.parent = null;
+            this.puffSound.transform.parent = null;
             if (this.globalValues != null)
                 this.globalValues.hasWings = 0;
-            UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
+            UnityEngine.Object.Destroy(this.gameObject);
         }
     }
 
