@@ -76,10 +76,10 @@ public class DropCollectibles : MonoBehaviour
 				// Spawns one unit up and to the side on every axis so the drop does not start
 				// inside this object.
 				gameObject.transform.position = base.transform.position + Vector3.one;
-				Rigidbody componentInChildren = gameObject.GetComponentInChildren<Rigidbody>();
-				if (componentInChildren != null)
+				Rigidbody dropBody = gameObject.GetComponentInChildren<Rigidbody>();
+				if (dropBody != null)
 				{
-					componentInChildren.velocity = startVel;
+					dropBody.velocity = startVel;
 				}
 				if (isPotion)
 				{

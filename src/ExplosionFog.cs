@@ -47,9 +47,8 @@ public class ExplosionFog : MonoBehaviour
 				scrollMat.speed.x = speedCurve.Evaluate(time);
 				// Mirrored fog scrolls the other way.
 				if (alternate) scrollMat.speed.x = scrollMat.speed.x * -1;
-				float num = alphaCurve.Evaluate(time);
 				Color color = rend.material.color;
-				color.a = num;
+				color.a = alphaCurve.Evaluate(time);
 				rend.material.color = color;
 			}
 			else explode.current = false;

@@ -43,11 +43,11 @@ public class FallingWeight_SetArea : MonoBehaviour
 				{
 					continue;
 				}
-				float num = Vector3.Distance(transform.position, bTGravs[i].transform.position);
+				float distance = Vector3.Distance(transform.position, bTGravs[i].transform.position);
 				// The first gravity trigger within range takes this area's bounds, offset to this
 				// position, and this marker destroys itself; Destroy is deferred, so others in
 				// range this frame are changed too.
-				if (!(num >= range))
+				if (!(distance >= range))
 				{
 					bTGravs[i].center = false;
 					bTGravs[i].bounds.size = bounds.size;

@@ -26,9 +26,9 @@ public class RBHingeSwing : MonoBehaviour
 		if (toggleTimer.current)
 		{
 			// A target of 0 stays at 0, so no swing occurs unless a nonzero target is set first.
-			float num = hJoint.spring.targetPosition * -1f;
+			float reversedTarget = hJoint.spring.targetPosition * -1f;
 			JointSpring spring = hJoint.spring;
-			spring.targetPosition = num;
+			spring.targetPosition = reversedTarget;
 			hJoint.spring = spring;
 		}
 	}

@@ -91,12 +91,12 @@ public class Squash : MonoBehaviour
 		}
 		// Volume preservation: x and z are scaled by the inverse of the y change, e.g. base y 1
 		// squashed to 0.8 widens x and z by 1.25.
-		float num = scale.y / character.localScale.y;
+		float widen = scale.y / character.localScale.y;
 		Vector3 localScale2 = character.localScale;
-		localScale2.z = character.localScale.z * num;
+		localScale2.z = character.localScale.z * widen;
 		character.localScale = localScale2;
 		Vector3 localScale3 = character.localScale;
-		localScale3.x = character.localScale.x * num;
+		localScale3.x = character.localScale.x * widen;
 		character.localScale = localScale3;
 		controlScale.Spring();
 		// While a hold is active the spawn spring is pinned at zero so the character stays hidden
