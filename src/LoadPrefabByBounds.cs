@@ -402,6 +402,9 @@ public class LoadPrefabByBounds : MonoBehaviour
                         {
                             if (prefabBoundsList[a].useTimedDestroy && prefabBoundsList[a].usingTimedDestroy && prefabBoundsList[a].instances != null)
                             {
+                                // Re-entering while a timed destroy is pending cancels the timers on
+                                // the instances still alive and keeps them in place of a new spawn.
+                                prefabBoundsList[a].usingTimedDestroy = false;
                                 var keptInstances = false;
                                 for (var i = 0; i < prefabBoundsList[a].instances.Length; i++)
                                     if (prefabBoundsList[a].instances[i] != null)
@@ -413,7 +416,6 @@ public class LoadPrefabByBounds : MonoBehaviour
                                     }
                                 if (keptInstances)
                                 {
-                                    prefabBoundsList[a].usingTimedDestroy = false;
                                     prefabBoundsList[a].loaded = true;
                                     continue;
                                 }
@@ -454,19 +456,6 @@ public class LoadPrefabByBounds : MonoBehaviour
                             var scripts = FindObjectsOfType<LoadPrefabByBounds>();
                             for (var b = 0; b < scripts.Length; b++)
                                 scripts[b].gameObject.SendMessage("NewObj");
-
-                            // Re-entering while a timed destroy is pending cancels the timers on
-                            // the current instances.
-                            if (prefabBoundsList[a].useTimedDestroy && prefabBoundsList[a].usingTimedDestroy)
-                            {
-                                prefabBoundsList[a].usingTimedDestroy = false;
-                                for (var i = 0; i < prefabBoundsList[a].instances.Length; i++)
-                                {
-                                    var timedDestroy = prefabBoundsList[a].instances[i].GetComponent<TimedDestroy>();
-                                    if (timedDestroy != null)
-                                        Destroy(timedDestroy);
-                                }
-                            }
                         }
                 }
                 // is loaded
