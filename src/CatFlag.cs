@@ -93,14 +93,14 @@ public class CatFlag{
 				flagAnimComp[flagDropAnimName].enabled = true;
 				flagAnimComp[flagDropAnimName].weight = 1.0f;
 				flagAnimComp[flagDropAnimName].normalizedTime = animTimeControl.current;
-			}
 
-			// The idle layer fades in once the drop animation passes halfway.
-			flagAnimComp[flagIdleAnimName].enabled = true;
-			flagAnimComp[flagIdleAnimName].layer = 2;
-			flagAnimComp[flagIdleAnimName].weight = flagIdleWeightControl.current;
-			if(flagAnimComp[flagDropAnimName].normalizedTime > 0.5f) flagIdleWeightControl.target = 1.0f;
-			else flagIdleWeightControl.target = 0f;
+				// The idle layer fades in once the drop animation passes halfway.
+				flagAnimComp[flagIdleAnimName].enabled = true;
+				flagAnimComp[flagIdleAnimName].layer = 2;
+				flagAnimComp[flagIdleAnimName].weight = flagIdleWeightControl.current;
+				if(flagAnimComp[flagDropAnimName].normalizedTime > 0.5f) flagIdleWeightControl.target = 1.0f;
+				else flagIdleWeightControl.target = 0f;
+			}
 		}
 	}
 

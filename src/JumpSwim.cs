@@ -164,7 +164,7 @@ public class JumpSwim : MonoBehaviour
         // Pressing jump releases the grab and restores the default drag.
         if (input.inputButtonB.pressed)
         {
-            grabbingLedgeRight.current = false;
+            grabbingLedgeLeft.current = false;
             grabbingLedgeRight.current = false;
             characterRigidbody.drag = friction.defaultDrag;
         }

@@ -322,9 +322,9 @@ public class MovementAI : MonoBehaviour {
                     continue;
                 }
                 if (Vector3.Distance(transform.position, keepDist[i].transform.position) < keepDist[i].distance && keepDist[i].disable == false) {
-                    // This sets a world position, not an offset: the flee direction times the
-                    // distance, measured from the world origin.
-                    targetPosition = (transform.position - keepDist[i].transform.position).normalized * keepDist[i].distance;
+                    // The target lies the keep distance away from this character, in the flee
+                    // direction.
+                    targetPosition = transform.position + (transform.position - keepDist[i].transform.position).normalized * keepDist[i].distance;
                     keepingDist = true;
                     break;
                 }

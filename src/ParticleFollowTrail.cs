@@ -59,9 +59,8 @@ public class ParticleFollowTrail : MonoBehaviour
         Particle[] particles = pEmitter.particles;
         for (int i = 0; i < particles.Length; i++)
         {
-            // Life is drained manually here, and remaining life maps to the position along the
-            // curve.
-            particles[i].energy -= Time.deltaTime;
+            // The emitter drains each particle's life; remaining life maps to the position along
+            // the curve.
             float value = particles[i].energy / particles[i].startEnergy;
             if (!reverse)
                 value = 1 - value;

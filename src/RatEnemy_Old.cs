@@ -117,10 +117,11 @@ public class RatEnemy_Old : MonoBehaviour
         }
 
         // changedStage is true only on the first frame after a stage switch, because previousStage
-        // is synced at the end of Update.
+        // is synced as soon as the switch is seen.
         if (currentStage != previousStage)
         {
             changedStage = true;
+            previousStage = currentStage;
         }
         else
         {
@@ -362,8 +363,6 @@ public class RatEnemy_Old : MonoBehaviour
 
                 break;
         }
-
-        previousStage = currentStage;
     }
 
     /// <summary>

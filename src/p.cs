@@ -85,13 +85,12 @@ using UnityEngine;
     else
       characterCollider = GetComponent<Collider>();
       
-    // Ray slot order is fixed: 0 main, 1 and 2 the side rays, then additionalRays from slot 3; the
-    // averaging in Update relies on this.
+    // Ray slot order is fixed: 0 main, 1 and 2 the side rays, then additionalRays from slot 3.
     rays = 1;
     if (!useSingleRay)
       rays += 2;
     // With useSingleRay and additionalRays present, extra rays land in slots 1.., and Update
-    // reads them from rays - additionalRays.Length + i, so array sizes must stay as built here.
+    // averages every slot, so array sizes must stay as built here.
     rays += additionalRays.Length;
 
     groundDistance = new float[rays];
@@ -164,26 +163,28 @@ using UnityEngine;
       mostlyGrounded = false;
     }
     
-    floorNormal = normalAverage[0];
-    slopeAngle = slopeAverage[0];
-    avgGroundDistance = groundDistance[0];
-    if (!useSingleRay)
+    // Only rays that hit something count toward the averages; with none, avgGroundDistance is
+    // Infinity and the normal and slope keep their last values.
+    int hitRays = 0;
+    Vector3 normalSum = Vector3.zero;
+    float slopeSum = 0;
+    float distanceSum = 0;
+    for (int i = 0; i < rays; i++)
     {
-      // Rays that hit nothing keep distance Infinity, so one missed ray makes avgGroundDistance
-      // infinite; their normal and slope keep whatever stale hit the slot last held.
-      floorNormal += normalAverage[1] + normalAverage[2];
-      slopeAngle += slopeAverage[1] + slopeAverage[2];
-      avgGroundDistance += groundDistance[1] + groundDistance[2];
+      if (groundDistance[i] == Mathf.Infinity)
+        continue;
+      hitRays++;
+      normalSum += normalAverage[i];
+      slopeSum += slopeAverage[i];
+      distanceSum += groundDistance[i];
     }
-    for (int i = 0; i < additionalRays.Length; i++)
-      floorNormal += normalAverage[rays - additionalRays.Length + i];
-    floorNormal /= rays;
-    for (int i = 0; i < additionalRays.Length; i++)
-      slopeAngle += slopeAverage[rays - additionalRays.Length + i];
-    slopeAngle /= rays;
-    for (int i = 0; i < additionalRays.Length; i++)
-      avgGroundDistance += groundDistance[rays - additionalRays.Length + i];
-    avgGroundDistance /= rays;
+    avgGroundDistance = Mathf.Infinity;
+    if (hitRays > 0)
+    {
+      floorNormal = normalSum / hitRays;
+      slopeAngle = slopeSum / hitRays;
+      avgGroundDistance = distanceSum / hitRays;
+    }
 
     if (debug)
       DebugUtility.DrawArrow(transform.position, floorNormal*3, Color.green);
