@@ -107,6 +107,29 @@ public class EnemyMoreRatTests : EnemyMoreWorld
         Clean();
     }
 
+    // RatEnemy_Old: turning on the player sets up the attack stage, its bite delay counted anew.
+    [Fact]
+    public void OldRatStartsItsBiteDelayWhenItTurnsOnThePlayer()
+    {
+        RatEnemy_Old old = null;
+        Level(Vector3.zero, () =>
+        {
+            var rat = RatWithout(new Vector3(2f, 0f, 0f));
+            var ai = Part(rat, "Old AI");
+            old = ai.AddComponent<RatEnemy_Old>();
+            old.waitingPlayerPosition = Part(ai, "Old Wait").transform;
+            old.playerDetectRange = 5f; old.attackDistance = 1f; old.delayAttack = 0.5f;
+        });
+        Run(1);
+        Assert.Equal(RatLVL1Enemy_Stages.AttackingPlayer, old.currentStage);
+        Run(1);
+        Assert.True(old.changedStage);
+        Assert.True(old.attackTimeLeft > 0.45f, "left " + old.attackTimeLeft);
+        Run(1);
+        Assert.False(old.changedStage);
+        Clean();
+    }
+
     [Fact]
     public void ZombieWaitsBuriedUntilThePlayerComesThenRisesAndTheRatAIGoesForThePlayer()
     {

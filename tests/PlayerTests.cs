@@ -348,6 +348,36 @@ public class PlayerRuleTests : PlayerWorld
         Assert.Equal(height, sensor.GetGroundDistance(), 3);
     }
 
+    // p: at an edge, a side ray that finds nothing is left out of the averages.
+    [Fact]
+    public void GroundSensor_AtAnEdgeAveragesOnlyTheRaysThatHit()
+    {
+        Level();
+        player.GetComponent<Rigidbody>().isKinematic = true;
+        player.transform.position = new Vector3(49.95f, 0.05f, 0f);
+        Run(4);
+        p sensor = player.GetComponentInChildren<p>();
+        Assert.Contains(Mathf.Infinity, sensor.groundDistance);
+        Assert.Equal(0.05f, sensor.avgGroundDistance, 3);
+        Assert.Equal(0f, sensor.slopeAngle, 3);
+    }
+
+    // JumpSwim: hanging from a ledge on the left, the jump press lets go as it does on the right.
+    [Fact]
+    public void Jump_PressLetsGoOfALeftLedgeGrab()
+    {
+        Level(() => LevelScene.Ground(new Vector3(1.4f, 3f, 0f), new Vector3(1f, 6f, 4f)));
+        JumpSwim jump = player.GetComponentInChildren<JumpSwim>();
+        player.transform.position = new Vector3(0f, 4f, 0f);
+        Engine.Keys.Add("left");
+        Run(30);
+        Assert.True(jump.grabbingLedgeLeft.current);
+        Engine.Keys.Add("z");
+        Run(2);
+        Assert.False(jump.grabbingLedgeLeft.current);
+        Engine.Keys.Clear();
+    }
+
     [Fact]
     public void GroundSensor_ForcedNotGroundedWinsOverForcedGround()
     {

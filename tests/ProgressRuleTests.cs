@@ -303,6 +303,30 @@ public class ProgressRulePickingAi : ProgressRuleWorld
         Assert.False(ai.enablePicking);
         Assert.Empty(Engine.Errors);
     }
+
+    // MovementAI with keepEnemyDist: an enemy within its distance sends the character away from it.
+    [Fact]
+    public void ACharacterKeepingItsDistanceWalksAwayFromTheEnemy()
+    {
+        GameObject foe = null;
+        MovementAI move = null;
+        Engine.Build(() =>
+        {
+            Level(-10f);
+            foe = Enemy(new Vector3(8f, 0f, 0f));
+            move = foe.GetComponentInChildren<SideMovement>().gameObject.AddComponent<MovementAI>();
+            move.keepEnemyDist = true;
+            move.enableMovement = true;
+            move.targetPosition = new Vector3(8f, 0f, 0f);
+            LevelProps.Obj("Lit Fuse", new Vector3(7f, 0f, 0f), null).AddComponent<EnemyKeepDistance>();
+        });
+        Run(5);
+        Assert.True(move.keepingDist);
+        Assert.True(move.targetPosition.x > 10f, "target " + move.targetPosition.x);
+        Run(120);
+        Assert.True(foe.transform.position.x > 9.5f, "at " + foe.transform.position.x);
+        Assert.Empty(Engine.Errors);
+    }
 }
 
 public class ProgressRuleZerkyCats : ProgressWorld

@@ -71,6 +71,12 @@ public class StartChainMoreCatFlags : StartChainMoreWorld
         StartScreen s = Island();
         ToGameSelect();
         Assert.Null(Flag(1).currentFlagPrefab);
+        Flag(3).flagPrefabNoCats = Engine.Asset(() =>                      // a flag with no Animation
+        {
+            GameObject cloth = Common.Art("Flag Without Animation");
+            cloth.GetComponent<Renderer>().sharedMaterials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
+            return cloth;
+        });
         Hold(5, "right"); Run(5);
         ChooseSlot();
 
@@ -81,7 +87,7 @@ public class StartChainMoreCatFlags : StartChainMoreWorld
         Assert.Equal("Cat 2", prologue.rend.materials[3].mainTexture.name);
         Assert.Equal(1f, prologue.animComp["Flag Raise"].normalizedTime);  // raised
         Assert.StartsWith("Flag 0 Cats", Flag(2).currentFlagPrefab.name);
-        Assert.StartsWith("Flag 0 Cats", Flag(3).currentFlagPrefab.name);  // open, not done yet
+        Assert.StartsWith("Flag Without Animation", Flag(3).currentFlagPrefab.name);  // open, not done yet
         Assert.Equal(0f, Flag(3).rend.materials[1].color.a);
         Assert.Null(Flag(4).currentFlagPrefab);                              // still locked
         Assert.Same(prologue.animComp.transform, prologue.currentFlagPrefab.transform.parent);
@@ -233,6 +239,8 @@ public class StartChainMoreTrails : StartChainMoreWorld
         Assert.NotEmpty(particles);
         Assert.All(particles, p => Assert.InRange(p.position.x, -0.1f, 5.1f));
         Assert.All(particles, p => Assert.InRange(p.position.y, -0.1f, 1f));
+        // Each particle lives its whole energy (trail length / speed), so the trail stays full.
+        Assert.True(particles.Length >= (int)(toTower.pEmitter.maxEnergy * toTower.rate) - 1, particles.Length + " particles");
         Assert.Empty(Engine.Errors);
     }
 
